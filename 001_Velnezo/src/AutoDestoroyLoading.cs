@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AutoDestoroyLoading : MonoBehaviour
+{
+	void Start()
+	{
+		SceneLoader.Destroy();
+	}
+}

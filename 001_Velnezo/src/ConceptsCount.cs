@@ -1,0 +1,5 @@
+public class ConceptsCount
+{
+    public int learnedCount;
+    public int totalCount;
+}

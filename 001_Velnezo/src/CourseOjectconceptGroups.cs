@@ -1,0 +1,7 @@
+[System.Serializable]
+public class CourseOjectconceptGroups
+{
+    public string id  = string.Empty;
+    public string name  = string.Empty;
+    public int levelsCount ;
+}

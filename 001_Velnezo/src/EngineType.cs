@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of engine: the base Engine, TapEngine and DragAndDropEngine.
+/// </summary>
+public enum EngineType
+{
+    Engine,
+	TapEngine,
+    DragAndDropEngine,
+}

@@ -1,0 +1,7 @@
+/*
+ * A parameterless callback for SDK initialisation.
+ */
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+}

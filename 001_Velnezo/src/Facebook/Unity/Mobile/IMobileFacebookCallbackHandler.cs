@@ -1,0 +1,13 @@
+/*
+ * A mobile callback handler that receives invite and deferred-link completions as raw message
+ * strings.
+ */
+namespace Facebook.Unity.Mobile
+{
+    internal interface IMobileFacebookCallbackHandler : IFacebookCallbackHandler
+    {
+        void OnAppInviteComplete(string message);
+
+        void OnFetchDeferredAppLinkComplete(string message);
+    }
+}

@@ -1,0 +1,7 @@
+public abstract class ModalData
+{
+    protected ModalData()
+    {
+
+    }
+}

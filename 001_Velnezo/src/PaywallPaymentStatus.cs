@@ -1,0 +1,9 @@
+/// <summary>
+/// A payment state with lower-case names, so ToString returns lower-case text.
+/// </summary>
+public enum PaywallPaymentStatus
+{
+    active,
+    failure,
+    success
+}

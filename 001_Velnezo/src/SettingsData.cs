@@ -1,0 +1,7 @@
+public class SettingsData : ModalData
+{
+    public SettingsData()
+    {
+
+    }
+}

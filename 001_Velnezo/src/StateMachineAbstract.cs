@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class StateMachineAbstract : MonoBehaviour
+{
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

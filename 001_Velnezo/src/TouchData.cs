@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TouchData
+{
+	public Touch currentTouch;
+	public Vector2 lastPosition;
+}

@@ -1,0 +1,6 @@
+namespace Velnezo.StandAloneGames.GUI.Settigns
+{
+    public class SettingsData
+    {
+    }
+}

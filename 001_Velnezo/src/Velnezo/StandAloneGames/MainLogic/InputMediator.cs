@@ -1,0 +1,7 @@
+namespace Velnezo.StandAloneGames.MainLogic
+{
+    public class InputMediator : IInputMediator
+    {
+        public int StartElementIndex { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class WebViewFactory
+{
+	public static IWebView InstantiateWebView()
+	{
+        return null;
+	}
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Zone
+{
+	public string id;
+	public string placementType;
+	public UnityEngine.Rect frame;
+}
