@@ -3,9 +3,7 @@ using Braredex.Localization;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Debug = UnityEngine.Debug;
 using System.Runtime.CompilerServices;
-using Braredex.Graphics.Particles;
 using Velnezo.StandAloneGames.MainLogic;
 using Random = System.Random;
 

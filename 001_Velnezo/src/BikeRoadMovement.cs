@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 public class BikeRoadMovement : MonoBehaviour {
     public static BikeRoadMovement Instance;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Braredex.SWF.Custom;
 using UnityEngine;
 using System.Linq;
 

@@ -210,7 +210,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.PaymentEvent, new BraredexEventDescription("Payment", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.Payment, new BraredexEventDescription("Payment", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"psid", StatisticParam.PEPaywallSessionId},
@@ -222,7 +222,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.UserProfile, new BraredexEventDescription("UserProfile", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.ABTestChange, new BraredexEventDescription("UserProfile", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"abTest", StatisticParam.Details},
@@ -231,7 +231,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.PushServerType, new BraredexEventDescription("UserProfile", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.PushTokenChange, new BraredexEventDescription("UserProfile", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"pushServer", StatisticParam.Description},
@@ -247,7 +247,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.DispatchEvent, new BraredexEventDescription("Dispatch", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.Dispatch, new BraredexEventDescription("Dispatch", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"dispatchType", StatisticParam.Type},
@@ -269,7 +269,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.LoggingInfo, new BraredexEventDescription("Log:Info", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.LogInfo, new BraredexEventDescription("Log:Info", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"name", StatisticParam.Name},
@@ -279,7 +279,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.LoggingWarning, new BraredexEventDescription("Log:Warning", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.LogWarning, new BraredexEventDescription("Log:Warning", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"name", StatisticParam.Name},
@@ -289,7 +289,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.LoggingError, new BraredexEventDescription("Log:Error", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.LogError, new BraredexEventDescription("Log:Error", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"name", StatisticParam.Name},
@@ -299,7 +299,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.LoggingCrash, new BraredexEventDescription("Log:Crash", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.LogCrash, new BraredexEventDescription("Log:Crash", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"name", StatisticParam.Name},
@@ -309,7 +309,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         })
       },
       {
-        StatisticInstantEvent.UserAction, new BraredexEventDescription("StandaloneAction", new Dictionary<string, StatisticParam>
+        StatisticInstantEvent.StandaloneAction, new BraredexEventDescription("StandaloneAction", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
           {"name", StatisticParam.Name},

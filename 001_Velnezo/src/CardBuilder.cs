@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CardEngine;
-using Components;
 using Braredex.SWF;
 using UnityEngine;
 
@@ -230,7 +229,7 @@ public class CardBuilder
         SetBaseInterractiveBehaviour(item, go);
 
         if (item.interactiveObject.movementSettings != null &&
-            item.interactiveObject.movementSettings.movementType != MovementType.Static)
+            item.interactiveObject.movementSettings.movementType != MovementType.NoMovement)
         {
             go.AddComponent<LinearMovementComponent>();
         }

@@ -1,4 +1,3 @@
-using DragAndDrop.Profiles.Utils.MGOTweening.Core.Easing;
 using SuccessAlgoritmFilters;
 using UnityEngine;
 

@@ -18,7 +18,7 @@ public class CardSuccessAlgorithm : ICardSuccessAlgorithm
 
     public CardSuccessAlgorithm(IFilterEntitySource<string, string> source, string luaScript)
     {
-        pelrinixAlgorithm = new PelrinixSuccessAlgorithm(source);
+        pelrinixAlgorithm = new PelrinixSuccessAlgorithm(source, luaScript);
     }
 
     /// <summary>

@@ -64,7 +64,7 @@ public class ChapterView : MonoBehaviour
 
 	private void NewChapterLoaded(UpdatetContentInfo obj)
 	{
-		if (obj.contentId == currentChapter.id && obj.downloadState == DownloadState.Completed && obj.contentType == ContentType.Chapter)
+		if (obj.contentId == currentChapter.id && obj.downloadState == DownloadState.Loaded && obj.contentType == ContentType.Chapter)
 		{
 			currentChapter = GameModel.Map.course.chapters.Find((Chapter c) => { return c.id == obj.contentId; });
 

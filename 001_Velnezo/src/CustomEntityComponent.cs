@@ -20,7 +20,7 @@ public class CustomEntityComponent : MonoBehaviour
         z--;
     }
 
-    public void SetState(string stateName, WrapMode mode, bool isPlayFromRandomFrame, bool playSound = true, bool isPlayImmediatly = true)
+    public void SetState(string stateName, WrapMode mode = WrapMode.Loop, bool isPlayFromRandomFrame = false, bool playSound = true, bool isPlayImmediatly = true)
     {
         var state = objectWithStates.states.ToList().Find(c => c.name == stateName);
         if (state == null)

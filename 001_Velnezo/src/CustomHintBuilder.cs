@@ -24,7 +24,7 @@ public class CustomHintBuilder : MonoBehaviour
         return null;
     }
 
-    public CustomEntityComponent BuildHint(string objName, int objIndex, string textIndex, string state)
+    public CustomEntityComponent BuildHint(string objName, int objIndex, string textIndex, string state = "default_0")
     {
         CustomEntityComponent hint = levelFactory.GetObject(objName, objIndex);
         string text = GetTextByIndex(textIndex);

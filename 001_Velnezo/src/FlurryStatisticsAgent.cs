@@ -115,12 +115,12 @@ public class FlurryStatisticsAgent : IBaseStatisticsAgent {
 	private static Dictionary<StatisticInstantEvent, FlurryEventDescription> InstantEventsFilter() {
 		var events = new Dictionary<StatisticInstantEvent, FlurryEventDescription>();
 
-		events.Add(StatisticInstantEvent.Locale, new FlurryEventDescription("LocaleSwitch", FlurryEventType.Instant,
+		events.Add(StatisticInstantEvent.LocaleSwitch, new FlurryEventDescription("LocaleSwitch", FlurryEventType.Instant,
 			new Dictionary<string, StatisticParam>() {
 				{"locale", StatisticParam._Locale},
 			}));
 
-		events.Add(StatisticInstantEvent.Minimize, new FlurryEventDescription("Minimize", FlurryEventType.Instant,
+		events.Add(StatisticInstantEvent.AppMinimize, new FlurryEventDescription("Minimize", FlurryEventType.Instant,
 			new Dictionary<string, StatisticParam> {
 				{"cardsStarted", StatisticParam.CardsStarted},
 				{"cardsEnded", StatisticParam.CardsEnded},
@@ -129,7 +129,7 @@ public class FlurryStatisticsAgent : IBaseStatisticsAgent {
 				{"screen", StatisticParam.Scene},
 			}));
 
-		events.Add(StatisticInstantEvent.IAPRequest, new FlurryEventDescription("PaymentRequest", FlurryEventType.Instant,
+		events.Add(StatisticInstantEvent.PaymentRequest, new FlurryEventDescription("PaymentRequest", FlurryEventType.Instant,
             new Dictionary<string, StatisticParam> {
                 {"source", StatisticParam.Source},
                 {"sourceGroup", StatisticParam.Group},
@@ -175,7 +175,7 @@ public class FlurryStatisticsAgent : IBaseStatisticsAgent {
             new Dictionary<string, StatisticParam>() {
                 {"loadingTime", StatisticParam._LoadingTime}
             }));
-		events.Add(StatisticTimedEvent.WorldMap, flurryEventStates);
+		events.Add(StatisticTimedEvent.Map, flurryEventStates);
 
 		flurryEventStates = new Dictionary<StatisticTimedEventState, FlurryEventDescription>();
 		flurryEventStates.Add(StatisticTimedEventState.Start, new FlurryEventDescription("Level", FlurryEventType.TimedStart,
@@ -223,7 +223,7 @@ public class FlurryStatisticsAgent : IBaseStatisticsAgent {
         flurryEventStates = new Dictionary<StatisticTimedEventState, FlurryEventDescription>();
         flurryEventStates.Add(StatisticTimedEventState.Start, new FlurryEventDescription("SettingsScreen", FlurryEventType.TimedStart));
         flurryEventStates.Add(StatisticTimedEventState.End,   new FlurryEventDescription("SettingsScreen", FlurryEventType.TimedEnd));
-        events.Add(StatisticTimedEvent.Settings, flurryEventStates);
+        events.Add(StatisticTimedEvent.SettingsModal, flurryEventStates);
 
         flurryEventStates = new Dictionary<StatisticTimedEventState, FlurryEventDescription>();
         flurryEventStates.Add(StatisticTimedEventState.Start, new FlurryEventDescription("Paywall", FlurryEventType.TimedStart,
@@ -250,7 +250,7 @@ public class FlurryStatisticsAgent : IBaseStatisticsAgent {
                 {"source", StatisticParam.Source},
                 {"destination", StatisticParam.Destination}
             }));
-        events.Add(StatisticTimedEvent.SecureAlert, flurryEventStates);
+        events.Add(StatisticTimedEvent.SecureModal, flurryEventStates);
 
         return events;
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using LANNETRA.AssetBundles;
 using System.Xml.Serialization;
 using System.CodeDom;
 using Spine.Unity;

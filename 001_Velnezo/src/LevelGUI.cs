@@ -128,7 +128,7 @@ public class LevelGUI : MonoBehaviour
 
     public void OnBackButton()
     {
-        if (LevelLogic.Instance != null && LevelLogic.Instance.LevelState != LevelState.Initial)
+        if (LevelLogic.Instance != null && LevelLogic.Instance.LevelState != LevelState.Init)
         {
             if (!isPaused)
             {

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using AudioProvider;
+using static AudioProvider;
 using Weldano.View.Tween;
 using Braredex.AppServer;
 using Braredex.Network.ContentUpdater;

@@ -2,7 +2,6 @@ using Velnezo.StandAloneGames.MainLogic;
 using System.Collections.Generic;
 using System;
 using Velnezo.StandAloneGames;
-using Velnezo.StandAloneGames.CardLogic;
 using UnityEngine;
 
 public class MRControl : PlayableComponent, ITouchResponsable

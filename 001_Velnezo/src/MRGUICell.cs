@@ -1,4 +1,3 @@
-using Invert.ZJson;
 using Velnezo.StandAloneGames;
 using UnityEngine;
 

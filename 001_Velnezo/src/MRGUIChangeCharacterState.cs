@@ -1,4 +1,3 @@
-using Velnezo.StandAloneGames.MenuLogic;
 using Velnezo.StandAloneGames.MainLogic;
 using System.Collections.Generic;
 using Velnezo.StandAloneGames;

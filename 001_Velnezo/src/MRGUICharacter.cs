@@ -1,4 +1,3 @@
-using Velnezo.StandAloneGames.MenuLogic;
 using System.Collections.Generic;
 using Velnezo.StandAloneGames;
 using UnityEngine;

@@ -1,7 +1,4 @@
-using LOC_Text;
 
-using Velnezo.Gameplay;
-using Velnezo.Gameplay.LevelStatistics;
 using Velnezo.StandAloneGames.MainLogic;
 
 using UnityEngine;

@@ -9,7 +9,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using PathologicalGames;
-using Motion.Physics;
 using Types = MRGlobals.Types;
 
 /// <summary>

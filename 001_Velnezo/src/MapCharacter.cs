@@ -6,7 +6,6 @@
  * the level for idling, or one onto it for playing.
  */
 using System.Collections;
-using Braredex.MeadowUnityExtensions;
 using Braredex.SWF;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using Braredex.Common;
 using Braredex.Localization;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Braredex.Common.Extensions;
 using UnityEngine;
 
 public class Match3GUIGemsChangeState : Match3IAction

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Braredex.Common.Extensions;
 using UnityEngine;
 
 public class Match3GUISwitchGemColors : Match3IAction

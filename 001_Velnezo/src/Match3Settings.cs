@@ -145,6 +145,17 @@ public class Match3Settings : MonoBehaviour
 		}
 	}
 
+	public enum Rockets
+	{
+		rocket_horizontal,
+		rocket_vertical
+	}
+
+	public enum BonusType
+	{
+		rocket
+	}
+
 	public enum Sounds
 	{
 		ToyExplosion,

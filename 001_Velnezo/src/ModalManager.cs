@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Braredex.AppServer;
-using AudioProvider;
+using static AudioProvider;
 
 using Weldano.View.ParentConfirm;
 
@@ -11,7 +11,6 @@ using UnityEngine;
 
 using UnityLibrary.View;
 
-using UnityExtensions;
 
 public class ModalManager : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Braredex.Localization;
-using Braredex.Metric;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Velnezo;
-using Braredex.Utils;
 using Newtonsoft.Json;
 using UnityEngine;
 using System.Linq;

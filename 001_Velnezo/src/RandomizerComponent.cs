@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Dorvetec.Themes.GroZi;
 
 public class RandomizerComponent : BaseComponent, IScenarioParamsSetter {
     public static bool isRandomized;

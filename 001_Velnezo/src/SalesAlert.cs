@@ -108,7 +108,7 @@ public class SalesAlert : Modal<SaleAlertData>
 
     public override void Show(SaleAlertData target)
     {
-        if (GameModel.ABTestManager.GetABTest<ABTests.ABTest_PaywallButtonsType>().GetPaywallButtonsType() == ABTests.ABTest_PaywallButtonsType.PaywallButtonType.Gray)
+        if (GameModel.ABTestManager.GetABTest<ABTests.ABTest_PaywallButtonsType>().GetPaywallButtonsType() == ABTests.PaywallButtonsType.Gray)
         {
             currentButton = paywallSaleButtonGray;
             paywallSaleButtonYellow.gameObject.SetActive(false);

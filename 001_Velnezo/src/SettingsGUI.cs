@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Braredex.SWF;
-using Braredex.Common;
 using Braredex.Localization;
-using Braredex.Metric;
 using UnityLibrary;
 using UnityLibrary.View;
 using UIWidgets;

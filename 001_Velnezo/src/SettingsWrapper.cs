@@ -66,7 +66,7 @@ public class SettingsWrapper
     {
         if (inited) return;
 
-        applicationKind = new WeldanoTensOnes();
+        applicationKind = (IApplicationStrategy)Activator.CreateInstance(Type.GetType(Environment.GetEnvironmentVariable("APP_STRATEGY") ?? "WeldanoTensOnes"));
 
         LoadSettings();
         inited = true;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Dorvetec.Themes.GroZi;
 using Newtonsoft.Json.Linq;
 
 public class SkipFinalAnimation : BaseComponent, IScenarioParamsSetter

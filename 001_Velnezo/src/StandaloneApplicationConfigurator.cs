@@ -9,7 +9,6 @@
  * fallback.
  */
 using System.Collections.Generic;
-using Weldano.Controller;
 using Braredex.Localization;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Dorvetec.Themes.GroZi;
 using UnityEngine;
 
 public class StartHandComponent : BaseComponent, IScenarioParamsSetter {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Dorvetec.Themes.GroZi;
 using UnityEngine;
 
 public class StateFillerComponent : BaseComponent, IScenarioParamsSetter {

@@ -181,7 +181,7 @@ public class SwfWrapper : BaseComponent
         }
     }
 
-    public void Init()
+    public override void Init()
     {
         GameObject gameObject = new GameObject("swf");
         this.swfAnimation = gameObject.AddComponent<Braredex.SWF.AnimationPlayer>();

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Braredex.SWF;
-using Rewind.Meadow;
-using Standalone.AudioSystem;
 using UnityEngine;
 
 public class WOCCardManager : BaseCustomLogic
@@ -325,7 +323,7 @@ public class WOCCardManager : BaseCustomLogic
 
         MovementSettings movementSettings = new MovementSettings()
         {
-            movementType = Velnezo.StandAloneGames.DragonDefense.MovementType.VerticalFromTopToBottomMovement,
+            movementType = MovementType.VerticalFromTopToBottomMovement,
             movementZone = flowZone,
             minSpeed = 30,
             maxSpeed = 30,

@@ -1,5 +1,4 @@
 using Velnezo.StandAloneGames.MainLogic;
-using Rewind.Meadow;
 using System.Collections.Generic;
 using UnityEngine;
 

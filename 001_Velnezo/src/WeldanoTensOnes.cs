@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Braredex.Localization;
-using Towers;
 
 public class WeldanoTensOnes : IApplicationStrategy
 {

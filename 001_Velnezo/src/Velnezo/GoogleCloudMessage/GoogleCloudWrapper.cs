@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 namespace Velnezo.GoogleCloudMessage
 {

@@ -529,7 +529,7 @@ namespace Braredex.SWF
             }
             Label label = new Label();
             label.OriginFrame = frame;
-            label.Name = (tag as FrameLabelTag).TargetName;
+            label.Name = ((FrameLabelTag)tag).TargetName;
             customTextureMaxSize = Vector2.zero;
             labelsList.Add(label);
             labels[label.Name] = label;
@@ -537,6 +537,7 @@ namespace Braredex.SWF
           case TagType.PlaceObject:
           case TagType.PlaceObject2:
           case TagType.PlaceObject3:
+          {
             PlaceObjectTag placeObjectTag = tag as PlaceObjectTag;
             int depth = placeObjectTag.Depth - 1; // Depth is 1 indexed in .swf
             Placement placement = new Placement();
@@ -597,6 +598,7 @@ namespace Braredex.SWF
             }
             allColoredPlacements[frame][depth] = placement;
             break;
+          }
           case TagType.RemoveObject:
           case TagType.RemoveObject2:
             allColoredPlacements[frame][(tag as RemoveObject2Tag).Depth - 1] = emptyPlacement;
@@ -658,7 +660,7 @@ namespace Braredex.SWF
           case TagType.DefineText2:
             DefineEditTextTag defineEditTextTag = tag as DefineEditTextTag;
             var quadShape = new Shape(1);
-            allShapes[defineEditTextTag.CharacterID] = quadShape;
+            allShapes[(int)defineEditTextTag.CharacterID] = quadShape;
             quadShape.isCustomTextureShape = true;
             quadShape.materialIndex[0] = materialCount; // Set as custom texture material index
             Vector2[] quadShapeUV = quadShape.uv;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Braredex.Network.Common;
 
 namespace Braredex.Network.ContentUpdater
 {

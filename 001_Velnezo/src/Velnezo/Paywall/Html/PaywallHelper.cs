@@ -1,13 +1,10 @@
 using UnityEngine;
-using Braredex.SocialSdk;
 using System;
 using Braredex.AppServer;
 using System.IO;
 using Braredex.Localization;
 using Newtonsoft.Json;
-using Velnezo.Dashboard.Authorization;
 using System.Collections.Generic;
-using Velnezo.Dashboard.Blocks.Model;
 
 namespace Velnezo.Paywall.Html
 {

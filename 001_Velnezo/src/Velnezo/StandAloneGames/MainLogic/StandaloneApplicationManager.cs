@@ -13,6 +13,16 @@ namespace Velnezo.StandAloneGames.MainLogic
 
         private void CreateApp()
         {
+            GameModel.SettingsWrapper.Init();
+            switch (GameModel.SettingsWrapper.App.Topic)
+            {
+                case "sa:bike": app = new MathBikeApp(); break;
+                case "sa:bubble-shooter": app = new BubbleShooterApp(); break;
+                case "sa:race": app = new MathRace(); break;
+                case "sa:space-shapes": app = new SpaceShapesApp(); break;
+                case "sa:toy-store": app = new ToyStoreApp(); break;
+                case "ks:world-of-cats": app = new WorldOfCatsApp(); break;
+            }
         }
     }
 }

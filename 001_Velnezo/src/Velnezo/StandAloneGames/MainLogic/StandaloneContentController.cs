@@ -1,6 +1,4 @@
 using System;
-using DataModel;
-using DataModel.Domain;
 
 namespace Velnezo.StandAloneGames.MainLogic
 {
@@ -95,7 +93,7 @@ namespace Velnezo.StandAloneGames.MainLogic
                 return;
             }
 
-            if (state.contentType == Braredex.Network.ContentUpdater.ContentType.Level && state.downloadState == DownloadState.Complete)
+            if (state.contentType == Braredex.Network.ContentUpdater.ContentType.Level && state.downloadState == DownloadState.Loaded)
             {
                 Holder.ContentUpdater.CourceIsReady -= OnCourceIsReady;
                 Holder.ContentUpdater.TransactionStateChanged -= OnTransactionStateChanged;

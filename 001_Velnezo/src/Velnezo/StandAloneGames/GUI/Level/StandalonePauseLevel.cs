@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Braredex.AppServer;
-using Braredex.GoogleAnalytics;
 using Braredex.SWF;
 using Velnezo.StandAloneGames.Other;
 using UnityEngine;

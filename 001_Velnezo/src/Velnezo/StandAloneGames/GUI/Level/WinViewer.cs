@@ -3,7 +3,6 @@ using Braredex.Localization;
 using Braredex.SWF;
 using UnityEngine;
 using UnityEngine.UI;
-using Button = Braredex.SWF.Button;
 using Velnezo.StandAloneGames.MainLogic;
 using Velnezo.StandAloneGames.Model;
 using Velnezo.StandAloneGames.Other;

@@ -108,7 +108,7 @@ namespace Velnezo.StandAloneGames.GUI.Scroll
         {
             mainControlButton.ChangeState("arrow left");
             mainControlButton.ChangeDirection(RotationComponent.RotationDirections.Left);
-            settingsPanel.Show(new SettingsData());
+            settingsPanel.Show(new Velnezo.StandAloneGames.GUI.Settigns.SettingsData());
         }
 
         private void OnMoveToSecure()

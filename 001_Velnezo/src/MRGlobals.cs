@@ -1,0 +1,6 @@
+public static class MRGlobals
+{
+    public static class Types
+    {
+    }
+}

@@ -1,0 +1,5 @@
+public class ObstacleSettingsFromJson
+{
+	public string name = string.Empty;
+	public int position;
+}

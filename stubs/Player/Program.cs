@@ -1,0 +1,97 @@
+// The host's part: a console program that plays the Unity player's role (scene table, frames, input script, log on stdout).
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = null, app = null, script = null;
+            int frames = 300;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                switch (args[i])
+                {
+                    case "--data": data = args[i + 1]; break;
+                    case "--app": app = args[i + 1]; break;
+                    case "--script": script = args[i + 1]; break;
+                    case "--frames": frames = int.Parse(args[i + 1]); break;
+                    default: Console.Error.WriteLine("usage: Player [--data DIR] [--app STRATEGY] [--script FILE] [--frames N]"); return 2;
+                }
+            }
+            Runner.Start(data, app);
+            var lines = script != null ? File.ReadAllLines(script) : new[] { "frames " + frames, "dump" };
+            foreach (var line in lines)
+            {
+                var output = Runner.Run(line);
+                if (output != null) Console.Write(output);
+                if (EngineHost.QuitRequested) break;
+            }
+            PlayerPrefs.Save();
+            return 0;
+        }
+    }
+
+    public static class Runner
+    {
+        public static string ProjectRoot { get; private set; }
+
+        /// <summary>Starts the engine on a data folder (null: a new temp folder) with an app strategy (null: WeldanoTensOnes) and opens scene Init.</summary>
+        public static void Start(string dataFolder, string app)
+        {
+            ProjectRoot = FindRoot();
+            EngineHost.Init(dataFolder ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")), ProjectRoot);
+            EngineHost.AppStrategy = app ?? "WeldanoTensOnes";
+            EngineHost.AndroidCall = Android;
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("Init");
+        }
+
+        static string FindRoot()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+                    if (File.Exists(Path.Combine(d.FullName, "Game.sln"))) return d.FullName;
+            throw new DirectoryNotFoundException("no folder holding Game.sln above " + Directory.GetCurrentDirectory());
+        }
+
+        // The native side: the intro video ends at once and calls back the Init object.
+        static object Android(string javaClass, string member, object[] args)
+        {
+            if (member == "PlayIntroVideo") EngineHost.UnitySendMessage("Init", "VideoCallback", "");
+            return null;
+        }
+
+        static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        /// <summary>Runs one script line; returns the dump text for "dump", else null. Tap, drag and key run the frames that play them.</summary>
+        public static string Run(string scriptLine)
+        {
+            var a = scriptLine.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#")) return null;
+            switch (a[0])
+            {
+                case "frames": EngineHost.Frames(int.Parse(a[1])); break;
+                case "tap": EngineHost.Tap(F(a[1]), F(a[2])); EngineHost.Frames(2); break;
+                case "drag":
+                    EngineHost.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]));
+                    EngineHost.Frames(12);
+                    break;
+                case "click": EngineHost.Click(scriptLine.Trim().Substring(5).Trim()); break;
+                case "key":
+                    EngineHost.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+                    EngineHost.Frames(2);
+                    break;
+                case "dump": return EngineHost.Dump();
+                case "quit": Application.Quit(); break;
+                default: Debug.LogError("script: unknown line '" + scriptLine + "'"); break;
+            }
+            return null;
+        }
+    }
+}

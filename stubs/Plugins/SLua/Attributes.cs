@@ -1,0 +1,13 @@
+// Stands in for SLua's binding attributes: markers only.
+using System;
+
+namespace SLua
+{
+    public class CustomLuaClassAttribute : Attribute
+    {
+    }
+
+    public class DoNotToLuaAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,138 @@
+// Stand-in for the Unity engine (UnityEngine): EngineHost, the console host's handle on the engine (init, scene and prefab tables, frames, input, dump, log).
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        static readonly object s_logLock = new object();
+        public static Action<string> Log { get; set; } = Console.WriteLine;
+        public static string AppStrategy { get; set; }
+        public static string DataFolder { get; private set; }
+        public static string ProjectRoot { get; private set; }
+        public static bool QuitRequested { get; internal set; }
+        public static SystemLanguage SystemLanguage { get { return Application.s_language; } set { Application.s_language = value; } }
+        public static NetworkReachability Reachability { get { return Application.s_reach; } set { Application.s_reach = value; } }
+
+        /// <summary>Answers AndroidJavaObject/AndroidJavaClass calls (class name, method or field, args); null: calls only log and return default.</summary>
+        public static Func<string, string, object[], object> AndroidCall { get; set; }
+
+        /// <summary>As the native side's UnitySendMessage: delivered at the start of the next frame to the active object of that name.</summary>
+        public static void UnitySendMessage(string objectName, string methodName, string message)
+        {
+            lock (EngineLoop.nativeMessages) EngineLoop.nativeMessages.Add(() =>
+            {
+                var go = GameObject.Find(objectName);
+                if (go == null) Debug.LogWarning("UnitySendMessage: no object " + objectName);
+                else go.SendMessage(methodName, message, SendMessageOptions.DontRequireReceiver);
+            });
+        }
+
+        internal static void WriteLog(string line)
+        {
+            lock (s_logLock) { var l = Log; if (l != null) l(line); }
+        }
+
+        public static void Init(string dataFolder, string projectRoot)
+        {
+            if (DataFolder != null) PlayerPrefs.Flush();
+            DataFolder = Path.GetFullPath(dataFolder);
+            ProjectRoot = Path.GetFullPath(projectRoot);
+            Directory.CreateDirectory(DataFolder);
+            Application.s_data = DataFolder;
+            Application.s_root = ProjectRoot;
+            QuitRequested = false;
+            AndroidCall = null;
+            EngineLoop.Reset();
+            Time.Reset();
+            Input.Reset();
+            Screen.Reset();
+            Application.Reset();
+            Resources.Reset();
+            Physics2D.Reset();
+            EventSystems.EventSystem.Reset();
+            SceneManagement.SceneManager.Reset();
+            PlayerPrefs.Load();
+        }
+
+        public static void RegisterScene(string name, Action build)
+        {
+            EngineLoop.scenes.RemoveAll(s => s.Key == name);
+            EngineLoop.scenes.Add(new System.Collections.Generic.KeyValuePair<string, Action>(name, build));
+        }
+
+        public static void RegisterPrefab(string resourcePath, Func<GameObject> build) { Resources.prefabs[resourcePath] = build; }
+
+        public static void Frame() { EngineLoop.Frame(); }
+        public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) EngineLoop.Frame(); }
+
+        static Input.FrameInput Touch(float x, float y, TouchPhase phase, Vector2 delta)
+        {
+            return new Input.FrameInput { touch = new UnityEngine.Touch { fingerId = 0, position = new Vector2(x, y), rawPosition = new Vector2(x, y), deltaPosition = delta, phase = phase, tapCount = 1 } };
+        }
+
+        public static void Tap(float x, float y)
+        {
+            Input.queue.Enqueue(Touch(x, y, TouchPhase.Began, new Vector2(0f, 0f)));
+            Input.queue.Enqueue(Touch(x, y, TouchPhase.Ended, new Vector2(0f, 0f)));
+        }
+
+        public static void Drag(float x1, float y1, float x2, float y2, int frames = 10)
+        {
+            frames = Math.Max(1, frames);
+            Input.queue.Enqueue(Touch(x1, y1, TouchPhase.Began, new Vector2(0f, 0f)));
+            float px = x1, py = y1;
+            for (int i = 1; i <= frames; i++)
+            {
+                float x = x1 + (x2 - x1) * i / frames, y = y1 + (y2 - y1) * i / frames;
+                Input.queue.Enqueue(Touch(x, y, TouchPhase.Moved, new Vector2(x - px, y - py)));
+                px = x; py = y;
+            }
+            Input.queue.Enqueue(Touch(x2, y2, TouchPhase.Ended, new Vector2(0f, 0f)));
+        }
+
+        public static void Key(KeyCode key)
+        {
+            if (Input.queue.Count == 0) Input.queue.Enqueue(new Input.FrameInput());
+            Input.queue.Peek().keys.Add(key);
+        }
+
+        /// <summary>Finds the active GameObject at "A/B/C" and presses it (Button, Toggle or pointer handlers); false if not found.</summary>
+        public static bool Click(string path)
+        {
+            var go = EngineLoop.FindGameObject(path.Contains("/") ? "/" + path.TrimStart('/') : path);
+            if (go == null) { Debug.LogError("Click: no active object at '" + path + "'"); return false; }
+            if (!EventSystems.EventSystem.Click(go)) { Debug.LogWarning("Click: '" + path + "' has no button or pointer handler"); return false; }
+            return true;
+        }
+
+        public static void Pause(bool paused)
+        {
+            EngineLoop.Broadcast("OnApplicationPause", paused);
+            EngineLoop.Broadcast("OnApplicationFocus", !paused);
+        }
+
+        public static string Dump()
+        {
+            var sb = new StringBuilder();
+            foreach (var r in EngineLoop.Roots()) Dump(sb, r, 0);
+            return sb.ToString();
+        }
+
+        static void Dump(StringBuilder sb, GameObject g, int depth)
+        {
+            sb.Append(' ', depth * 2).Append(g.name).Append(g.m_activeSelf ? "" : " (inactive)");
+            sb.Append(" [").Append(string.Join(", ", g.m_components.Select(c => c.GetType().Name))).Append(']');
+            foreach (var c in g.m_components)
+            {
+                string text = c is UI.Text t ? t.text : c is TextMesh tm ? tm.text : null;
+                if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+            }
+            sb.Append('\n');
+            foreach (var ch in g.m_transform.m_children) Dump(sb, ch.m_go, depth + 1);
+        }
+    }
+}

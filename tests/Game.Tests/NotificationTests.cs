@@ -1,0 +1,59 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class NotificationTests
+{
+	private class Listener : MonoBehaviour
+	{
+		public NotificationArgsLog received;
+		public int count;
+
+		public void OnLog(Notification notification)
+		{
+			received = notification.GetArgs<NotificationArgsLog>();
+			count++;
+		}
+	}
+
+	private static void InitEngine()
+	{
+		string root = Path.GetDirectoryName(typeof(NotificationTests).Assembly.Location);
+		while (!File.Exists(Path.Combine(root, "Game.sln")))
+		{
+			root = Path.GetDirectoryName(root);
+		}
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+	}
+
+	[Fact]
+	public void StatisticsLogReachesObserver()
+	{
+		InitEngine();
+		Listener listener = new GameObject("listener").AddComponent<Listener>();
+		NotificationCenter.Instance.AddObserver(listener, listener.OnLog, NotificationName.ON_LOG);
+
+		Debug.LogErrorStatistics("disk full");
+
+		Assert.Equal(1, listener.count);
+		Assert.Equal("disk full", listener.received.message);
+		Assert.Equal(LogType.Error, listener.received.type);
+	}
+
+	[Fact]
+	public void DestroyedObserverIsSkipped()
+	{
+		InitEngine();
+		Listener destroyed = new GameObject("destroyed").AddComponent<Listener>();
+		Listener alive = new GameObject("alive").AddComponent<Listener>();
+		NotificationCenter.Instance.AddObserver(destroyed, destroyed.OnLog, NotificationName.ON_LOG);
+		NotificationCenter.Instance.AddObserver(alive, alive.OnLog, NotificationName.ON_LOG);
+		Object.Destroy(destroyed.gameObject);
+		EngineHost.Frame();
+
+		Debug.LogWarningStatistics("slow network");
+
+		Assert.Equal(0, destroyed.count);
+		Assert.Equal(1, alive.count);
+	}
+}
