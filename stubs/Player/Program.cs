@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -47,9 +48,26 @@ namespace Host
             ProjectRoot = FindRoot();
             EngineHost.Init(dataFolder ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")), ProjectRoot);
             EngineHost.AppStrategy = app ?? "WeldanoTensOnes";
+            Environment.SetEnvironmentVariable("APP_STRATEGY", EngineHost.AppStrategy);
+            PackStreamingAssets(Path.Combine(ProjectRoot, "001_Velnezo", "StreamingAssets"));
             EngineHost.AndroidCall = Android;
             Scenes.RegisterAll();
             SceneManager.LoadScene("Init");
+        }
+
+        /// <summary>As the player build does: each folder of StreamingAssets ships as the zip of the same name (OfflineData/ as OfflineData.zip).</summary>
+        static void PackStreamingAssets(string folder)
+        {
+            if (!Directory.Exists(folder)) return;
+            foreach (var source in Directory.GetDirectories(folder))
+            {
+                var zip = source + ".zip";
+                var newest = Directory.GetFiles(source, "*", SearchOption.AllDirectories).Select(File.GetLastWriteTimeUtc).DefaultIfEmpty().Max();
+                if (File.Exists(zip) && File.GetLastWriteTimeUtc(zip) >= newest) continue;
+                var temp = zip + "." + Guid.NewGuid().ToString("N");
+                System.IO.Compression.ZipFile.CreateFromDirectory(source, temp);
+                File.Move(temp, zip, true);
+            }
         }
 
         static string FindRoot()

@@ -3,6 +3,7 @@ using Pelrinix;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class PelrinixTests
 {
 	private static CardComponent MakeCard(string script, params Entity[] entities)

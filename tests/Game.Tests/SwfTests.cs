@@ -124,6 +124,7 @@ public class SwfTests
 	private static SwfWrapper LoadHero()
 	{
 		InitEngine();
+		GameModel.SettingsWrapper.Init();
 		Holder.Create();
 		EngineHost.RegisterPrefab("Quad", () => { GameObject q = new GameObject("Quad"); q.AddComponent<MeshFilter>(); q.AddComponent<MeshRenderer>(); return q; });
 		Write("swfs/hero.swf", Swf(true));

@@ -509,6 +509,7 @@ namespace GARVILIO.Swf
 				// Indices follow the palette: 3 entries put the first index at byte 12, and index
 				// 2 copies bytes 8 to 11 as one atlas pixel.
 				int decodedPosition = 4 * this.bitmapColorTableSize;
+				int rowPadding = (4 - this.Width % 4) % 4; // each row of indices is padded to 4 bytes
 				if(isRotated)
 				{
 					for (int row = 0; row != this.Height; ++row)
@@ -527,6 +528,7 @@ namespace GARVILIO.Swf
 									targetPosition, 4);
 							targetPosition -= stride;
 						}
+						decodedPosition += rowPadding;
 					}
 				} else { // !isRotatd
 					// Rows go bottom-up as in the JPEG path: row 0 to atlas row y + Height, the
@@ -545,6 +547,7 @@ namespace GARVILIO.Swf
 									targetPosition, 4);
 							targetPosition += 4;
 						}
+						decodedPosition += rowPadding;
 					}
 				}
 			} else { // Not colormapped
