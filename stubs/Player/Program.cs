@@ -50,7 +50,6 @@ namespace Host
             EngineHost.AppStrategy = app ?? "WeldanoTensOnes";
             Environment.SetEnvironmentVariable("APP_STRATEGY", EngineHost.AppStrategy);
             PackStreamingAssets(Path.Combine(ProjectRoot, "001_Velnezo", "StreamingAssets"));
-            EngineHost.AndroidCall = Android;
             Scenes.RegisterAll();
             SceneManager.LoadScene("Init");
         }
@@ -76,13 +75,6 @@ namespace Host
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                     if (File.Exists(Path.Combine(d.FullName, "Game.sln"))) return d.FullName;
             throw new DirectoryNotFoundException("no folder holding Game.sln above " + Directory.GetCurrentDirectory());
-        }
-
-        // The native side: the intro video ends at once and calls back the Init object.
-        static object Android(string javaClass, string member, object[] args)
-        {
-            if (member == "PlayIntroVideo") EngineHost.UnitySendMessage("Init", "VideoCallback", "");
-            return null;
         }
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

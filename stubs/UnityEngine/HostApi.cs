@@ -17,9 +17,6 @@ namespace UnityEngine
         public static SystemLanguage SystemLanguage { get { return Application.s_language; } set { Application.s_language = value; } }
         public static NetworkReachability Reachability { get { return Application.s_reach; } set { Application.s_reach = value; } }
 
-        /// <summary>Answers AndroidJavaObject/AndroidJavaClass calls (class name, method or field, args); null: calls only log and return default.</summary>
-        public static Func<string, string, object[], object> AndroidCall { get; set; }
-
         /// <summary>As the native side's UnitySendMessage: delivered at the start of the next frame to the active object of that name.</summary>
         public static void UnitySendMessage(string objectName, string methodName, string message)
         {
@@ -45,7 +42,6 @@ namespace UnityEngine
             Application.s_data = DataFolder;
             Application.s_root = ProjectRoot;
             QuitRequested = false;
-            AndroidCall = null;
             EngineLoop.Reset();
             Time.Reset();
             Input.Reset();

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Time, Application, Screen, SystemInfo, Debug and the platform enums.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -165,18 +167,35 @@ namespace UnityEngine
         public static void Break() { }
     }
 
+    // The Java side: a class of that name among the loaded assemblies (the plug-ins' Java-side stand-ins) answers by reflection; else calls only log and return default.
     public class AndroidJavaObject : IDisposable
     {
         readonly string m_class;
-        public AndroidJavaObject(string className, params object[] args) { m_class = className; EngineHost.WriteLog("[Android] new " + className); }
-        AndroidJavaObject(string className, bool quiet) { m_class = className; }
+        object m_target;
+        public AndroidJavaObject(string className, params object[] args) : this(className, false)
+        {
+            EngineHost.WriteLog("[Android] new " + className);
+            var type = JavaType(className);
+            if (type != null && !(type.IsAbstract && type.IsSealed)) m_target = Activator.CreateInstance(type, Unwrap(args));
+        }
+        protected AndroidJavaObject(string className, bool isClass) { m_class = className; }
+        static Type JavaType(string name) { return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null); }
+        static object[] Unwrap(object[] args) { return (args ?? new object[0]).Select(a => a is AndroidJavaObject j ? j.m_target ?? a : a).ToArray(); }
         T Send<T>(string member, object[] args)
         {
             EngineHost.WriteLog("[Android] " + m_class + "." + member);
-            var hook = EngineHost.AndroidCall;
-            var r = hook == null ? null : hook(m_class, member, args ?? new object[0]);
+            object r = null;
+            var type = m_target != null ? m_target.GetType() : JavaType(m_class);
+            var flags = BindingFlags.Public | (m_target != null ? BindingFlags.Instance : BindingFlags.Static);
+            if (type != null)
+            {
+                var method = type.GetMethods(flags).FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (args ?? new object[0]).Length);
+                var field = type.GetField(member, flags);
+                if (method != null) r = method.Invoke(m_target, Unwrap(args));
+                else if (field != null) r = field.GetValue(m_target);
+            }
             if (r is T t) return t;
-            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(m_class, true) : default(T);
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(r == null ? m_class : r.GetType().FullName, true) { m_target = r } : default(T);
         }
         public void Call(string methodName, params object[] args) { Send<object>(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Send<T>(methodName, args); }
@@ -191,7 +210,7 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(className) { }
+        public AndroidJavaClass(string className) : base(className, true) { EngineHost.WriteLog("[Android] class " + className); }
     }
 }
 

@@ -76,34 +76,14 @@ namespace com.velnezo.tools
 
 namespace com.unity3d.player
 {
-    // UnityPlayer.UnitySendMessage: queued messages reach their GameObject, in order, on the next frame.
-    public class UnityPlayer : MonoBehaviour
+    // UnityPlayer.UnitySendMessage: hands on to the engine, which delivers it to the GameObject on the next frame.
+    public class UnityPlayer
     {
         public static readonly object currentActivity = new object();
 
-        private static UnityPlayer queue;
-        private readonly List<string[]> messages = new List<string[]>();
-
         public static void UnitySendMessage(string gameObjectName, string methodName, string message)
         {
-            if (queue == null)
-            {
-                queue = new GameObject("UnityPlayer").AddComponent<UnityPlayer>();
-                DontDestroyOnLoad(queue.gameObject);
-            }
-            queue.messages.Add(new[] { gameObjectName, methodName, message });
-        }
-
-        private void Update()
-        {
-            var now = messages.ToArray();
-            messages.Clear();
-            foreach (var m in now)
-            {
-                var target = GameObject.Find(m[0]);
-                if (target == null) Debug.LogWarning("UnitySendMessage: no GameObject " + m[0]);
-                else target.SendMessage(m[1], m[2]);
-            }
+            EngineHost.UnitySendMessage(gameObjectName, methodName, message);
         }
     }
 }
