@@ -14,6 +14,8 @@ namespace Host
         {
             string data = null, app = null, script = null;
             int frames = 300;
+            bool server = args.Contains("--server");
+            args = args.Where(a => a != "--server").ToArray();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -22,10 +24,13 @@ namespace Host
                     case "--app": app = args[i + 1]; break;
                     case "--script": script = args[i + 1]; break;
                     case "--frames": frames = int.Parse(args[i + 1]); break;
-                    default: Console.Error.WriteLine("usage: Player [--data DIR] [--app STRATEGY] [--script FILE] [--frames N]"); return 2;
+                    default: Console.Error.WriteLine("usage: Player [--data DIR] [--app STRATEGY] [--script FILE] [--frames N] [--server]"); return 2;
                 }
             }
             Runner.Start(data, app);
+            // The server stand-in on 127.0.0.1 serves the offline content; the game's first dispatch host points at it.
+            var stub = server ? new Server.StubServer(Path.Combine(Runner.ProjectRoot, "001_Velnezo", "StreamingAssets", "OfflineData")) : null;
+            if (stub != null) Environment.SetEnvironmentVariable("DISPATCH_HOST", stub.BaseUrl);
             var lines = script != null ? File.ReadAllLines(script) : new[] { "frames " + frames, "dump" };
             foreach (var line in lines)
             {
@@ -34,6 +39,7 @@ namespace Host
                 if (EngineHost.QuitRequested) break;
             }
             PlayerPrefs.Save();
+            if (stub != null) { lock (stub.Requests) foreach (var r in stub.Requests) Console.WriteLine("[Server] " + r); stub.Dispose(); }
             return 0;
         }
     }
