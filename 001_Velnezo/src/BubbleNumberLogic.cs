@@ -100,7 +100,7 @@ public class BubbleNumberLogic : BaseCustomLogic
 			index = 4 - tutorialHandler.tutorialCounter;
 		else
 			index = 3;
-		ballPool.GetObject(settings.ballPosition, index);
+		ballPool.GetObject(settings.ballPosition, index, true);
 	}
 
 	private void CreateLayers()
@@ -337,7 +337,7 @@ public class BubbleNumberLogic : BaseCustomLogic
 	{
 		if (isOver)
 			return;
-		ballPool.GetObject(settings.ballPosition, ballIndex);
+		ballPool.GetObject(settings.ballPosition, ballIndex, true);
 	}
 
 	public void AlignSlingHandle(Vector3 position)

@@ -1,6 +1,6 @@
 /// <summary>
-/// Instance lazily creates and caches a FacebookDummy, and IsDummy checks for that exact runtime
-/// type.
+/// Instance lazily creates and caches a FacebookPlatform, and IsDummy checks for a FacebookDummy
+/// runtime type.
 /// </summary>
 public class FacebookWrapper
 {
@@ -10,7 +10,7 @@ public class FacebookWrapper
 	{
 		get
 		{
-			return instance ?? (instance = new FacebookDummy());
+			return instance ?? (instance = new FacebookPlatform());
 		}
 	}
 

@@ -95,6 +95,7 @@ public class Holder
         contentUpdater = CreateInnerGameobject("ContentUpdaterController").AddComponent<ContentUpdaterController>();
         network = CreateInnerGameobject("Network").AddComponent<Net>();
         resourceLoader = CreateInnerGameobject("ResourceLoader").AddComponent<LoadBase>();
+        webTools = CreateInnerGameobject("WebTools").AddComponent<WebTools>();
         ConditionalSystem = new ConditionalSystem();
         CreateInnerGameobject("ReportCenter").AddComponent<ReportCenter>();
         GameObject.Instantiate(Resources.Load("AudioProvider"));
@@ -120,6 +121,6 @@ public class Holder
     {
         GameObject purchaseManagerGameobject = CreateInnerGameobject("PurchaseManager");
         
-        purchaseManager = purchaseManagerGameobject.AddComponent<PurchaseManagerDummy>();
+        purchaseManager = purchaseManagerGameobject.AddComponent<PurchaseManager>();
     }
 }

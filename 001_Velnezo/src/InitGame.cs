@@ -28,6 +28,7 @@ public class InitGame : MonoBehaviour
 		{
 			CrashReporting.Init(GameModel.SettingsWrapper.App.UnityCrashLogging, string.Empty, string.Empty);
 			crashReportingInited = true;
+			Velnezo.GoogleCloudMessage.GoogleCloudWrapper.Instance.RegisterAndCheckForNotifications();
 		}
 		// A missing saved language key counts as a first launch, which sets the system language
 		// and generates a new player id.

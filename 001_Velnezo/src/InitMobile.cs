@@ -79,6 +79,8 @@ public class InitMobile : IVideoCallback
         var chapter = GameModel.Map.ParceChapter(chapterJson);
         GameModel.Player.LastLevelPlayedId = chapter.mainLevels[0].id;
         GameModel.Player.FirstLevelStarted = true;
+        var standalone = Velnezo.StandAloneGames.MainLogic.StandaloneMainStorage.Instance.ApplicationManager;
+        if (standalone.App != null) SceneLoader.Instance.LoadScene(standalone.App.NameOfMainMenuScene, standalone.GuiScene); else
         SceneLoader.Instance.LoadScene("Level", "GUI");
     }
 }

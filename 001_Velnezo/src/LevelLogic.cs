@@ -54,11 +54,6 @@ public class LevelLogic : MonoBehaviour
 		Instance = this;
 	}
 
-	private void OnDestroy()
-	{
-		Instance = null;
-	}
-
 	private void Start()
 	{
 		NotificationCenter.Instance.PostNotification(this, NotificationName.ON_LEVEL_PREPARE);

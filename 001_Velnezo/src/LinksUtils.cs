@@ -14,7 +14,7 @@ public static class LinksUtils
 	private static string filesHost;
 	private static string configHost;
 
-	public static string reportHost = string.Empty;
+	public static string reportHost = DefaultHost;
 
 	public static string ParentDashboard { get; private set; }
 

@@ -87,7 +87,7 @@ public class LuaScriptComponent : BaseComponent
 				__behaviour.params = {}
 
 				local behaviourParams = ");
-		wrapper.Append(vars);
+		wrapper.Append(string.IsNullOrEmpty(vars) ? "{}" : vars);
 		wrapper.Append(@"
 				
 				for k, v in pairs(behaviourParams) do

@@ -129,7 +129,7 @@ public class RegularMobile : IVideoCallback
     {
         if (Holder.Storage.CheckJsonExists(GameModel.Map.currentCourseLink))
         {
-            SceneLoader.Instance.LoadScene("Map", "GUI");
+            LoadMap();
         }
         else if (GlobalNetworkState.CanUseInternet)
         {
@@ -179,6 +179,16 @@ public class RegularMobile : IVideoCallback
     private void OfflineChapterReceived(ChapterJsonObject chapterJson)
     {
         GameModel.Map.ParceChapter(chapterJson);
+        LoadMap();
+    }
+
+    /// <summary>
+    /// The map, or a standalone product's main menu with its GUI.
+    /// </summary>
+    private void LoadMap()
+    {
+        var standalone = Velnezo.StandAloneGames.MainLogic.StandaloneMainStorage.Instance.ApplicationManager;
+        if (standalone.App != null) SceneLoader.Instance.LoadScene(standalone.App.NameOfMainMenuScene, standalone.GuiScene); else
         SceneLoader.Instance.LoadScene("Map", "GUI");
     }
 }

@@ -148,6 +148,8 @@ public class ReportCenter : MonoBehaviour
 
         // Added after the FlurryStatisticsAgent, so it receives each event second.
         statisticAgents.Add(Holder.ConditionalSystem);
+        statisticAgents.Add(new BraredexStatisticsAgent(gameObject.AddComponent<BraredexStatisticsStorage>()));
+        statisticAgents.Add(gameObject.AddComponent<GoogleAnalyticsAgent>());
     }
 
     /// <summary>
@@ -801,7 +803,7 @@ public class ReportCenter : MonoBehaviour
         var statParams = new Dictionary<StatisticParam, object>()
         {
             {StatisticParam.Type, GameModel.LaunchType.ToString().ToLower()},
-            {StatisticParam.TimeOffset, DateTimeOffset.Now.Offset.TotalSeconds},
+            {StatisticParam.Offset, DateTimeOffset.Now.Offset.TotalSeconds},
             {StatisticParam.ScreenWidth, Screen.currentResolution.width},
             {StatisticParam.ScreenHeight, Screen.currentResolution.height},
             {StatisticParam.ScreenDpi, Screen.dpi}
@@ -841,7 +843,6 @@ public class ReportCenter : MonoBehaviour
                 {StatisticParam.ScreenHeight, Screen.currentResolution.height},
                 {StatisticParam.ScreenDpi, Screen.dpi}
             };
-            // The offset is sent under Offset here, while OnAppStarted uses TimeOffset.
             PostTimedEvent(StatisticTimedEvent.Session, StatisticTimedEventState.Start, statParams);
         }
     }

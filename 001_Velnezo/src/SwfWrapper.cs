@@ -100,14 +100,15 @@ public class SwfWrapper : BaseComponent
     }
 
     /// <summary>
-    /// Returns the animation's global content rect while its object is active in the hierarchy.
+    /// Returns the animation's global content rect while its object is active in the hierarchy, or
+    /// when there is no quad (an object built under a card root that is still inactive).
     /// Otherwise it returns the quad's world-space bounds projected onto XY.
     /// </summary>
     public Rect ContentRect
     {
         get
         {
-            if (this.swfAnimation.gameObject.activeInHierarchy)
+            if (this.swfAnimation.gameObject.activeInHierarchy || this.placeHolder == null)
             {
                 return this.swfAnimation.ContentRectGlobal;
             }
@@ -181,7 +182,7 @@ public class SwfWrapper : BaseComponent
         }
     }
 
-    public override void Init()
+    public void Init()
     {
         GameObject gameObject = new GameObject("swf");
         this.swfAnimation = gameObject.AddComponent<Braredex.SWF.AnimationPlayer>();

@@ -122,7 +122,7 @@ public class ZoneAlignmentComponent : BaseComponent, IScenarioParamsSetter
     }
 
     [CalledFromLua]
-    private void SetAlignMode(int modeIndex, int hotspotIndex, bool shouldRemove = false)
+    public void SetAlignMode(int modeIndex, int hotspotIndex, bool shouldRemove = false)
     {
         calledFromLua = shouldRemove;
         alignMode = (AlignMode)modeIndex;

@@ -1,6 +1,8 @@
 // Stand-in for the game's servers: the dispatch server (POST, answers the dispatch of the asked
 // language with its hosts pointing back here), the files/config host (GET, serves the sample
 // content) and the report host (POST /user/<id>, answers "success"). Listens on 127.0.0.1 only.
+// Its own folder content/ (copied beside the program) is searched first: it holds what is newer on
+// the server than the offline content (a dispatch naming the report host, a chapter with a fourth level).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,14 +17,14 @@ namespace Server
 	public class StubServer : IDisposable
 	{
 		private readonly HttpListener listener = new HttpListener();
-		private readonly string contentRoot;
+		private readonly string[] contentRoots;
 		public string BaseUrl { get; private set; }
 		/// <summary>Every request seen, as "METHOD path body", for the host's log and tests.</summary>
 		public readonly List<string> Requests = new List<string>();
 
 		public StubServer(string contentRoot, int port = 0)
 		{
-			this.contentRoot = contentRoot;
+			contentRoots = new[] { Path.Combine(AppContext.BaseDirectory, "content"), contentRoot };
 			if (port == 0)
 			{
 				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -62,7 +64,9 @@ namespace Server
 			if (request.HttpMethod == "POST" && path.Contains("dispatch"))
 			{
 				string lang = LanguageOf(request.Url.PathAndQuery);
-				string file = FindFile("dispatch-" + lang + "-tablet-hd.json") ?? FindFile("dispatch-en-tablet-hd.json");
+				// A dispatch of one type (as /dispatch/regular) may have its own file, e.g. the regular one carrying messages.
+				string type = Path.GetFileName(path);
+				string file = FindFile("dispatch-" + lang + "-tablet-hd-" + type + ".json") ?? FindFile("dispatch-" + lang + "-tablet-hd.json") ?? FindFile("dispatch-en-tablet-hd.json");
 				Reply(context, file == null ? 404 : 200, file == null ? new byte[0] : Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("{host}", BaseUrl)));
 				return;
 			}
@@ -84,16 +88,23 @@ namespace Server
 			return m.Success ? m.Groups[1].Value.ToLower() : "en";
 		}
 
-		/// <summary>A file of the content folder: the path as asked, or under jsons/, or by its name alone.</summary>
+		/// <summary>A file of the content folders (the server's own first): the path as asked, or under jsons/, or by its name alone.</summary>
 		private string FindFile(string path)
 		{
 			if (path.Length == 0)
 				return null;
-			foreach (string candidate in new[] { Path.Combine(contentRoot, path), Path.Combine(contentRoot, "jsons", path) })
-				if (File.Exists(candidate))
-					return candidate;
-			string[] byName = Directory.GetFiles(contentRoot, Path.GetFileName(path), SearchOption.AllDirectories);
-			return byName.Length > 0 ? byName[0] : null;
+			foreach (string contentRoot in contentRoots)
+			{
+				if (!Directory.Exists(contentRoot))
+					continue;
+				foreach (string candidate in new[] { Path.Combine(contentRoot, path), Path.Combine(contentRoot, "jsons", path) })
+					if (File.Exists(candidate))
+						return candidate;
+				string[] byName = Directory.GetFiles(contentRoot, Path.GetFileName(path), SearchOption.AllDirectories);
+				if (byName.Length > 0)
+					return byName[0];
+			}
+			return null;
 		}
 
 		private static void Reply(HttpListenerContext context, int status, byte[] data)

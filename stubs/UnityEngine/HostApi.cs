@@ -58,9 +58,22 @@ namespace UnityEngine
         {
             EngineLoop.scenes.RemoveAll(s => s.Key == name);
             EngineLoop.scenes.Add(new System.Collections.Generic.KeyValuePair<string, Action>(name, build));
+            SortScenes();
+        }
+
+        /// <summary>The build settings' first scenes (as the product's ScenesPath lists them): their build indices come first, in this order.</summary>
+        public static string[] BuildOrder { get { return s_buildOrder; } set { s_buildOrder = value ?? new string[0]; SortScenes(); } }
+        static string[] s_buildOrder = new string[0];
+
+        static void SortScenes()
+        {
+            var sorted = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(EngineLoop.scenes, s => Array.IndexOf(s_buildOrder, s.Key) < 0 ? int.MaxValue : Array.IndexOf(s_buildOrder, s.Key)));
+            EngineLoop.scenes.Clear();
+            EngineLoop.scenes.AddRange(sorted);
         }
 
         public static void RegisterPrefab(string resourcePath, Func<GameObject> build) { Resources.prefabs[resourcePath] = build; }
+        public static void RegisterAsset(string resourcePath, Func<Object> build) { Resources.assets[resourcePath] = build; }
 
         public static void Frame() { EngineLoop.Frame(); }
         public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) EngineLoop.Frame(); }
@@ -88,6 +101,20 @@ namespace UnityEngine
                 px = x; py = y;
             }
             Input.queue.Enqueue(Touch(x2, y2, TouchPhase.Ended, new Vector2(0f, 0f)));
+        }
+
+        /// <summary>One finger pressed at the first point, moved through the others (a few frames per leg), released at the last.</summary>
+        public static void DragPath(params Vector2[] points)
+        {
+            Input.queue.Enqueue(Touch(points[0].x, points[0].y, TouchPhase.Began, new Vector2(0f, 0f)));
+            for (int leg = 1; leg < points.Length; leg++)
+                for (int i = 1; i <= 4; i++)
+                {
+                    Vector2 a = points[leg - 1], b = points[leg], p = a + (b - a) * (i / 4f), q = a + (b - a) * ((i - 1) / 4f);
+                    Input.queue.Enqueue(Touch(p.x, p.y, TouchPhase.Moved, p - q));
+                }
+            Vector2 end = points[points.Length - 1];
+            Input.queue.Enqueue(Touch(end.x, end.y, TouchPhase.Ended, new Vector2(0f, 0f)));
         }
 
         public static void Key(KeyCode key)
@@ -126,6 +153,7 @@ namespace UnityEngine
             {
                 string text = c is UI.Text t ? t.text : c is TextMesh tm ? tm.text : null;
                 if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+                if (c is Camera cam) sb.Append(" at ").Append(g.m_transform.position).Append(" size ").Append(cam.orthographicSize.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
             sb.Append('\n');
             foreach (var ch in g.m_transform.m_children) Dump(sb, ch.m_go, depth + 1);

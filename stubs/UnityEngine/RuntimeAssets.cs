@@ -62,10 +62,11 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
+        internal static readonly Dictionary<string, Func<Object>> assets = new Dictionary<string, Func<Object>>(); // non-GameObject assets the host registers (e.g. a FileAsset)
         static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-        internal static void Reset() { prefabs.Clear(); templates.Clear(); cache.Clear(); }
+        internal static void Reset() { prefabs.Clear(); assets.Clear(); templates.Clear(); cache.Clear(); }
         static string Folder { get { return Path.Combine(Application.s_root, "001_Velnezo", "Resources"); } }
 
         static TextAsset LoadText(string path)
@@ -118,12 +119,14 @@ namespace UnityEngine
             string key = systemTypeInstance.FullName + "|" + path;
             if (cache.TryGetValue(key, out var hit) && hit) return hit;
             Object r = null;
-            if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)) r = LoadText(path);
+            if (assets.TryGetValue(path, out var asset)) r = asset();
+            if (r == null && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset))) r = LoadText(path);
             if (r == null && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance)))
             {
                 var go = LoadPrefab(path);
                 if (go != null) r = systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object) ? go : (Object)go.GetComponent(systemTypeInstance);
             }
+            if (r == null && systemTypeInstance == typeof(Object) && path.StartsWith("Fonts/")) systemTypeInstance = typeof(Font); // a font asset
             if (r == null) r = Blank(path, systemTypeInstance);
             if (r != null) cache[key] = r;
             return r;

@@ -436,7 +436,9 @@ namespace UnityEngine
             if (idx < 0) Debug.LogError("Scene '" + (name ?? index.ToString()) + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
             if (mode == LoadSceneMode.Single)
             {
-                foreach (var r in Roots()) if (!r.m_dontDestroy) DestroyNow(r);
+                var unloaded = Roots().Where(r => !r.m_dontDestroy).ToList();
+                foreach (var r in unloaded) if (r.activeInHierarchy) Sleep(r); // as Unity: the whole scene is disabled before any of it is destroyed
+                foreach (var r in unloaded) DestroyNow(r);
                 activeScene = new Scene(name ?? "", idx);
             }
             deferDepth++;

@@ -7,9 +7,10 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Material material { get; set; }
+        public Material material { get; set; } = new Material((Shader)null);
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text { get; set; } = "";

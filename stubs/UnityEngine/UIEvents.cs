@@ -130,6 +130,7 @@ namespace UnityEngine.EventSystems
             return g.GetComponents<Collider2D>().Any(c => c.enabled && c.OverlapPoint(new Vector2(w.x, w.y)));
         }
 
+        /// <summary>As Unity's raycasters: the UI (RectTransforms) before the world's colliders; a raycast-target Graphic blocks the world behind it.</summary>
         internal static GameObject Raycast(Vector2 screen)
         {
             GameObject top = null;

@@ -40,6 +40,7 @@ namespace com.velnezo.tools
         public void ShowWebViewWithUrl(string url)
         {
             Debug.Log("WebView: " + url);
+            ShowPage(url.StartsWith("file://") && System.IO.File.Exists(url.Substring(7)) ? System.IO.File.ReadAllText(url.Substring(7)) : string.Empty);
             Callback("show", string.Empty);
             Callback("url", url);
         }
@@ -52,7 +53,25 @@ namespace com.velnezo.tools
 
         public void HideWebView()
         {
+            if (page != null) Object.Destroy(page);
+            page = null;
             Callback("hide", string.Empty);
+        }
+
+        // The shown page's links, as buttons under "WebViewPage" named by their text: pressing one hands a link to a registered custom scheme to the scheme callback, as the device's web view does.
+        private GameObject page;
+
+        private void ShowPage(string html)
+        {
+            if (page != null) Object.Destroy(page);
+            page = new GameObject("WebViewPage");
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(html, "<a href=\"([^\"]+)\"[^>]*>([^<]*)</a>"))
+            {
+                string link = m.Groups[1].Value;
+                var button = new GameObject(m.Groups[2].Value.Trim());
+                button.transform.parent = page.transform;
+                button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => { if (schemes.Contains(link.Split(':')[0])) Callback("scheme", link); });
+            }
         }
 
         public void AddCustomScheme(string scheme) { schemes.Add(scheme); }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 
 namespace Velnezo.StandAloneGames
@@ -20,6 +19,9 @@ namespace Velnezo.StandAloneGames
 
         private Vector3 originalScale;
         private bool isScaling;
+        private AnimationCurve curve;
+        private float duration;
+        private float time;
 
         public event Action ScaleCompleted;
 
@@ -32,27 +34,30 @@ namespace Velnezo.StandAloneGames
         {
             StopScale();
             originalScale = transform.localScale;
+            curve = new AnimationCurve(frames);
+            duration = frames[frames.Length - 1].time;
+            time = 0f;
             isScaling = true;
-            StartCoroutine(Scale(new AnimationCurve(frames), frames[frames.Length - 1].time));
         }
 
         public void StopScale()
         {
-            StopAllCoroutines();
             if (isScaling)
                 transform.localScale = originalScale;
             isScaling = false;
         }
 
-        private IEnumerator Scale(AnimationCurve curve, float duration)
+        /// <summary>
+        /// Runs while the object is active, so a scale started just before the object is shown plays once it is.
+        /// </summary>
+        private void Update()
         {
-            float time = 0f;
-            while (time < duration)
-            {
-                time += Time.deltaTime;
-                transform.localScale = originalScale * curve.Evaluate(time);
-                yield return null;
-            }
+            if (!isScaling)
+                return;
+            time += Time.deltaTime;
+            transform.localScale = originalScale * curve.Evaluate(time);
+            if (time < duration)
+                return;
             isScaling = false;
             ScaleCompleted.InvokeSelf();
         }

@@ -215,7 +215,7 @@ namespace Braredex.SWF
 
 		public bool IsPlaying
 		{
-			get{ return isPlaying;}
+			get{ return isPlaying && label != null;}
 			set
 			{
 				isPlaying = value;

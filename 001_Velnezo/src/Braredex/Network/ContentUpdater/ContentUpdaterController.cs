@@ -148,6 +148,10 @@ namespace Braredex.Network.ContentUpdater
             if (response)
             {
                 ContentItemState(DownloadState.Loaded);
+                if (current.contentType == ContentType.Course && CourceIsReady != null)
+                {
+                    CourceIsReady();
+                }
                 if (DriveSpaceHandler.LimitOverheadWarning())
                 {
                     StopedByMemory = true;

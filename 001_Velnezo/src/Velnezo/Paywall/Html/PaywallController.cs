@@ -41,7 +41,21 @@ namespace Velnezo.Paywall.Html
 				return;
 			}
 			paywallSourceType = source;
-			ShowPaywall(new DownloadPaywall());
+			switch (source)
+			{
+				case PaywallSourceType.LevelExit:
+					ShowPaywall(GetPaywallForLevelExit());
+					break;
+				case PaywallSourceType.Dashboard:
+					ShowPaywall(new DashboardPaywall());
+					break;
+				case PaywallSourceType.Facebook:
+					ShowPaywall(new InvitePaywall());
+					break;
+				default:
+					ShowPaywall(new DownloadPaywall());
+					break;
+			}
 		}
 
 		public void ClosePaywall()
@@ -141,7 +155,7 @@ namespace Velnezo.Paywall.Html
 			string updateParams = PaywallHelper.GetUpdateParams(data);
 			WebView.UpdateParameters(updateParams);
 			WebView.SimulateTap(Screen.width / 2, Screen.height / 2);
-			if( PreloadStorage.Instance.placementId != null )
+			if( !string.IsNullOrEmpty(PreloadStorage.Instance.placementId) )
 			{
 				string id = PreloadStorage.Instance.placementId;
 				WebView.Buy( id );

@@ -11,6 +11,11 @@ namespace Velnezo.StandAloneGames.MainLogic
 
         public IStandaloneStrategy App { get { return app; } }
 
+        /// <summary>
+        /// The GUI scene that goes with the main menu: World of Cats has its own, the others share StandaloneGUI.
+        /// </summary>
+        public string GuiScene { get { return app is WorldOfCatsApp ? "WOCGUI" : "StandaloneGUI"; } }
+
         private void CreateApp()
         {
             GameModel.SettingsWrapper.Init();

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Velnezo.StandAloneGames.MainLogic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[Collection("Engine")]
+public class BikeTests
+{
+	public static readonly List<string> Errors = new List<string>();
+
+	// Opens the product's sample level (tests/Game.Tests/Data/PRODUCT: level.json and its media) in-process
+	// as the only level of the course; scene StandaloneLevel's LevelLogic builds the card through LevelFactory.
+	public static void Open(string product, bool tutorial)
+	{
+		string root = Path.GetDirectoryName(typeof(BikeTests).Assembly.Location);
+		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		Errors.Clear();
+		EngineHost.Log = line => { if (line.StartsWith("[Error]") || line.StartsWith("[Exception]")) Errors.Add(line); };
+		Environment.SetEnvironmentVariable("APP_STRATEGY", product);
+		GameModel.SettingsWrapper = new SettingsWrapper();
+		GameModel.SettingsWrapper.Init();
+		Environment.SetEnvironmentVariable("APP_STRATEGY", null);
+		Host.Scenes.RegisterAll();
+		Holder.Create();
+		Directory.CreateDirectory(PathUtils.StorageJsonPath);
+		Directory.CreateDirectory(PathUtils.StorageDataPath + "swfs");
+		foreach (string file in Directory.GetFiles(Path.Combine(root, "tests", "Game.Tests", "Data", product)))
+			File.Copy(file, file.EndsWith(".json") ? PathUtils.StorageJsonPath + product + ".json" : PathUtils.StorageDataPath + "swfs/" + Path.GetFileName(file));
+		Chapter chapter = new Chapter { id = product, extensionTags = new List<string>(), isFullChapter = true, mainLevels = new List<LevelHeader> { new LevelHeader { id = product, filename = product + ".json" } } };
+		GameModel.Map.course = new Course(new CourseJsonObject()) { chapters = new List<Chapter> { chapter } };
+		GameModel.Player.CreateLevelProgress(chapter);
+		GameModel.Player.LastLevelPlayedId = product;
+		StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn = tutorial;
+		StandaloneMainStorage.Instance.MenuLevelMediator.OutputData.Scores = 0;
+		SceneManager.LoadScene("StandaloneLevel");
+		SceneManager.LoadScene("StandaloneGUI", LoadSceneMode.Additive);
+		EngineHost.Frames(10);
+	}
+
+	private static readonly HashSet<BikePlayerStateMachine.States> seen = new HashSet<BikePlayerStateMachine.States>();
+
+	private static BikePlayerStateMachine.States State { get { return BikePlayerStateMachine.Instance.CurrentState; } }
+
+	private static float Km { get { return BikeFuelManager.Instance.KM; } }
+
+	// The log's errors but the product's strings that the localization file lacks ("Odd", "Collect odd numbers" ...).
+	public static List<string> Faults { get { return Errors.FindAll(e => !e.StartsWith("[Error] Localization")); } }
+
+	// Runs frames (at most max) until the condition holds, noting the bike states it passes through.
+	private static void Ride(int max, Func<bool> until = null)
+	{
+		for (int f = 0; f < max && (until == null || !until()); f++)
+		{
+			EngineHost.Frame();
+			if (BikePlayerStateMachine.Instance) seen.Add(State);
+		}
+	}
+
+	[Fact]
+	public void NumbersOilJumpsAndSandChangeTheRideAndAnEmptyTankFailsTheCard()
+	{
+		Open("StandAloneBike", false);
+		seen.Clear();
+		List<string> answers = new List<string>();
+		NotificationCenter.Instance.AddObserver(answers, n => answers.Add(n.GetArgs<NotificationArgsStandaloneEvent>().action), NotificationName.ON_STANDALONE_EVENT);
+		Ride(700);
+		Assert.Contains("right", answers);
+		Assert.DoesNotContain("wrong", answers);
+		Assert.Contains(BikePlayerStateMachine.States.Oil, seen);
+
+		EngineHost.Drag(640, 200, 500, 200);
+		Ride(6000, () => LevelLogic.Instance.LevelState != LevelState.CardPlaying);
+		Assert.Contains("wrong", answers);
+		Assert.Contains(BikePlayerStateMachine.States.Jump, seen);
+		Assert.Contains(BikePlayerStateMachine.States.Sand, seen);
+		Assert.Equal(LevelState.CardChanging, LevelLogic.Instance.LevelState);
+		Assert.InRange(StandaloneMainStorage.Instance.MenuLevelMediator.OutputData.Scores, (int)(Km * 1000) - 2, (int)(Km * 1000));
+		Assert.Empty(Faults);
+	}
+
+	[Fact]
+	public void LevelUpSpeedsTheRoad()
+	{
+		Open("StandAloneBike", false);
+		Ride(5000, () => Km >= 5f);
+		Assert.Equal(BikeSettings.ROAD_MOVEMENT_CONST + BikeSettings.SPEED_INCREASE, BikeRoadMovement.Instance.roadSpeed, 3);
+		Assert.Equal("Level 1 complete!", BikeGUI.Instance.notificationText.text);
+	}
+
+	[Fact]
+	public void CrashStopsTheRoadThenTheBikeBlinksAndRidesOn()
+	{
+		Open("StandAloneBike", false);
+		Ride(200);
+		EngineHost.Drag(640, 200, 500, 200);
+		Ride(1000, () => State == BikePlayerStateMachine.States.Fail);
+		float km = Km;
+		Ride((int)(BikeSettings.FAIL_TIME * 60) - 5);
+		Assert.Equal(BikePlayerStateMachine.States.Fail, State);
+		Assert.Equal(km, Km);
+		BoxCollider2D bike = BikePlayerMovement.Instance.GetComponent<BoxCollider2D>();
+		Ride(10);
+		Assert.Equal(BikePlayerStateMachine.States.Afterfail, State);
+		Assert.False(bike.enabled);
+		Ride(300, () => State == BikePlayerStateMachine.States.Moving);
+		Assert.True(bike.enabled);
+		Assert.Equal(BikeSettings.ROAD_MOVEMENT_SPEED, BikeRoadMovement.Instance.roadSpeed);
+	}
+
+	[Fact]
+	public void FiftyKilometresSucceedTheCard()
+	{
+		Open("StandAloneBike", false);
+		Ride(100);
+		BikeFuelManager.Instance.AddKm(50f);
+		Ride(300, () => LevelLogic.Instance.LevelState == LevelState.FinalScreen);
+		Assert.Equal(LevelState.FinalScreen, LevelLogic.Instance.LevelState);
+		Assert.Equal((int)(Km * 1000), StandaloneMainStorage.Instance.MenuLevelMediator.OutputData.Scores);
+	}
+
+	[Fact]
+	public void TutorialHandHoldsTheRoadUntilTheBikeTurns()
+	{
+		Open("StandAloneBike", true);
+		Ride(1000, () => BikeLogic.Instance.IsPaused);
+		GameObject hand = GameObject.Find("tutorial_hand");
+		float km = Km, x = hand.transform.position.x;
+		Ride(30);
+		Assert.Equal(km, Km);
+		EngineHost.Drag(640, 200, hand.transform.position.x > x ? 780 : 500, 200);
+		Ride(3000, () => !StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
+		Assert.False(StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
+		Assert.False(hand.activeSelf);
+		Assert.True(Km > km);
+	}
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The kindergarten product's mini-games, played from the Player on the sample course in
+/// Data/WeldanoKindergarten (a data folder whose French dispatch names one level: a Pairs card,
+/// template 536, then a Runner card, template 759).
+/// </summary>
+public class KindergartenTests
+{
+	// Tiles of the 4x3 field in screen pixels (column x, row y); the tutorial's two tiles sit at (715,360) and (575,360).
+	private static readonly int[] TileX = { 855, 715, 575, 435 };
+	private static readonly int[] TileY = { 500, 360, 220 };
+
+	public static string SeededData(string product)
+	{
+		string root = Path.GetDirectoryName(typeof(KindergartenTests).Assembly.Location);
+		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+		string source = Path.Combine(root, "tests", "Game.Tests", "Data", product), data = PlayerRun.NewDataFolder();
+		foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(data, Path.GetRelativePath(source, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		return data;
+	}
+
+	// The two tutorial taps, then every pair of tiles once: the values are random, and open tiles are compared two by two.
+	private static List<string> PairsScript()
+	{
+		var lines = new List<string> { "frames 60", "tap 715 360", "frames 30", "tap 575 360", "frames 90" };
+		var tiles = TileX.SelectMany(x => TileY.Select(y => x + " " + y)).ToList();
+		for (int i = 0; i < tiles.Count; i++)
+			for (int j = i + 1; j < tiles.Count; j++)
+				lines.AddRange(new[] { "tap " + tiles[i], "frames 14", "tap " + tiles[j], "frames 30" });
+		lines.Add("frames 200");
+		return lines;
+	}
+
+	[Fact]
+	public void PairsTutorialThenAllPairsSucceed()
+	{
+		string log = PlayerRun.Run(string.Join("\n", PairsScript()), "WeldanoKindergarten", SeededData("WeldanoKindergarten"));
+		Assert.Contains("end Card {courseId=kg, levelId=kg1, id=pairs, exitFlag=done, success=True", log);
+		Assert.Contains("start Card {courseId=kg, levelId=kg1, id=runner", log);
+		Assert.DoesNotContain("[Exception]", log);
+	}
+
+	[Fact]
+	public void RunnerJumpsUntilTwelveItemsEndTheCard()
+	{
+		var script = PairsScript();
+		for (int i = 0; i < 45; i++) script.AddRange(new[] { "tap 680 330", "frames 240" });
+		string log = PlayerRun.Run(string.Join("\n", script), "WeldanoKindergarten", SeededData("WeldanoKindergarten"));
+		Assert.Contains("end Card {courseId=kg, levelId=kg1, id=runner", log);
+		Assert.Contains("end Level {courseId=kg, id=kg1", log);
+		Assert.DoesNotContain("[Exception]", log);
+	}
+}

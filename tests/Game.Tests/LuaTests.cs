@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class LuaTests
+{
+	[Fact]
+	public void BasketScenarioAlignsTheDroppedBallAndAnswers()
+	{
+		LevelTests.OpenLevel("103");
+		Transform ball = GameObject.Find("red_red").transform;
+
+		EngineHost.Drag(380, 520, 840, 240);
+		EngineHost.Frames(15);
+
+		// The basket at (100, -60), the ball's top (40 up, set from Lua) and the vars' positionAdd (0, 30).
+		Assert.Equal(new Vector3(100, -70, 2).ToString(), ball.localPosition.ToString());
+		Assert.Equal("Well done!", GameObject.Find("Card_c103").GetComponent<CardComponent>().InGameUIobject.GetComponent<GUIGame>().textFiled.text);
+	}
+
+	[Fact]
+	public void LuaVarsSetTheEntityParams()
+	{
+		Entity entity = new Entity();
+		Dictionary<string, object> vars = ScenarioParamsConverter.GetScenarioVarsFromLua("{maxObjects = 2}", new LuaInterface.Lua());
+
+		new GameObject("zone").AddComponent<EntityComponent>().SetParamsFromLua(vars, "13420", entity);
+
+		Assert.Equal(2, entity.maxObjects);
+	}
+
+	[Fact]
+	public void ScenarioWithoutVarsStarts()
+	{
+		string root = System.IO.Path.GetDirectoryName(typeof(LuaTests).Assembly.Location);
+		while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
+		EngineHost.Init(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()), root);
+		LuaScriptComponent component = new GameObject("scenario").AddComponent<LuaScriptComponent>();
+		component.vars = string.Empty;
+		component.scenario = "function InitComponentBehavior(b, c) b.onStart = function() c.gameObject.name = 'started' end end";
+
+		EngineHost.Frames(2);
+
+		Assert.Equal("started", component.gameObject.name);
+	}
+}

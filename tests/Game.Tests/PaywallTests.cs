@@ -1,0 +1,247 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class PaywallTests
+{
+	private readonly List<string> log = new List<string>();
+
+	// The engine on a new data folder, with what Holder installs for the paywall: the input blocker, the purchase manager over the billing stand-in.
+	private void Start()
+	{
+		string root = Path.GetDirectoryName(typeof(PaywallTests).Assembly.Location);
+		while (!File.Exists(Path.Combine(root, "Game.sln")))
+		{
+			root = Path.GetDirectoryName(root);
+		}
+		// An earlier test's objects go as at a scene change, so their handlers leave the shared paywall data.
+		foreach (GameObject old in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.transform.parent == null))
+		{
+			Object.DestroyImmediate(old);
+		}
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		EngineHost.Log = log.Add;
+		Host.Scenes.RegisterAll();
+		GameModel.SettingsWrapper.Init();
+		GameModel.PaywallInfo.Reset();
+		GameModel.ABTestManager.ApplyExternalABTests(new Dictionary<string, string> { { "PaywallButtonsType", "Yellow" } });
+		AndroidInAppPurchaseManager.Paid = false;
+		Object.Instantiate(Resources.Load("AudioProvider"));
+		new GameObject("InputBlocker").AddComponent<InputBlocker>();
+		Holder.purchaseManager = new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
+		string html = PathUtils.StorageHtmlPaywallPath;
+		Directory.CreateDirectory(html);
+		File.Copy(Path.Combine(root, "001_Velnezo", "StreamingAssets", "OfflinePaywall", "index.html"), html + "index.html");
+	}
+
+	// The server's paywall data (all unpaid); the purchase manager then loads the store's prices.
+	private static void LoadPaywallData(params SalelInfo[] sales)
+	{
+		var json = new PaywallInfoJson { status = "success", tags = new string[0], list = new Dictionary<string, PaywallItem>(), scenarios = sales.ToList() };
+		foreach (string id in new[] { "subscription1month", "subscription1year", "subscription1month_trial", "subscription1year_60percent" })
+		{
+			json.list[id] = new PaywallItem { id = id, storeId = "store." + id };
+		}
+		GameModel.PaywallInfo.ParcePurchasesFromServer(json);
+		EngineHost.Frames(3);
+	}
+
+	[Fact]
+	public void HtmlPaywallBuyFromLevelExitComesBackUnpaid()
+	{
+		Start();
+		LoadPaywallData();
+
+		SceneLoader.Instance.LoadPaywall(PaywallSourceType.LevelExit);
+		EngineHost.Frames(2);
+		Assert.Contains(log, l => l.Contains("api.init") && l.Contains("\"type\":\"general\""));
+		Assert.Contains(log, l => l.Contains("api.update") && l.Contains("store.subscription1year"));
+
+		Assert.True(EngineHost.Click("WebViewPage/Yearly"));
+		EngineHost.Frames(3);
+		Assert.Contains(log, l => l.Contains("Billing: purchase store.subscription1year unpaid"));
+		Assert.False(GameModel.PaywallInfo.HasAnyPurchase);
+
+		Assert.True(EngineHost.Click("WebViewPage/Close"));
+		EngineHost.Frames(2);
+		Assert.Null(GameObject.Find("BraredexWebView"));
+		Assert.False(InputBlocker.Instance.Blocked);
+	}
+
+	// PaywallABC over the GUI scene (its ModalManager holds the parent gate).
+	private static void OpenNativePaywall()
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("PaywallABC");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+		EngineHost.Frames(3);
+	}
+
+	// Presses and holds (a drag that stays put) the open parent gate's button with that number; a hold of one frame is a tap.
+	private static void HoldGateNumber(int number, int frames = 10)
+	{
+		NumberedComponent button = Object.FindObjectsOfType<NumberedComponent>().First(n => n.Number == number && n.gameObject.activeInHierarchy);
+		Vector3 at = button.transform.position;
+		EngineHost.Drag(at.x, at.y, at.x, at.y, frames);
+		EngineHost.Frames(frames + 4);
+	}
+
+	private static void Tap(string path)
+	{
+		Vector3 at = GameObject.Find(path).transform.position;
+		EngineHost.Tap(at.x, at.y);
+		EngineHost.Frames(2);
+	}
+
+	private List<NotificationArgsModal.State> GateAnswers()
+	{
+		var answers = new List<NotificationArgsModal.State>();
+		NotificationCenter.Instance.AddObserver(this, n => answers.Add(n.GetArgs<NotificationArgsModal>().state), NotificationName.ON_SECURE_CLOSED);
+		return answers;
+	}
+
+	[Fact]
+	public void NativePaywallShowsPricesAndBuysBehindTheParentGate()
+	{
+		Start();
+		LoadPaywallData();
+		OpenNativePaywall();
+		Assert.Equal("USD 0.08/mo", GameObject.Find("PaywallABC/YellowYear/Price").GetComponent<TextMesh>().text);
+
+		Assert.True(EngineHost.Click("PaywallABC/YellowYear/Wide"));
+		EngineHost.Frames(2);
+		Assert.DoesNotContain(log, l => l.Contains("Billing: purchase"));
+		HoldGateNumber(4);
+		EngineHost.Frames(2);
+
+		Assert.Contains(log, l => l.Contains("Billing: purchase store.subscription1year unpaid"));
+		Assert.False(GameModel.PaywallInfo.HasAnyPurchase);
+		Assert.True(GameObject.Find("PaywallABC/YellowYear/Loading") == null);
+	}
+
+	[Fact]
+	public void HolderGateWrongNumberWaitsAndCloseRejects()
+	{
+		Start();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
+		EngineHost.Frames(2);
+		List<NotificationArgsModal.State> answers = GateAnswers();
+		bool confirmed = false;
+		ModalManager.Instance.ShowSecureModal(() => confirmed = true);
+		EngineHost.Frames(1);
+
+		HoldGateNumber(2);
+		HoldGateNumber(4, 1);
+		Assert.False(confirmed);
+		Assert.Empty(answers);
+
+		Tap("GUI/Modals/ParentGate/CloseButton");
+		Assert.False(confirmed);
+		Assert.Equal(new[] { NotificationArgsModal.State.Rejected }, answers);
+		Assert.False(ModalManager.Instance.HasModalOpened());
+	}
+
+	[Fact]
+	public void CalculateGateTakesFourThenTwoAfterAWrongPair()
+	{
+		Start();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
+		EngineHost.Frames(2);
+		List<NotificationArgsModal.State> answers = GateAnswers();
+		bool confirmed = false;
+		var gate = GameObject.Find("GUI/Modals").GetComponentInChildren<Weldano.View.ParentConfirm.ParentConfirmCalculateGUI>(true);
+		gate.Show(new ParentConfrirmData(() => confirmed = true));
+		EngineHost.Frames(40);
+
+		HoldGateNumber(2, 1);
+		HoldGateNumber(4, 1);
+		EngineHost.Frames(40);
+		Assert.False(confirmed);
+
+		HoldGateNumber(4, 1);
+		HoldGateNumber(2, 1);
+		Assert.True(confirmed);
+		Assert.Equal(new[] { NotificationArgsModal.State.Accepted }, answers);
+	}
+
+	[Fact]
+	public void ServerGrayButtonsTestIsReportedAndSortsPaywallButtons()
+	{
+		Start();
+		var reported = new List<Dictionary<string, string>>();
+		NotificationCenter.Instance.AddObserver(this, n => reported = n.GetArgs<NotificationArgsABTests>().abTests, NotificationName.ON_AB_TESTS_CHANGED);
+
+		GameModel.ABTestManager.ApplyExternalABTests(new Dictionary<string, string> { { "PaywallButtonsType", "Gray" } });
+		OpenNativePaywall();
+
+		Assert.Contains(reported, t => t["name"] == "PaywallButtonsType" && t["value"] == "Gray");
+		Assert.True(GameObject.Find("PaywallABC/GrayYear").activeSelf);
+		Assert.Null(GameObject.Find("PaywallABC/YellowYear"));
+	}
+
+	[Fact]
+	public void SettingsMutesMusicAndOpensPrivacyBehindTheGate()
+	{
+		Start();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
+		EngineHost.Frames(2);
+		ModalManager.Instance.ShowSettingsModal();
+		EngineHost.Frames(1);
+
+		Tap("GUI/Modals/SettingsModal/MusicButton");
+		Assert.True(AudioProvider.BackgroundMusicPlayer.IsMute);
+
+		// Offline, the privacy page answers with the connection message, once the gate is passed.
+		Tap("GUI/Modals/SettingsModal/LicenseButton");
+		Assert.DoesNotContain(log, l => l.Contains("AndroidMessage"));
+		HoldGateNumber(4);
+		Assert.Contains(log, l => l.Contains("AndroidMessage: Information"));
+	}
+
+	[Fact]
+	public void FacebookLoginAndInviteComeBackCancelled()
+	{
+		Start();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
+		EngineHost.Frames(2);
+		bool loggedIn = false;
+
+		FacebookWrapper.Instance.Login(() => loggedIn = true, error => { });
+		HoldGateNumber(4);
+		FacebookWrapper.Instance.SendInvites(false, null);
+		EngineHost.Frames(3);
+
+		Assert.False(loggedIn);
+		Assert.False(FacebookWrapper.Instance.IsLoggedIn);
+		Assert.Contains(log, l => l.Contains("FB: login cancelled"));
+		Assert.Contains(log, l => l.Contains("FB: invite cancelled"));
+	}
+
+	[Fact]
+	public void SaleOfferCountsDownAndItsButtonOpensThePaywallForTheSalePlacement()
+	{
+		Start();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
+		EngineHost.Frames(2);
+		ulong now = Utils.GetTimestamp();
+		LoadPaywallData(new SalelInfo
+		{
+			id = "1", oldPlaceId = "subscription1year", newPlaceId = "subscription1year_60percent", overrideSalePercent = 60,
+			saleInterval = new SaleInterval { startTimestamp = now - 10, endTimestamp = now + 3600 },
+			modalSettings = new SaleModalSettings { regularSaleModalMessage = "Now %sale" }, saleButton = new SaleButton()
+		});
+
+		Assert.True(GameModel.PaywallInfo.SaleCheck());
+		File.WriteAllLines("/tmp/pw/log3.txt", log);
+		EngineHost.Frames(70);
+		Assert.Equal("Now -60%", GameObject.Find("GUI/Modals/SalesAlert/StartText").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.StartsWith("00:59:", GameObject.Find("GUI/Modals/SalesAlert/Timer").GetComponent<UnityEngine.UI.Text>().text);
+
+		Assert.True(EngineHost.Click("GUI/Modals/SalesAlert/YellowButton/Wide"));
+		EngineHost.Frames(3);
+		Assert.False(ModalManager.Instance.HasModalOpened());
+		Assert.Contains(log, l => l.Contains("api.buy(subscription1year_60percent)"));
+	}
+}

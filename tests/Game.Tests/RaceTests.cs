@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Velnezo.StandAloneGames.MainLogic;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class RaceTests
+{
+	private static List<MRLogicCell> Cells { get { return MRGameManager.Instance.logic.gameField.GetCells(); } }
+
+	// A chain of neighbouring gems adding up to the task, two gems or more.
+	private static List<MRLogicCell> Path(List<MRLogicCell> path)
+	{
+		int sum = path.Sum(c => c.GetGem().Value), task = MRGameManager.Instance.taskNumber;
+		if (sum == task && path.Count > 1) return path;
+		foreach (MRLogicCell next in Cells.Where(c => Active(c) && !path.Contains(c) && c.IsNeighbour(path.Last()) && sum + c.GetGem().Value <= task))
+		{
+			List<MRLogicCell> found = Path(path.Append(next).ToList());
+			if (found != null) return found;
+		}
+		return null;
+	}
+
+	private static bool Active(MRLogicCell cell)
+	{
+		return MRGameManager.Instance.gui.gameField.GetCells()[cell.GetId()].IsActive;
+	}
+
+	private static List<MRLogicCell> AnyPath()
+	{
+		return Cells.Where(Active).Select(c => Path(new List<MRLogicCell> { c })).First(p => p != null);
+	}
+
+	private static void Drag(List<MRLogicCell> path)
+	{
+		EngineHost.DragPath(path.Select(c => (Vector2)MiniGameLevel.ToScreen(MRGameManager.Instance.gui.gameField.GetCells()[c.GetId()].GetPosition())).ToArray());
+		EngineHost.Frames(20);
+	}
+
+	[Fact]
+	public void RightSumsRefillFuelAndEmptyFuelEndsTheCardWithTheDistance()
+	{
+		MiniGameLevel.Start("StandAloneMathRace", false);
+		EngineHost.Frames(60);
+		Assert.True(MiniGameLevel.Errors.Count == 0, string.Join("\n", MiniGameLevel.Errors));
+		MRGameManager manager = MRGameManager.Instance;
+		float fuel = manager.logicProgressBar.value;
+		Drag(AnyPath());
+		Assert.True(manager.logicProgressBar.value > fuel - 0.1f);
+		for (int i = 0; i < 3000 && LevelLogic.Instance.LevelState != LevelState.FinalScreen; i++) EngineHost.Frame();
+		Assert.True(MiniGameLevel.Errors.Count == 0, string.Join("\n", MiniGameLevel.Errors));
+		Assert.Equal(LevelState.FinalScreen, LevelLogic.Instance.LevelState);
+		Assert.True(StandaloneMainStorage.Instance.MenuLevelMediator.OutputData.Scores > 0);
+	}
+
+	[Fact]
+	public void TutorialGuidesThreeSumsThenTurnsOffWithTheTankStillFull()
+	{
+		MiniGameLevel.Start("StandAloneMathRace", true);
+		EngineHost.Frames(60);
+		MRGameManager manager = MRGameManager.Instance;
+		for (int step = 0; step < 3; step++)
+		{
+			Assert.True(manager.IsTutorialOn);
+			Assert.Equal(1f, manager.logicProgressBar.value);
+			for (int i = 0; i < 600 && !manager.inputEnabled; i++) EngineHost.Frame();
+			Drag(AnyPath());
+		}
+		EngineHost.Frames(60);
+		Assert.True(MiniGameLevel.Errors.Count == 0, string.Join("\n", MiniGameLevel.Errors));
+		Assert.False(manager.IsTutorialOn);
+		// Its picks refilled a full tank: the tank stays full, not drained at the refill speed.
+		Assert.True(manager.logicProgressBar.value > 0.5f);
+	}
+
+	[Fact]
+	public void SumOverTheTaskNeitherRefillsNorCountsAMove()
+	{
+		MiniGameLevel.Start("StandAloneMathRace", false);
+		EngineHost.Frames(60);
+		MRGameManager manager = MRGameManager.Instance;
+		int task = manager.taskNumber, moves = manager.session.modeMovesCount;
+		float fuel = manager.logicProgressBar.value;
+		MRLogicCell first = Cells.First(c => Cells.Any(n => n != c && n.IsNeighbour(c) && n.GetGem().Value + c.GetGem().Value > task));
+		Drag(new List<MRLogicCell> { first, Cells.First(n => n != first && n.IsNeighbour(first) && n.GetGem().Value + first.GetGem().Value > task) });
+		Assert.True(MiniGameLevel.Errors.Count == 0, string.Join("\n", MiniGameLevel.Errors));
+		Assert.Equal(task, manager.taskNumber);
+		Assert.Equal(moves, manager.session.modeMovesCount);
+		Assert.True(manager.logicProgressBar.value < fuel);
+	}
+
+	// The whole product from the Player: installed, its first level replaced by the sample race and the tutorial
+	// switched off in the saved settings, then the menu's play button; nobody picks, so the fuel runs dry.
+	[Fact]
+	public void RaceFromTheProductMenuEndsOnTheWinScreenWithTheDistance()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("frames 200\nquit\n", "StandAloneMathRace", data);
+		string root = System.IO.Path.GetDirectoryName(typeof(RaceTests).Assembly.Location);
+		while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
+		string product = System.IO.Path.Combine(root, "tests", "Game.Tests", "Data", "StandAloneMathRace");
+		JObject level = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(product, "level.json")));
+		level["level"]["id"] = "101";
+		System.IO.File.WriteAllText(System.IO.Path.Combine(data, "Data", "jsons", "level_101.json"), level.ToString());
+		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "Data", "swfs"));
+		foreach (string media in System.IO.Directory.GetFiles(product).Where(f => !f.EndsWith(".json")))
+			System.IO.File.Copy(media, System.IO.Path.Combine(data, "Data", "swfs", System.IO.Path.GetFileName(media)));
+		JObject prefs = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "PlayerPrefs.json")));
+		prefs["standaloneTutorial"] = "s:Off";
+		System.IO.File.WriteAllText(System.IO.Path.Combine(data, "PlayerPrefs.json"), prefs.ToString());
+
+		string log = PlayerRun.Run("frames 300\nclick MainMenu/PlayButton\nframes 60\ndump\nframes 1500\ndump\n", "StandAloneMathRace", data);
+
+		Assert.Contains("  car1 [", log);
+		Assert.Matches("task_foreground \\[[^\\n]*\\] \"[0-9]+\"", log);
+		Assert.Matches("\n  WinViewer \\[[^\\n]*\\n[^\\n]*\\n[^\\n]*\\n    CurrentScore \\[[^\\n]*\\] \"[1-9][0-9]*\"", log);
+	}
+}

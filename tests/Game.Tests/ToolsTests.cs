@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The mascot icon of the GUI scene and the test and tool behaviours, in-process on the engine
+/// stand-in with the Player's scene table; Map and Level are stood in by scenes holding only an
+/// InputBlocker, at their build indices 1 and 2.
+/// </summary>
+[Collection("Engine")]
+public class ToolsTests
+{
+	private readonly List<string> log = new List<string>();
+
+	private void Open()
+	{
+		string root = Path.GetDirectoryName(typeof(ToolsTests).Assembly.Location);
+		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		EngineHost.Log = line => log.Add(line);
+		Host.Scenes.RegisterAll();
+		foreach (string scene in new[] { "Map", "Level" })
+			EngineHost.RegisterScene(scene, () => new GameObject("InputBlocker").AddComponent<InputBlocker>());
+		UnityEngine.Object.Instantiate(Resources.Load("AudioProvider"));
+	}
+
+	[Fact]
+	public void MascotIdlesAndOnlyInTheLevelItsTapReplaysTheQuestion()
+	{
+		Open();
+		var gui = new GameObject("GUI");
+		UnityEngine.Object.DontDestroyOnLoad(gui);
+		WeldanoIconStateMachine icon = Host.Scenes.AddWeldanoIcon(gui);
+		int clicks = 0;
+		NotificationCenter.Instance.AddObserver(this, n => clicks++, NotificationName.ON_WELDANO_ICON_CLICKED);
+
+		SceneManager.LoadScene("Map");
+		EngineHost.Frames(3);
+		Assert.Equal(WeldanoIconStateMachine.States.Idle, icon.CurrentState);
+		EngineHost.Click("GUI/WeldanoIcon");
+		EngineHost.Frames(3);
+		Assert.Equal(0, clicks);
+
+		SceneManager.LoadScene("Level");
+		EngineHost.Frames(3);
+		Assert.Equal(WeldanoIconStateMachine.States.Idle, icon.CurrentState);
+		EngineHost.Click("GUI/WeldanoIcon");
+		EngineHost.Frames(3);
+		Assert.Equal(1, clicks);
+		NotificationCenter.Instance.RemoveObserver(this, NotificationName.ON_WELDANO_ICON_CLICKED);
+		Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
+	}
+
+	[Fact]
+	public void ToolBehavioursRunWhenAddedToAScene()
+	{
+		Open();
+		SceneManager.LoadScene("Level");
+		EngineHost.Frames(1);
+		var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+		camera.AddComponent<Camera>().orthographic = true;
+		camera.AddComponent<DotsView>().Init(new[] { Vector3.zero, Vector3.one });
+		new GameObject("FPS").AddComponent<Text>();
+		var tools = new GameObject("Tools");
+		foreach (Type tool in new[] { typeof(FPS), typeof(FPSAverage), typeof(Tester), typeof(TestTweener), typeof(ViewerTest), typeof(TestAppMappedLink), typeof(KindergartenMapBanner) })
+			tools.AddComponent(tool);
+		var scroll = new GameObject("Scroll");
+		scroll.AddComponent<RectTransform>();
+		scroll.AddComponent<ScrollRect>();
+		scroll.AddComponent<ElasticScrollCorrectorComponent>();
+		EngineHost.Frames(300);
+		Assert.StartsWith("FPS: ", GameObject.Find("FPS").GetComponent<Text>().text);
+		Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
+	}
+}
