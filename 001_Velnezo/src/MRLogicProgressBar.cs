@@ -40,7 +40,7 @@ public class MRLogicProgressBar {
 		}
 
 		targetValue = newTarget;
-		direction = targetValue > value ? 1 : -1;
+		direction = targetValue >= value ? 1 : -1;
 		SetSpeed(settings.scenarioSettings.progressBarAddSpeed);
 	}
 

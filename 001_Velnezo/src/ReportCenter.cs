@@ -150,6 +150,7 @@ public class ReportCenter : MonoBehaviour
         statisticAgents.Add(Holder.ConditionalSystem);
         statisticAgents.Add(new BraredexStatisticsAgent(gameObject.AddComponent<BraredexStatisticsStorage>()));
         statisticAgents.Add(gameObject.AddComponent<GoogleAnalyticsAgent>());
+        statisticAgents.Add(gameObject.AddComponent<AppsFlyerModule>());
     }
 
     /// <summary>

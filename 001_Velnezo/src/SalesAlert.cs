@@ -95,9 +95,9 @@ public class SalesAlert : Modal<SaleAlertData>
 
         if (MessageHasSalesKey())
         {
-            GameModel.PaywallInfo.AllDataLoaded += PaywallInfo_AllDataLoaded;
             startText.gameObject.SetActive(false);
             loadingRotateText.gameObject.SetActive(true);
+            GameModel.PaywallInfo.AllDataLoaded += PaywallInfo_AllDataLoaded;
         }
         else
         {

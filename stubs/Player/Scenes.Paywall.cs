@@ -107,7 +107,9 @@ namespace Host
             Label("Caption", sale, 640f, 620f);
             Set(sale, "timer", Node("Timer", sale.transform, 640f, 560f).AddComponent<Text>());
             Set(sale, "startText", Node("StartText", sale.transform, 640f, 480f).AddComponent<Text>());
-            Set(sale, "finishText", Node("FinishText", sale.transform, 640f, 480f).AddComponent<Text>());
+            var finish = Node("FinishText", sale.transform, 640f, 480f);
+            finish.SetActive(false);
+            Set(sale, "finishText", finish.AddComponent<Text>());
             var spinner = Node("Loading", sale.transform, 640f, 480f).AddComponent<LoadingRotate>();
             Set(spinner, "icon", Node("Icon", spinner.transform, 640f, 480f).transform);
             Set(sale, "loadingRotateText", spinner);

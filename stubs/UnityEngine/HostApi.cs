@@ -123,12 +123,18 @@ namespace UnityEngine
             Input.queue.Peek().keys.Add(key);
         }
 
-        /// <summary>Finds the active GameObject at "A/B/C" and presses it (Button, Toggle or pointer handlers); false if not found.</summary>
+        /// <summary>Finds the active GameObject at "A/B/C" and presses it as Unity's EventSystem would: pointer down, up and click
+        /// to every handler on it (a Button or Toggle is one, beside the project's own); false if not found.</summary>
         public static bool Click(string path)
         {
             var go = EngineLoop.FindGameObject(path.Contains("/") ? "/" + path.TrimStart('/') : path);
             if (go == null) { Debug.LogError("Click: no active object at '" + path + "'"); return false; }
-            if (!EventSystems.EventSystem.Click(go)) { Debug.LogWarning("Click: '" + path + "' has no button or pointer handler"); return false; }
+            var p = go.m_transform.position;
+            var data = new EventSystems.PointerEventData(null) { position = new Vector2(p.x, p.y), pressPosition = new Vector2(p.x, p.y), eligibleForClick = true, clickCount = 1, pointerPress = go, pointerEnter = go };
+            var a = EventSystems.EventSystem.Execute<EventSystems.IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
+            var b = EventSystems.EventSystem.Execute<EventSystems.IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
+            var c = EventSystems.EventSystem.Execute<EventSystems.IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
+            if (a == null && b == null && c == null) { Debug.LogWarning("Click: '" + path + "' has no button or pointer handler"); return false; }
             return true;
         }
 

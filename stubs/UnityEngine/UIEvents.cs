@@ -130,14 +130,15 @@ namespace UnityEngine.EventSystems
             return g.GetComponents<Collider2D>().Any(c => c.enabled && c.OverlapPoint(new Vector2(w.x, w.y)));
         }
 
-        /// <summary>As Unity's raycasters: the UI (RectTransforms) before the world's colliders; a raycast-target Graphic blocks the world behind it.</summary>
+        /// <summary>As Unity's raycasters: the UI (RectTransforms, e.g. a modal's fader button) before the world's colliders.</summary>
         internal static GameObject Raycast(Vector2 screen)
         {
-            GameObject top = null;
+            GameObject top = null, ui = null;
             foreach (var r in EngineLoop.Roots())
                 foreach (var g in r.Tree(false))
-                    if (g.m_components.Any(c => c is IEventSystemHandler && (!(c is Behaviour b) || b.enabled)) && Hit(g, screen)) top = g;
-            return top;
+                    if (g.m_transform is RectTransform rt && rt.ContainsScreenPoint(screen) && g.m_components.Any(c => c is IEventSystemHandler && (!(c is Behaviour b) || b.enabled))) ui = g;
+                    else if (g.m_components.Any(c => c is IEventSystemHandler && (!(c is Behaviour b) || b.enabled)) && Hit(g, screen)) top = g;
+            return ui ?? top;
         }
 
         internal static GameObject Execute<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> call) where T : class, IEventSystemHandler

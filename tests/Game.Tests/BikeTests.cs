@@ -11,13 +11,14 @@ public class BikeTests
 {
 	public static readonly List<string> Errors = new List<string>();
 
-	// Opens the product's sample level (tests/Game.Tests/Data/PRODUCT: level.json and its media) in-process
+	// Opens the product's sample level, on a portrait phone screen as these products run, (tests/Game.Tests/Data/PRODUCT: level.json and its media) in-process
 	// as the only level of the course; scene StandaloneLevel's LevelLogic builds the card through LevelFactory.
 	public static void Open(string product, bool tutorial)
 	{
 		string root = Path.GetDirectoryName(typeof(BikeTests).Assembly.Location);
 		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
 		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		Screen.SetResolution(640, 1136, true);
 		Errors.Clear();
 		EngineHost.Log = line => { if (line.StartsWith("[Error]") || line.StartsWith("[Exception]")) Errors.Add(line); };
 		Environment.SetEnvironmentVariable("APP_STRATEGY", product);
@@ -72,7 +73,7 @@ public class BikeTests
 		Assert.DoesNotContain("wrong", answers);
 		Assert.Contains(BikePlayerStateMachine.States.Oil, seen);
 
-		EngineHost.Drag(640, 200, 500, 200);
+		EngineHost.Drag(320, 200, 180, 200);
 		Ride(6000, () => LevelLogic.Instance.LevelState != LevelState.CardPlaying);
 		Assert.Contains("wrong", answers);
 		Assert.Contains(BikePlayerStateMachine.States.Jump, seen);
@@ -96,7 +97,7 @@ public class BikeTests
 	{
 		Open("StandAloneBike", false);
 		Ride(200);
-		EngineHost.Drag(640, 200, 500, 200);
+		EngineHost.Drag(320, 200, 180, 200);
 		Ride(1000, () => State == BikePlayerStateMachine.States.Fail);
 		float km = Km;
 		Ride((int)(BikeSettings.FAIL_TIME * 60) - 5);
@@ -131,7 +132,7 @@ public class BikeTests
 		float km = Km, x = hand.transform.position.x;
 		Ride(30);
 		Assert.Equal(km, Km);
-		EngineHost.Drag(640, 200, hand.transform.position.x > x ? 780 : 500, 200);
+		EngineHost.Drag(320, 200, hand.transform.position.x > x ? 460 : 180, 200);
 		Ride(3000, () => !StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
 		Assert.False(StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
 		Assert.False(hand.activeSelf);

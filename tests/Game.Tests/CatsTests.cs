@@ -44,4 +44,14 @@ public class CatsTests
 		Assert.Contains("\"Sound OFF\"", dumps[2]);
 		Assert.DoesNotContain("[Exception]", log);
 	}
+
+	[Fact]
+	public void CompletedLevelShowsItsFactAtOnce()
+	{
+		string log = Run(OpenLevel1 + Story + "click WOCGUI/LevelGUI/NextButton\nframes 60\nclick Chapter1/Level1\nframes 60\ndump\n");
+		string level = Regex.Split(log, "(?m)^ResolutionManager ")[1];
+		Assert.Contains("FactText [Transform, MeshRenderer, TextMesh]", level);
+		Assert.DoesNotContain("TapText", level);
+		Assert.DoesNotContain("photoEntity", level);
+	}
 }

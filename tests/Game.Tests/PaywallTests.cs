@@ -29,6 +29,7 @@ public class PaywallTests
 		GameModel.PaywallInfo.Reset();
 		GameModel.ABTestManager.ApplyExternalABTests(new Dictionary<string, string> { { "PaywallButtonsType", "Yellow" } });
 		AndroidInAppPurchaseManager.Paid = false;
+		NativeTools.isBusy = false;
 		Object.Instantiate(Resources.Load("AudioProvider"));
 		new GameObject("InputBlocker").AddComponent<InputBlocker>();
 		Holder.purchaseManager = new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
@@ -201,7 +202,7 @@ public class PaywallTests
 	}
 
 	[Fact]
-	public void FacebookLoginAndInviteComeBackCancelled()
+	public void FacebookLoginAndThePaywallsInviteComeBackCancelled()
 	{
 		Start();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
@@ -210,7 +211,9 @@ public class PaywallTests
 
 		FacebookWrapper.Instance.Login(() => loggedIn = true, error => { });
 		HoldGateNumber(4);
-		FacebookWrapper.Instance.SendInvites(false, null);
+		SceneLoader.Instance.LoadPaywall(PaywallSourceType.Facebook);
+		EngineHost.Frames(2);
+		Assert.True(EngineHost.Click("WebViewPage/Invite"));
 		EngineHost.Frames(3);
 
 		Assert.False(loggedIn);
@@ -229,19 +232,69 @@ public class PaywallTests
 		LoadPaywallData(new SalelInfo
 		{
 			id = "1", oldPlaceId = "subscription1year", newPlaceId = "subscription1year_60percent", overrideSalePercent = 60,
-			saleInterval = new SaleInterval { startTimestamp = now - 10, endTimestamp = now + 3600 },
+			saleInterval = new SaleInterval { startTimestamp = now - 10, endTimestamp = now + 3000 },
 			modalSettings = new SaleModalSettings { regularSaleModalMessage = "Now %sale" }, saleButton = new SaleButton()
 		});
 
 		Assert.True(GameModel.PaywallInfo.SaleCheck());
-		File.WriteAllLines("/tmp/pw/log3.txt", log);
 		EngineHost.Frames(70);
 		Assert.Equal("Now -60%", GameObject.Find("GUI/Modals/SalesAlert/StartText").GetComponent<UnityEngine.UI.Text>().text);
-		Assert.StartsWith("00:59:", GameObject.Find("GUI/Modals/SalesAlert/Timer").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Matches(@"^00:(49|50):\d\d$", GameObject.Find("GUI/Modals/SalesAlert/Timer").GetComponent<UnityEngine.UI.Text>().text);
 
 		Assert.True(EngineHost.Click("GUI/Modals/SalesAlert/YellowButton/Wide"));
 		EngineHost.Frames(3);
 		Assert.False(ModalManager.Instance.HasModalOpened());
 		Assert.Contains(log, l => l.Contains("api.buy(subscription1year_60percent)"));
+	}
+
+	[Fact]
+	public void PaywallLinkOpensTheDownloadPaywallWhoseDownloadOpensTheStore()
+	{
+		Start();
+		Braredex.AppServer.AppServer.ProcessLink("app://paywall", false);
+		EngineHost.Frames(2);
+		Assert.Contains(log, l => l.Contains("api.init") && l.Contains("\"type\":\"download\""));
+
+		Assert.True(EngineHost.Click("WebViewPage/Download"));
+		EngineHost.Frames(2);
+		Assert.Contains(log, l => l.Contains("[OpenURL] https://play.google.com/store/apps/details?id=com.velnezo.weldano"));
+		Assert.Null(GameObject.Find("WebViewPage"));
+	}
+
+	[Fact]
+	public void ServerCallMessageShowsTheNumberOnATabletAndCloses()
+	{
+		Start();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
+		EngineHost.Frames(2);
+		GameModel.Player.AddMessages(new List<ServerMessage> { new ServerMessage { type = "call", link = "app://phonecall?number=5550100" } });
+
+		ModalManager.Instance.TryShowMessageFromServer();
+		EngineHost.Frames(1);
+		Assert.Equal("5550100", GameObject.Find("GUI/Modals/CallAlert/Tablet/Number").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Null(GameObject.Find("GUI/Modals/CallAlert/Ok"));
+
+		Tap("GUI/Modals/CallAlert/Close");
+		Assert.False(ModalManager.Instance.HasModalOpened());
+	}
+
+	[Fact]
+	public void PlayerOpensTheHtmlPaywallFromTheMapAndTheNativeOneFromTheTestButton()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("frames 60\n", data: data);
+		// An update launch (an older version stored) unpacks the HTML paywall.
+		string prefs = Path.Combine(data, "PlayerPrefs.json");
+		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"Version\":\"s:1.0.0\"", "\"Version\":\"s:0.9.0\""));
+
+		string output = PlayerRun.Run("frames 100\nclick GUI/MapGUI/ProgressBarButton\nframes 5\nclick WebViewPage/Close\nframes 5\n"
+			+ "click GUI/MapGUI/TestAppServerButton\nframes 20\ndump\nclick PaywallABC/Close\nframes 60\ndump\n", data: data);
+
+		Assert.Contains("HtmlPaywall/index.html", output);
+		Assert.Contains("\"type\":\"download\"", output);
+		Assert.Contains("HideWebView", output);
+		Assert.Single(output.Split('\n'), l => l.StartsWith("PaywallABC [RectTransform, ABTestButtonsSort]"));
+		Assert.Contains("  YellowYear [RectTransform, PaywallMapButtonYellow, ButtonResponser]", output);
+		Assert.DoesNotContain("[Exception]", output);
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using Velnezo.StandAloneGames.MainLogic;
 using UnityEngine;
 using Xunit;
@@ -92,27 +91,27 @@ public class RaceTests
 		Assert.True(manager.logicProgressBar.value < fuel);
 	}
 
-	// The whole product from the Player: installed, its first level replaced by the sample race and the tutorial
-	// switched off in the saved settings, then the menu's play button; nobody picks, so the fuel runs dry.
+	// The whole product from the Player on a data folder seeded as StandaloneTests does (Data/Standalone, whose chapter
+	// names the one level, and this product's sample) with the tutorial switched off; nobody picks, so the fuel runs dry.
 	[Fact]
 	public void RaceFromTheProductMenuEndsOnTheWinScreenWithTheDistance()
 	{
-		string data = PlayerRun.NewDataFolder();
-		PlayerRun.Run("frames 200\nquit\n", "StandAloneMathRace", data);
-		string root = System.IO.Path.GetDirectoryName(typeof(RaceTests).Assembly.Location);
+		string root = AppContext.BaseDirectory, data = PlayerRun.NewDataFolder();
 		while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
-		string product = System.IO.Path.Combine(root, "tests", "Game.Tests", "Data", "StandAloneMathRace");
-		JObject level = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(product, "level.json")));
-		level["level"]["id"] = "101";
-		System.IO.File.WriteAllText(System.IO.Path.Combine(data, "Data", "jsons", "level_101.json"), level.ToString());
+		string seed = System.IO.Path.Combine(root, "tests", "Game.Tests", "Data", "Standalone"), product = System.IO.Path.Combine(root, "tests", "Game.Tests", "Data", "StandAloneMathRace");
+		foreach (string file in System.IO.Directory.GetFiles(seed, "*", System.IO.SearchOption.AllDirectories))
+		{
+			string target = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(seed, file));
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
+			System.IO.File.WriteAllText(target, System.IO.File.ReadAllText(file).Replace("PRODUCT", "StandAloneMathRace"));
+		}
+		string prefs = System.IO.Path.Combine(data, "PlayerPrefs.json");
+		System.IO.File.WriteAllText(prefs, System.IO.File.ReadAllText(prefs).Replace("}", ",\"standaloneTutorial\":\"s:Off\"}"));
 		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "Data", "swfs"));
-		foreach (string media in System.IO.Directory.GetFiles(product).Where(f => !f.EndsWith(".json")))
-			System.IO.File.Copy(media, System.IO.Path.Combine(data, "Data", "swfs", System.IO.Path.GetFileName(media)));
-		JObject prefs = JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "PlayerPrefs.json")));
-		prefs["standaloneTutorial"] = "s:Off";
-		System.IO.File.WriteAllText(System.IO.Path.Combine(data, "PlayerPrefs.json"), prefs.ToString());
+		foreach (string file in System.IO.Directory.GetFiles(product))
+			System.IO.File.Copy(file, file.EndsWith(".json") ? System.IO.Path.Combine(data, "Data", "jsons", "StandAloneMathRace.json") : System.IO.Path.Combine(data, "Data", "swfs", System.IO.Path.GetFileName(file)));
 
-		string log = PlayerRun.Run("frames 300\nclick MainMenu/PlayButton\nframes 60\ndump\nframes 1500\ndump\n", "StandAloneMathRace", data);
+		string log = PlayerRun.Run("frames 200\nclick MainMenu/PlayButton\nframes 100\ndump\nframes 1500\ndump\n", "StandAloneMathRace", data);
 
 		Assert.Contains("  car1 [", log);
 		Assert.Matches("task_foreground \\[[^\\n]*\\] \"[0-9]+\"", log);

@@ -52,8 +52,9 @@ public class StandaloneTests
 	[Fact]
 	public void ToyStoreStartsFromItsMenuIntoItsGame()
 	{
-		string log = PlayerRun.Run("frames 200\ndump\n" + Play + "dump\n", "StandAloneToyStore", Seed("StandAloneToyStore"));
+		string log = PlayerRun.Run("frames 1\ndump\nframes 199\ndump\n" + Play + "dump\n", "StandAloneToyStore", Seed("StandAloneToyStore"));
 
+		Assert.Contains("\n    LoadingText [RectTransform, Text, TextSettingsComponent] \"Loading\"", log);
 		Assert.Contains("\nMainMenu [RectTransform, ScrollPanelsController]", log);
 		Assert.Matches(new Regex(@"\nCard_1 \[.*Match3GameManager"), log.Substring(log.LastIndexOf("\nStandaloneGUI [")));
 		Assert.Contains("\n  Hud [RectTransform]\n", log);

@@ -39,10 +39,9 @@ public class StatisticsTests
 		Assert.Contains("Flurry: start WorldMap", runs.First);
 		string post = runs.First.Substring(runs.First.IndexOf("[Server] POST /user/" + deviceId + " {  \"reportingPoint\": \"Forced\""));
 		post = post.Substring(0, post.IndexOf('\n'));
-		// The install's session (with its time zone), the push token and the level it opened.
-		Assert.Contains("\"e\":\"Session\",", post);
-		Assert.Contains("\"timeZoneOffset\":", post.Substring(post.IndexOf("\"e\":\"Session\",")));
-		Assert.Contains("\"e\":\"UserProfile\",", post);
+		// The install's session (with its time zone), the profile sent for its push token, the level it opened.
+		Assert.Contains("\"p\":{\"sid\":\"1\",\"timeZoneOffset\":", post);
+		Assert.Contains("\"p\":{\"sid\":\"1\",\"installTimestamp\":", post);
 		Assert.Contains("\"e\":\"LevelStartedEvent\",", post);
 	}
 

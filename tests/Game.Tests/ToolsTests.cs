@@ -26,7 +26,8 @@ public class ToolsTests
 		Host.Scenes.RegisterAll();
 		foreach (string scene in new[] { "Map", "Level" })
 			EngineHost.RegisterScene(scene, () => new GameObject("InputBlocker").AddComponent<InputBlocker>());
-		UnityEngine.Object.Instantiate(Resources.Load("AudioProvider"));
+		GameModel.SettingsWrapper.Init();
+		Holder.Create();
 	}
 
 	[Fact]
@@ -36,6 +37,7 @@ public class ToolsTests
 		var gui = new GameObject("GUI");
 		UnityEngine.Object.DontDestroyOnLoad(gui);
 		WeldanoIconStateMachine icon = Host.Scenes.AddWeldanoIcon(gui);
+		GameModel.Map.assitant = new CourseJsonAssitant(); // a course without assistant sounds
 		int clicks = 0;
 		NotificationCenter.Instance.AddObserver(this, n => clicks++, NotificationName.ON_WELDANO_ICON_CLICKED);
 
@@ -76,5 +78,18 @@ public class ToolsTests
 		EngineHost.Frames(300);
 		Assert.StartsWith("FPS: ", GameObject.Find("FPS").GetComponent<Text>().text);
 		Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
+	}
+
+	[Fact]
+	public void MapBannerOpensItsLinkAndConceptBarListsTheCourseConcepts()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("frames 200\n", null, data); // the first launch plays the first level; the next one opens the map
+		string log = PlayerRun.Run("frames 200\ndump\nclick KindergartenMapBanner\nframes 10\ndump\n", null, data);
+		string[] dumps = System.Text.RegularExpressions.Regex.Split(log, "(?m)^ResolutionManager ");
+		Assert.Contains("ConceptBarElement(Clone) [RectTransform, ConceptDataViewer]", dumps[1]);
+		Assert.Contains("SettingsModal (inactive) [", dumps[1]);
+		Assert.Contains("SettingsModal [", dumps[2]);
+		Assert.DoesNotContain("[Exception]", log);
 	}
 }
