@@ -189,27 +189,5 @@ namespace UnityEngine.EventSystems
             Execute<IPointerExitHandler>(s_press, s_data, (h, d) => h.OnPointerExit(d));
             s_press = null; s_data = null;
         }
-
-        internal static bool Click(GameObject go)
-        {
-            var button = go.GetComponent<UI.Button>();
-            if (button != null && button.isActiveAndEnabled)
-            {
-                if (button.interactable) try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
-                return true;
-            }
-            var toggle = go.GetComponent<UI.Toggle>();
-            if (toggle != null && toggle.isActiveAndEnabled)
-            {
-                if (toggle.interactable) try { toggle.isOn = !toggle.isOn; } catch (Exception e) { Debug.LogException(e); }
-                return true;
-            }
-            var p = go.m_transform.position;
-            var data = new PointerEventData(null) { position = new Vector2(p.x, p.y), pressPosition = new Vector2(p.x, p.y), eligibleForClick = true, clickCount = 1, pointerPress = go, pointerEnter = go };
-            var a = Execute<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
-            var b = Execute<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
-            var c = Execute<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
-            return a != null || b != null || c != null;
-        }
     }
 }

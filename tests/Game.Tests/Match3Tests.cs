@@ -29,6 +29,7 @@ public static class MiniGameLevel
 		Environment.SetEnvironmentVariable("APP_STRATEGY", null);
 		EngineHost.AppStrategy = product;
 		Host.Scenes.RegisterAll();
+		EngineHost.AppStrategy = null;
 		Holder.Create();
 		string data = Path.Combine(root, "tests", "Game.Tests", "Data", product);
 		Directory.CreateDirectory(PathUtils.StorageJsonPath);

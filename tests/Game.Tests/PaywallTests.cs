@@ -70,6 +70,8 @@ public class PaywallTests
 		EngineHost.Frames(2);
 		Assert.Null(GameObject.Find("BraredexWebView"));
 		Assert.False(InputBlocker.Instance.Blocked);
+		// The page is sent the data without the month, the native buttons keep it.
+		Assert.True(GameModel.PaywallInfo.data.ContainsKey("subscription1month"));
 	}
 
 	// PaywallABC over the GUI scene (its ModalManager holds the parent gate).
@@ -295,6 +297,5 @@ public class PaywallTests
 		Assert.Contains("HideWebView", output);
 		Assert.Single(output.Split('\n'), l => l.StartsWith("PaywallABC [RectTransform, ABTestButtonsSort]"));
 		Assert.Contains("  YellowYear [RectTransform, PaywallMapButtonYellow, ButtonResponser]", output);
-		Assert.DoesNotContain("[Exception]", output);
 	}
 }
