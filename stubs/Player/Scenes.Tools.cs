@@ -18,7 +18,7 @@ namespace Host
         static void RegisterTools()
         {
             EngineHost.BuildOrder = new[] { "Init", "Map", "Level", "GUI" };
-            if (System.Environment.GetEnvironmentVariable("NO_TOOLS") == null) SceneManager.sceneLoaded += (scene, mode) =>
+            SceneManager.sceneLoaded += (scene, mode) =>
             {
                 var holder = scene.name == "GUI" ? GameObject.Find("GUI/Weldano") : null;
                 if (holder != null && holder.transform.Find("WeldanoIcon") == null) AddWeldanoIcon(holder);

@@ -9,11 +9,12 @@ using Xunit;
 [Collection("Engine")]
 public class BikeTests
 {
-	public static readonly List<string> Errors = new List<string>();
+	internal static readonly List<string> Errors = new List<string>();
 
-	// Opens the product's sample level, on a portrait phone screen as these products run, (tests/Game.Tests/Data/PRODUCT: level.json and its media) in-process
-	// as the only level of the course; scene StandaloneLevel's LevelLogic builds the card through LevelFactory.
-	public static void Open(string product, bool tutorial)
+	// Opens the product's sample level (tests/Game.Tests/Data/PRODUCT: level.json and its media) in-process as the only level
+	// of the course, on a portrait phone screen as these products run; scene StandaloneLevel's LevelLogic builds the card
+	// through CustomCardBuilder and LevelFactory, beside the product's StandaloneGUI.
+	internal static void Open(string product, bool tutorial)
 	{
 		string root = Path.GetDirectoryName(typeof(BikeTests).Assembly.Location);
 		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
@@ -49,7 +50,7 @@ public class BikeTests
 	private static float Km { get { return BikeFuelManager.Instance.KM; } }
 
 	// The log's errors but the product's strings that the localization file lacks ("Odd", "Collect odd numbers" ...).
-	public static List<string> Faults { get { return Errors.FindAll(e => !e.StartsWith("[Error] Localization")); } }
+	internal static List<string> Faults { get { return Errors.FindAll(e => !e.StartsWith("[Error] Localization")); } }
 
 	// Runs frames (at most max) until the condition holds, noting the bike states it passes through.
 	private static void Ride(int max, Func<bool> until = null)

@@ -42,4 +42,21 @@ public class BubbleTests
 		Assert.False(tutorial);
 		Assert.Empty(BikeTests.Faults);
 	}
+
+	[Fact]
+	public void ATappedBonusPlugLoadsThePepperThatClearsAColumn()
+	{
+		BikeTests.Open("StandAloneBubblesShooter", false);
+		BubbleNumberLogic logic = Object.FindObjectOfType<BubbleNumberLogic>();
+		logic.bonusController.AddBonus(0, logic.CreateBonus(Vector3.zero).gameObject);
+		EngineHost.Frames(2);
+		Vector3 plug = Camera.main.WorldToScreenPoint(logic.settings.bonusPlugPositions[0]);
+		EngineHost.Tap(plug.x, plug.y);
+		EngineHost.Frames(2);
+		Assert.True(logic.currentBall.isBonus);
+		int balls = logic.fieldController.field.allCells.FindAll(c => c.ball != null).Count;
+		Shoot(new Vector3(0f, -100f));
+		Assert.True(logic.fieldController.field.allCells.FindAll(c => c.ball != null).Count <= balls - 4);
+		Assert.Empty(BikeTests.Faults);
+	}
 }

@@ -28,14 +28,15 @@ public class KindergartenTests
 		return data;
 	}
 
-	// The two tutorial taps, then every pair of tiles once: the values are random, and open tiles are compared two by two.
+	// The two tutorial taps, then every pair of tiles: the values are random, and open tiles are compared two by two.
 	private static List<string> PairsScript()
 	{
 		var lines = new List<string> { "frames 60", "tap 715 360", "frames 30", "tap 575 360", "frames 90" };
 		var tiles = TileX.SelectMany(x => TileY.Select(y => x + " " + y)).ToList();
-		for (int i = 0; i < tiles.Count; i++)
-			for (int j = i + 1; j < tiles.Count; j++)
-				lines.AddRange(new[] { "tap " + tiles[i], "frames 14", "tap " + tiles[j], "frames 30" });
+		for (int pass = 0; pass < 2; pass++) // a tap while a pair still closes is lost: the second pass takes what the first missed
+			for (int i = 0; i < tiles.Count; i++)
+				for (int j = i + 1; j < tiles.Count; j++)
+					lines.AddRange(new[] { "tap " + tiles[i], "frames 14", "tap " + tiles[j], "frames 30" });
 		lines.Add("frames 200");
 		return lines;
 	}

@@ -9,7 +9,7 @@ public class PaywallTests
 {
 	private readonly List<string> log = new List<string>();
 
-	// The engine on a new data folder, with what Holder installs for the paywall: the input blocker, the purchase manager over the billing stand-in.
+	// The engine on a new data folder (online), with what the paywall finds in a running game: sounds, the input blocker, the network state, the purchase manager over the billing stand-in.
 	private void Start()
 	{
 		string root = Path.GetDirectoryName(typeof(PaywallTests).Assembly.Location);
@@ -32,6 +32,7 @@ public class PaywallTests
 		NativeTools.isBusy = false;
 		Object.Instantiate(Resources.Load("AudioProvider"));
 		new GameObject("InputBlocker").AddComponent<InputBlocker>();
+		new GameObject("GlobalNetworkState").AddComponent<GlobalNetworkState>().CheckState();
 		Holder.purchaseManager = new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
 		string html = PathUtils.StorageHtmlPaywallPath;
 		Directory.CreateDirectory(html);
@@ -121,7 +122,7 @@ public class PaywallTests
 
 		Assert.Contains(log, l => l.Contains("Billing: purchase store.subscription1year unpaid"));
 		Assert.False(GameModel.PaywallInfo.HasAnyPurchase);
-		Assert.True(GameObject.Find("PaywallABC/YellowYear/Loading") == null);
+		Assert.Null(GameObject.Find("PaywallABC/YellowYear/Loading"));
 	}
 
 	[Fact]
@@ -196,11 +197,10 @@ public class PaywallTests
 		Tap("GUI/Modals/SettingsModal/MusicButton");
 		Assert.True(AudioProvider.BackgroundMusicPlayer.IsMute);
 
-		// Offline, the privacy page answers with the connection message, once the gate is passed.
 		Tap("GUI/Modals/SettingsModal/LicenseButton");
-		Assert.DoesNotContain(log, l => l.Contains("AndroidMessage"));
+		Assert.DoesNotContain(log, l => l.Contains("PrivacyPolicy"));
 		HoldGateNumber(4);
-		Assert.Contains(log, l => l.Contains("AndroidMessage: Information"));
+		Assert.Contains(log, l => l.Contains("PrivacyPolicy.html"));
 	}
 
 	[Fact]
@@ -297,5 +297,6 @@ public class PaywallTests
 		Assert.Contains("HideWebView", output);
 		Assert.Single(output.Split('\n'), l => l.StartsWith("PaywallABC [RectTransform, ABTestButtonsSort]"));
 		Assert.Contains("  YellowYear [RectTransform, PaywallMapButtonYellow, ButtonResponser]", output);
+		Assert.Contains("Description [RectTransform, MeshRenderer, TextMesh] \"Yearly\"", output);
 	}
 }

@@ -76,15 +76,15 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void SumOverTheTaskNeitherRefillsNorCountsAMove()
+	public void WrongSumNeitherRefillsNorCountsAMove()
 	{
 		MiniGameLevel.Start("StandAloneMathRace", false);
 		EngineHost.Frames(60);
 		MRGameManager manager = MRGameManager.Instance;
 		int task = manager.taskNumber, moves = manager.session.modeMovesCount;
 		float fuel = manager.logicProgressBar.value;
-		MRLogicCell first = Cells.First(c => Cells.Any(n => n != c && n.IsNeighbour(c) && n.GetGem().Value + c.GetGem().Value > task));
-		Drag(new List<MRLogicCell> { first, Cells.First(n => n != first && n.IsNeighbour(first) && n.GetGem().Value + first.GetGem().Value > task) });
+		MRLogicCell first = Cells.First(c => Cells.Any(n => n != c && n.IsNeighbour(c) && n.GetGem().Value + c.GetGem().Value != task));
+		Drag(new List<MRLogicCell> { first, Cells.First(n => n != first && n.IsNeighbour(first) && n.GetGem().Value + first.GetGem().Value != task) });
 		Assert.True(MiniGameLevel.Errors.Count == 0, string.Join("\n", MiniGameLevel.Errors));
 		Assert.Equal(task, manager.taskNumber);
 		Assert.Equal(moves, manager.session.modeMovesCount);

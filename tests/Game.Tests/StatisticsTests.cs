@@ -46,6 +46,17 @@ public class StatisticsTests
 	}
 
 	[Fact]
+	public void AnErrorLoggedAfterTheServerAsksForErrorsIsStoredAsALogErrorEvent()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("frames 200\nno such line\nframes 5\n", data: data, extraArgs: "--server");
+
+		string events = File.ReadAllText(Directory.GetFiles(Path.Combine(data, "Events"))[0]);
+		Assert.Contains("\"e\":\"Log:Error\",", events);
+		Assert.Contains("\"name\":\"script: unknown line 'no such line'\"", events);
+	}
+
+	[Fact]
 	public void PacksAreSentAtReportingPointsOnlyAndBlackListedEventsAreNotStored()
 	{
 		Storage storage = new Storage();

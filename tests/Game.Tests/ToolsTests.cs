@@ -55,6 +55,16 @@ public class ToolsTests
 		EngineHost.Frames(3);
 		Assert.Equal(1, clicks);
 		NotificationCenter.Instance.RemoveObserver(this, NotificationName.ON_WELDANO_ICON_CLICKED);
+
+		// The level's start subscribes it to the card's fail and success.
+		var level = new GameObject("LevelLogic").AddComponent<LevelLogic>();
+		level.enabled = false; // no level to load: only its events are used
+		NotificationCenter.Instance.RemoveObserver(UnityEngine.Object.FindObjectOfType<ReportCenter>(), NotificationName.ON_LEVEL_STARTED); // reports need a level
+		NotificationCenter.Instance.PostNotification(level, NotificationName.ON_LEVEL_STARTED);
+		NotificationCenter.Instance.PostNotification(level, NotificationName.ON_CARD_FAIL);
+		Assert.Equal(WeldanoIconStateMachine.States.CardFail, icon.CurrentState);
+		NotificationCenter.Instance.PostNotification(level, NotificationName.ON_CARD_SUCCESS);
+		Assert.Equal(WeldanoIconStateMachine.States.CardSuccess, icon.CurrentState);
 		Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
 	}
 
@@ -81,7 +91,7 @@ public class ToolsTests
 	}
 
 	[Fact]
-	public void MapBannerOpensItsLinkAndConceptBarListsTheCourseConcepts()
+	public void MapBannerConceptBarAndCallOutShowTheirData()
 	{
 		string data = PlayerRun.NewDataFolder();
 		PlayerRun.Run("frames 200\n", null, data); // the first launch plays the first level; the next one opens the map
@@ -91,5 +101,10 @@ public class ToolsTests
 		Assert.Contains("SettingsModal (inactive) [", dumps[1]);
 		Assert.Contains("SettingsModal [", dumps[2]);
 		Assert.DoesNotContain("[Exception]", log);
+
+		// A level started from the map: back on the map, the parent dashboard's call-out counts it.
+		log = PlayerRun.Run("frames 200\nclick Course tens-ones-en/chapter_1/level_101\nframes 120\nclick GUI/LevelGUI/Buttons/PauseButton\nframes 5\n"
+			+ "click GUI/LevelGUI/PausePanel/MapButton\nframes 200\ndump\n", null, data);
+		Assert.Matches("CallOut \\[.*\\n\\s+Bubble \\[RectTransform\\]\\n\\s+LevelCount \\[RectTransform, Text\\] \"1\"", log);
 	}
 }

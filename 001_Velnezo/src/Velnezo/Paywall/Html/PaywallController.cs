@@ -149,6 +149,7 @@ namespace Velnezo.Paywall.Html
 		{
 			if (data.ContainsKey(PaywallHelper.ONE_MONTH_ID))
 			{
+				data = new Dictionary<string, UpdatePaywallData>(data);
 				data.Remove(PaywallHelper.ONE_MONTH_ID);
 			}
 			PaywallHelper.SetUpdateData(data);
