@@ -24,7 +24,7 @@ public class LevelLogic : MonoBehaviour
 	public event Action<LevelState> onLevelStateChanged;
 	public event Action<bool> PauseChanged;
 	/// <summary>
-	/// Raised once a card is built and started, telling whether the card has a tutorial.
+	/// Raised once a card has replaced another (next, previous or reload), telling whether it has a tutorial.
 	/// </summary>
 	public event Action<bool> onCardChanged;
 	public event Action<int> onCurrentCardNumber;
@@ -109,10 +109,6 @@ public class LevelLogic : MonoBehaviour
 			onCurrentCardNumber(CurrentCardNumber);
 		}
 		var cardComponent = cardObject.GetComponent<CardComponent>();
-		if (onCardChanged != null)
-		{
-			onCardChanged(cardComponent.IsHasTutorial);
-		}
 		Card card = cardComponent.currentCard;
 		if (cardComponent.IsHasTutorial && card.isAutoStartTutorial && !card.isTutorialUsed)
 		{
@@ -137,6 +133,10 @@ public class LevelLogic : MonoBehaviour
 		{
 			BuildCard(number);
 			StartCard();
+			if (onCardChanged != null)
+			{
+				onCardChanged(cardObject.GetComponent<CardComponent>().IsHasTutorial);
+			}
 			yield break;
 		}
 		float maxPoints = scores.Sum(score => score.MaxScore);

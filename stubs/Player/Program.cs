@@ -95,8 +95,9 @@ namespace Host
                 case "frames": EngineHost.Frames(int.Parse(a[1])); break;
                 case "tap": EngineHost.Tap(F(a[1]), F(a[2])); EngineHost.Frames(2); break;
                 case "drag":
-                    EngineHost.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]));
-                    EngineHost.Frames(12);
+                    if (a.Length > 5) EngineHost.DragPath(Enumerable.Range(0, (a.Length - 1) / 2).Select(i => new Vector2(F(a[1 + 2 * i]), F(a[2 + 2 * i]))).ToArray());
+                    else EngineHost.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]));
+                    EngineHost.Frames(4 * a.Length);
                     break;
                 case "click": EngineHost.Click(scriptLine.Trim().Substring(5).Trim()); break;
                 case "key":

@@ -127,16 +127,20 @@ public class BikeTests
 	[Fact]
 	public void TutorialHandHoldsTheRoadUntilTheBikeTurns()
 	{
+		// The first of the tutorial's two moves: at its turn the hand holds the road until the bike turns its way, then the
+		// ride goes on; the second move waits for a right number in the new lane, which this sample road lacks there.
 		Open("StandAloneBike", true);
 		Ride(1000, () => BikeLogic.Instance.IsPaused);
 		GameObject hand = GameObject.Find("tutorial_hand");
 		float km = Km, x = hand.transform.position.x;
 		Ride(30);
 		Assert.Equal(km, Km);
-		EngineHost.Drag(320, 200, hand.transform.position.x > x ? 460 : 180, 200);
-		Ride(3000, () => !StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
-		Assert.False(StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
+		Assert.True(hand.transform.position.x < x);
+		EngineHost.Drag(320, 200, 180, 200);
+		Ride(60);
+		Assert.Equal(BikePlayerMovement.PositionsOnRoad.Left, BikePlayerMovement.Instance.CurrentPositionOnRoad);
 		Assert.False(hand.activeSelf);
 		Assert.True(Km > km);
+		Assert.True(StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
 	}
 }
