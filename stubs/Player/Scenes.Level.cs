@@ -55,7 +55,7 @@ namespace Host
         }
 
         /// <summary>Fills the GUI scene's LevelGUI: its clip, its buttons (pause, help, next, restart) and the inactive pause panel.</summary>
-        static partial void AddGuiParts(GameObject gui)
+        static void GuiLevel(GameObject gui)
         {
             var levelGui = gui.transform.Find("LevelGUI").GetComponent<LevelGUI>();
             LevelWire(levelGui, "clip", LevelUi(levelGui.gameObject, "Clip", 0f, 0f).AddComponent<MeshRenderer>());

@@ -1,7 +1,7 @@
 // The host's scenes "Map" (MapLogic, the map camera with SwipeCamera and CameraWorkspace, InputBlocker) and "GUI" (GUIStateSwitcher with
 // the map GUI, the level GUI object and ModalManager with the settings, language, parent gate and alert modals), and the resources the
 // map loads: Quad, Highlight, Clouds/left|right|white (materials with a texture), Clouds/ChapterText, container_level_ (LevelView).
-// The GUI scene is built inactive; AddGuiParts (other areas' files) adds their parts and fills LevelGUI before it wakes.
+// The GUI scene is built inactive; the other areas add their parts (static Gui<Area>(GameObject gui) methods) before it wakes.
 // Taps (screen pixels): map settings 60 660; in settings, language 640 360; languages En De Fr It at y 717, Es Pt Uk Ru at y 577,
 // x 456 576 696 816; the parent gate's numbers 1..5 in one column at x 640, y 520..200 (hold 4: `drag 640 280 640 280`).
 using System.Reflection;
@@ -15,7 +15,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        static partial void AddGuiParts(GameObject gui);
 
         /// <summary>Sets a field (serialized ones are often private or inherited) as the scene file would.</summary>
         static void MapWire(object target, string field, object value)
@@ -172,7 +171,7 @@ namespace Host
             MapWire(manager, "settingsModal", settingsGui);
 
             // Language: one button per language (SelectLanguageGUI hides the unsupported ones and lays the rest out on its grid, rows
-            // at y+157 and y+17). The engine stand-in lets map colliders take taps before the GUI, so the grid stands above the level icons.
+            // at y+157 and y+17); the grid stands above the level icons.
             var language = MapModal(modals, "LanguageModal", out fader, 560f);
             var languageGui = language.AddComponent<SelectLanguageGUI>();
             MapWire(languageGui, "fader", fader);
@@ -218,7 +217,7 @@ namespace Host
             MapWire(alertGui, "closeButton", MapButton<AnimatedRoundButton>(alert, "CloseButton", Screen.width / 2f + 320f, Screen.height / 2f + 250f));
             MapWire(manager, "simpleAlertModal", alertGui);
 
-            AddGuiParts(gui);
+            CallParts("Gui", gui);
             gui.SetActive(true);
         }
     }

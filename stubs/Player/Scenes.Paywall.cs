@@ -13,16 +13,9 @@ namespace Host
 {
     public static partial class Scenes
     {
-        // Runs after RegisterMap (by name), so "GUI" here is the map area's GUI plus this area's parts (the AddGuiParts hook has its one body in Scenes.Level.cs).
         static void RegisterPaywall()
         {
             EngineHost.RegisterScene("PaywallABC", BuildPaywallABC);
-            EngineHost.RegisterScene("GUI", () =>
-            {
-                BuildGui();
-                var switchers = Object.FindObjectsOfType<GUIStateSwitcher>();
-                AddPaywallParts(switchers[switchers.Length - 1].gameObject);
-            });
         }
 
         static void BuildPaywallABC()
@@ -75,7 +68,7 @@ namespace Host
         }
 
         /// <summary>The GUI scene's parts of this area: the modals the GUI's ModalManager still lacks, the back key, and the test button that opens PaywallABC.</summary>
-        static void AddPaywallParts(GameObject gui)
+        static void GuiPaywall(GameObject gui)
         {
             var manager = gui.GetComponentInChildren<ModalManager>(true);
             var modals = manager.gameObject;
