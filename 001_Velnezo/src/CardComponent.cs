@@ -110,7 +110,6 @@ public class CardComponent : MonoBehaviour, IFilterEntitySource<string, string>
 
 	void OnDisable() {
         LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
-        NotificationCenter.Instance.RemoveObserver(this, NotificationName.ON_TUTORIAL_START);
     }
 
 	private  void StartTutorial(Notification obj)

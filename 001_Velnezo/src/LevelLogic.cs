@@ -128,7 +128,7 @@ public class LevelLogic : MonoBehaviour
 		SetState(state);
 		NotificationCenter.Instance.PostNotification(this, NotificationName.ON_CARD_CLOSED);
 		cardObject.SetActive(false);
-		Destroy(cardObject);
+		DestroyImmediate(cardObject);
 		if (number < currentLevel.cards.Count)
 		{
 			BuildCard(number);
