@@ -104,7 +104,7 @@ namespace Velnezo.Paywall.Html
         {
 			if (updatePaywallDatas == null || updatePaywallDatas.Count == 0)
 			{
-				return GameModel.PaywallInfo.GetPaywallItemInfo(id)?.storeId;
+				return GameModel.PaywallInfo.GetPaywallItemInfo(id).storeId;
 			}
 			if( updatePaywallDatas.ContainsKey(id) && updatePaywallDatas[id].IsItemWithSale )
 			{
