@@ -127,8 +127,8 @@ public class BikeTests
 	[Fact]
 	public void TutorialHandHoldsTheRoadUntilTheBikeTurns()
 	{
-		// The first of the tutorial's two moves: at its turn the hand holds the road until the bike turns its way, then the
-		// ride goes on; the second move waits for a right number in the new lane, which this sample road lacks there.
+		// The tutorial's two moves: at each turn the hand holds the road until the bike turns its way, then the ride goes on;
+		// the second move comes after a right number in the new lane, and a right number after it switches the tutorial off.
 		Open("StandAloneBike", true);
 		Ride(1000, () => BikeLogic.Instance.IsPaused);
 		GameObject hand = GameObject.Find("tutorial_hand");
@@ -142,5 +142,23 @@ public class BikeTests
 		Assert.False(hand.activeSelf);
 		Assert.True(Km > km);
 		Assert.True(StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
+
+		Ride(1000, () => hand.activeSelf);
+		km = Km;
+		Ride(30);
+		Assert.Equal(km, Km);
+		EngineHost.Drag(180, 200, 320, 200);
+		Ride(30);
+		Assert.Equal(BikePlayerMovement.PositionsOnRoad.Center, BikePlayerMovement.Instance.CurrentPositionOnRoad);
+		Assert.True(hand.activeSelf);
+		Assert.Equal(km, Km);
+		EngineHost.Drag(180, 200, 320, 200);
+		Ride(600, () => !StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
+		Ride(30);
+		Assert.False(StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn);
+		Assert.Equal(BikePlayerMovement.PositionsOnRoad.Right, BikePlayerMovement.Instance.CurrentPositionOnRoad);
+		Assert.False(hand.activeSelf);
+		Assert.True(Km > km);
+		Assert.Empty(Faults);
 	}
 }
