@@ -75,7 +75,8 @@ namespace Host
             }
         }
 
-        static string FindRoot()
+        /// <summary>The repository folder: the nearest one holding Game.sln above the working folder or the program.</summary>
+        public static string FindRoot()
         {
             foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)

@@ -9,38 +9,11 @@ using Xunit;
 [Collection("Engine")]
 public class BikeTests
 {
-	internal static readonly List<string> Errors = new List<string>();
-
-	// Opens the product's sample level (tests/Game.Tests/Data/PRODUCT: level.json and its media) in-process as the only level
-	// of the course, on a portrait phone screen as these products run; scene StandaloneLevel's LevelLogic builds the card
-	// through CustomCardBuilder and LevelFactory, beside the product's StandaloneGUI.
+	// Opens the product's sample level in-process as the only level of the course, on a portrait phone screen as these
+	// products run, in scene StandaloneLevel beside the product's StandaloneGUI.
 	internal static void Open(string product, bool tutorial)
 	{
-		string root = Path.GetDirectoryName(typeof(BikeTests).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
-		Screen.SetResolution(640, 1136, true);
-		Errors.Clear();
-		EngineHost.Log = line => { if (line.StartsWith("[Error]") || line.StartsWith("[Exception]")) Errors.Add(line); };
-		Environment.SetEnvironmentVariable("APP_STRATEGY", product);
-		GameModel.SettingsWrapper = new SettingsWrapper();
-		GameModel.SettingsWrapper.Init();
-		Environment.SetEnvironmentVariable("APP_STRATEGY", null);
-		Host.Scenes.RegisterAll();
-		Holder.Create();
-		Directory.CreateDirectory(PathUtils.StorageJsonPath);
-		Directory.CreateDirectory(PathUtils.StorageDataPath + "swfs");
-		foreach (string file in Directory.GetFiles(Path.Combine(root, "tests", "Game.Tests", "Data", product)))
-			File.Copy(file, file.EndsWith(".json") ? PathUtils.StorageJsonPath + product + ".json" : PathUtils.StorageDataPath + "swfs/" + Path.GetFileName(file));
-		Chapter chapter = new Chapter { id = product, extensionTags = new List<string>(), isFullChapter = true, mainLevels = new List<LevelHeader> { new LevelHeader { id = product, filename = product + ".json" } } };
-		GameModel.Map.course = new Course(new CourseJsonObject()) { chapters = new List<Chapter> { chapter } };
-		GameModel.Player.CreateLevelProgress(chapter);
-		GameModel.Player.LastLevelPlayedId = product;
-		StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn = tutorial;
-		StandaloneMainStorage.Instance.MenuLevelMediator.OutputData.Scores = 0;
-		SceneManager.LoadScene("StandaloneLevel");
-		SceneManager.LoadScene("StandaloneGUI", LoadSceneMode.Additive);
-		EngineHost.Frames(10);
+		MiniGameLevel.Start(product, tutorial, new Vector2(640, 1136), "StandaloneLevel", "StandaloneGUI");
 	}
 
 	private static readonly HashSet<BikePlayerStateMachine.States> seen = new HashSet<BikePlayerStateMachine.States>();
@@ -50,7 +23,7 @@ public class BikeTests
 	private static float Km { get { return BikeFuelManager.Instance.KM; } }
 
 	// The log's errors but the product's strings that the localization file lacks ("Odd", "Collect odd numbers" ...).
-	internal static List<string> Faults { get { return Errors.FindAll(e => !e.StartsWith("[Error] Localization")); } }
+	internal static List<string> Faults { get { return MiniGameLevel.Errors.FindAll(e => !e.StartsWith("[Error] Localization")); } }
 
 	// Runs frames (at most max) until the condition holds, noting the bike states it passes through.
 	private static void Ride(int max, Func<bool> until = null)

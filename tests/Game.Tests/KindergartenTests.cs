@@ -16,9 +16,7 @@ public class KindergartenTests
 
 	public static string SeededData(string product)
 	{
-		string root = Path.GetDirectoryName(typeof(KindergartenTests).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-		string source = Path.Combine(root, "tests", "Game.Tests", "Data", product), data = PlayerRun.NewDataFolder();
+		string source = Path.Combine(Host.Runner.FindRoot(), "tests", "Game.Tests", "Data", product), data = PlayerRun.NewDataFolder();
 		foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
 		{
 			string target = Path.Combine(data, Path.GetRelativePath(source, file));

@@ -11,8 +11,7 @@ public class LevelTests
 	// its course and chapter parsed, the player's last level set and the Level scene loaded.
 	internal static LevelLogic OpenLevel(string id)
 	{
-		string root = Path.GetDirectoryName(typeof(LevelTests).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+		string root = Host.Runner.FindRoot();
 		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
 		GameModel.SettingsWrapper.Init();
 		Holder.Create();

@@ -33,9 +33,7 @@ public class LuaTests
 	[Fact]
 	public void ScenarioWithoutVarsStarts()
 	{
-		string root = System.IO.Path.GetDirectoryName(typeof(LuaTests).Assembly.Location);
-		while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
-		EngineHost.Init(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()), root);
+		EngineHost.Init(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()), Host.Runner.FindRoot());
 		LuaScriptComponent component = new GameObject("scenario").AddComponent<LuaScriptComponent>();
 		component.vars = string.Empty;
 		component.scenario = "function InitComponentBehavior(b, c) b.onStart = function() c.gameObject.name = 'started' end end";

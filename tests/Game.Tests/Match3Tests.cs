@@ -9,18 +9,18 @@ using Xunit;
 
 /// <summary>
 /// Plays a product's sample mini-game level (tests/Game.Tests/Data/PRODUCT) in-process: the product's
-/// strategy, the Holder, the level as the only level of the course, then scene Level, whose
-/// LevelLogic builds the card through CustomCardBuilder and LevelFactory.
+/// strategy, the Holder, the level as the only level of the course, then scene Level (or the given scenes,
+/// on the given screen), whose LevelLogic builds the card through CustomCardBuilder and LevelFactory.
 /// </summary>
 public static class MiniGameLevel
 {
 	public static readonly List<string> Errors = new List<string>();
 
-	public static void Start(string product, bool tutorial)
+	public static void Start(string product, bool tutorial, Vector2 screen = default(Vector2), params string[] scenes)
 	{
-		string root = Path.GetDirectoryName(typeof(MiniGameLevel).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
+		string root = Host.Runner.FindRoot();
 		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		if (screen != Vector2.zero) Screen.SetResolution((int)screen.x, (int)screen.y, true);
 		Errors.Clear();
 		EngineHost.Log = line => { if (line.StartsWith("[Error]") || line.StartsWith("[Exception]")) Errors.Add(line); };
 		Environment.SetEnvironmentVariable("APP_STRATEGY", product);
@@ -43,7 +43,8 @@ public static class MiniGameLevel
 		GameModel.Player.LastLevelPlayedId = product;
 		StandaloneMainStorage.Instance.MenuLevelMediator.Tutorial.IsTutorialOn = tutorial;
 		StandaloneMainStorage.Instance.MenuLevelMediator.OutputData.Scores = 0;
-		SceneManager.LoadScene("Level");
+		SceneManager.LoadScene(scenes.Length > 0 ? scenes[0] : "Level");
+		foreach (string scene in scenes.Skip(1)) SceneManager.LoadScene(scene, LoadSceneMode.Additive);
 		EngineHost.Frames(10);
 	}
 

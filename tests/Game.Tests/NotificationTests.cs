@@ -19,12 +19,7 @@ public class NotificationTests
 
 	private static void InitEngine()
 	{
-		string root = Path.GetDirectoryName(typeof(NotificationTests).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln")))
-		{
-			root = Path.GetDirectoryName(root);
-		}
-		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), Host.Runner.FindRoot());
 	}
 
 	[Fact]

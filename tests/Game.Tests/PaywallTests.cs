@@ -12,17 +12,12 @@ public class PaywallTests
 	// The engine on a new data folder (online), with what the paywall finds in a running game: sounds, the input blocker, the network state, the purchase manager over the billing stand-in.
 	private void Start()
 	{
-		string root = Path.GetDirectoryName(typeof(PaywallTests).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln")))
-		{
-			root = Path.GetDirectoryName(root);
-		}
 		// An earlier test's objects go as at a scene change, so their handlers leave the shared paywall data.
 		foreach (GameObject old in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.transform.parent == null))
 		{
 			Object.DestroyImmediate(old);
 		}
-		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), Host.Runner.FindRoot());
 		EngineHost.Log = log.Add;
 		Host.Scenes.RegisterAll();
 		GameModel.SettingsWrapper.Init();
@@ -36,7 +31,7 @@ public class PaywallTests
 		Holder.purchaseManager = new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
 		string html = PathUtils.StorageHtmlPaywallPath;
 		Directory.CreateDirectory(html);
-		File.Copy(Path.Combine(root, "001_Velnezo", "StreamingAssets", "OfflinePaywall", "index.html"), html + "index.html");
+		File.Copy(Path.Combine(EngineHost.ProjectRoot, "001_Velnezo", "StreamingAssets", "OfflinePaywall", "index.html"), html + "index.html");
 	}
 
 	// The server's paywall data (all unpaid); the purchase manager then loads the store's prices.

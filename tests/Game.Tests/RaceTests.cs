@@ -96,20 +96,9 @@ public class RaceTests
 	[Fact]
 	public void RaceFromTheProductMenuEndsOnTheWinScreenWithTheDistance()
 	{
-		string root = AppContext.BaseDirectory, data = PlayerRun.NewDataFolder();
-		while (!System.IO.File.Exists(System.IO.Path.Combine(root, "Game.sln"))) root = System.IO.Path.GetDirectoryName(root);
-		string seed = System.IO.Path.Combine(root, "tests", "Game.Tests", "Data", "Standalone"), product = System.IO.Path.Combine(root, "tests", "Game.Tests", "Data", "StandAloneMathRace");
-		foreach (string file in System.IO.Directory.GetFiles(seed, "*", System.IO.SearchOption.AllDirectories))
-		{
-			string target = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(seed, file));
-			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
-			System.IO.File.WriteAllText(target, System.IO.File.ReadAllText(file).Replace("PRODUCT", "StandAloneMathRace"));
-		}
+		string data = StandaloneTests.Seed("StandAloneMathRace");
 		string prefs = System.IO.Path.Combine(data, "PlayerPrefs.json");
 		System.IO.File.WriteAllText(prefs, System.IO.File.ReadAllText(prefs).Replace("}", ",\"standaloneTutorial\":\"s:Off\"}"));
-		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "Data", "swfs"));
-		foreach (string file in System.IO.Directory.GetFiles(product))
-			System.IO.File.Copy(file, file.EndsWith(".json") ? System.IO.Path.Combine(data, "Data", "jsons", "StandAloneMathRace.json") : System.IO.Path.Combine(data, "Data", "swfs", System.IO.Path.GetFileName(file)));
 
 		string log = PlayerRun.Run("frames 200\nclick MainMenu/PlayButton\nframes 100\ndump\nframes 1500\ndump\n", "StandAloneMathRace", data);
 

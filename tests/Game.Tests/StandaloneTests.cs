@@ -15,16 +15,9 @@ public class StandaloneTests
 {
 	private const string Play = "frames 200\nclick MainMenu/PlayButton\nframes 100\n";
 
-	private static string Root()
+	internal static string Seed(string product = null)
 	{
-		string root = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-		return root;
-	}
-
-	private static string Seed(string product = null)
-	{
-		string root = Root(), data = PlayerRun.NewDataFolder(), seed = Path.Combine(root, "tests", "Game.Tests", "Data", "Standalone");
+		string root = Host.Runner.FindRoot(), data = PlayerRun.NewDataFolder(), seed = Path.Combine(root, "tests", "Game.Tests", "Data", "Standalone");
 		string offline = Path.Combine(root, "001_Velnezo", "StreamingAssets", "OfflineData");
 		foreach (string file in Directory.GetFiles(seed, "*", SearchOption.AllDirectories))
 		{
@@ -108,7 +101,7 @@ public class StandaloneTests
 	public void HighScoreRisesOnlyOnABetterScoreAndTheTutorialFlagIsKept()
 	{
 		string folder = PlayerRun.NewDataFolder();
-		EngineHost.Init(folder, Root());
+		EngineHost.Init(folder, Host.Runner.FindRoot());
 		var output = new OutputMediator();
 		int changes = 0;
 		output.HighScoreChanged += () => changes++;
@@ -120,7 +113,7 @@ public class StandaloneTests
 		new StandaloneTutorialManager().IsTutorialOn = false;
 		PlayerPrefs.Save();
 
-		EngineHost.Init(folder, Root());
+		EngineHost.Init(folder, Host.Runner.FindRoot());
 		Assert.Equal(5, new OutputMediator().HighScore);
 		Assert.False(new StandaloneTutorialManager().IsTutorialOn);
 	}

@@ -109,9 +109,7 @@ public class SwfTests
 
 	private static void InitEngine()
 	{
-		string root = Path.GetDirectoryName(typeof(SwfTests).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), Host.Runner.FindRoot());
 	}
 
 	private static void Write(string path, byte[] data)

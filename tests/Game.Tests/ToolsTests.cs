@@ -19,9 +19,7 @@ public class ToolsTests
 
 	private void Open()
 	{
-		string root = Path.GetDirectoryName(typeof(ToolsTests).Assembly.Location);
-		while (!File.Exists(Path.Combine(root, "Game.sln"))) root = Path.GetDirectoryName(root);
-		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), Host.Runner.FindRoot());
 		EngineHost.Log = line => log.Add(line);
 		Host.Scenes.RegisterAll();
 		foreach (string scene in new[] { "Map", "Level" })
