@@ -19,11 +19,8 @@ namespace Host
         {
             EngineHost.RegisterScene("WorldOfCatsMap", () =>
             {
-                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-                camera.transform.position = new Vector3(0f, 0f, -10f);
-                var lens = camera.AddComponent<Camera>();
-                lens.orthographic = true;
-                lens.orthographicSize = Screen.height / 2f;
+                var camera = MainCamera();
+                camera.GetComponent<Camera>().orthographicSize = Screen.height / 2f;
                 camera.AddComponent<CameraSwipeZoomComponent>();
                 new GameObject("InputBlocker").AddComponent<InputBlocker>();
                 var root = new GameObject("MapRootObject");

@@ -12,11 +12,7 @@ namespace Host
             // An orthographic camera one world unit per screen pixel, centred on the card's origin.
             EngineHost.RegisterScene("Level", () =>
             {
-                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-                camera.transform.position = new Vector3(0f, 0f, -10f);
-                var lens = camera.AddComponent<Camera>();
-                lens.orthographic = true;
-                lens.orthographicSize = Screen.height / 2f;
+                MainCamera().GetComponent<Camera>().orthographicSize = Screen.height / 2f;
                 new GameObject("InputBlocker").AddComponent<InputBlocker>();
                 new GameObject("LevelLogic").AddComponent<LevelLogic>();
                 new GameObject("AutoDestroyLoading").AddComponent<AutoDestoroyLoading>();

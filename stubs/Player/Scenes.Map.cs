@@ -66,9 +66,7 @@ namespace Host
         {
             EngineHost.RegisterScene("Map", () =>
             {
-                var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-                camera.transform.position = new Vector3(0f, 0f, -10f);
-                camera.AddComponent<Camera>().orthographic = true;
+                var camera = MainCamera();
                 camera.AddComponent<CameraWorkspace>();
                 camera.AddComponent<SwipeCamera>();
                 new GameObject("InputBlocker").AddComponent<InputBlocker>();

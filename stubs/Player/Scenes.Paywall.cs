@@ -20,9 +20,7 @@ namespace Host
 
         static void BuildPaywallABC()
         {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.transform.position = new Vector3(0f, 0f, -10f);
-            camera.AddComponent<Camera>().orthographic = true;
+            MainCamera();
 
             var root = MapUi(null, "PaywallABC", 640f, 360f);
             PaywallLabel(root, "Title", 640f, 620f);
