@@ -91,26 +91,19 @@ namespace UnityEngine
 
         public static void Drag(float x1, float y1, float x2, float y2, int frames = 10)
         {
-            frames = Math.Max(1, frames);
-            Input.queue.Enqueue(Touch(x1, y1, TouchPhase.Began, new Vector2(0f, 0f)));
-            float px = x1, py = y1;
-            for (int i = 1; i <= frames; i++)
-            {
-                float x = x1 + (x2 - x1) * i / frames, y = y1 + (y2 - y1) * i / frames;
-                Input.queue.Enqueue(Touch(x, y, TouchPhase.Moved, new Vector2(x - px, y - py)));
-                px = x; py = y;
-            }
-            Input.queue.Enqueue(Touch(x2, y2, TouchPhase.Ended, new Vector2(0f, 0f)));
+            FingerPath(Math.Max(1, frames), new Vector2(x1, y1), new Vector2(x2, y2));
         }
 
         /// <summary>One finger pressed at the first point, moved through the others (a few frames per leg), released at the last.</summary>
-        public static void DragPath(params Vector2[] points)
+        public static void DragPath(params Vector2[] points) { FingerPath(4, points); }
+
+        static void FingerPath(int framesPerLeg, params Vector2[] points)
         {
             Input.queue.Enqueue(Touch(points[0].x, points[0].y, TouchPhase.Began, new Vector2(0f, 0f)));
             for (int leg = 1; leg < points.Length; leg++)
-                for (int i = 1; i <= 4; i++)
+                for (int i = 1; i <= framesPerLeg; i++)
                 {
-                    Vector2 a = points[leg - 1], b = points[leg], p = a + (b - a) * (i / 4f), q = a + (b - a) * ((i - 1) / 4f);
+                    Vector2 a = points[leg - 1], b = points[leg], p = a + (b - a) * ((float)i / framesPerLeg), q = a + (b - a) * ((float)(i - 1) / framesPerLeg);
                     Input.queue.Enqueue(Touch(p.x, p.y, TouchPhase.Moved, p - q));
                 }
             Vector2 end = points[points.Length - 1];
