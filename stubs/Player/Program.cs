@@ -28,8 +28,8 @@ namespace Host
                 }
             }
             Runner.Start(data, app);
-            // The server stand-in on 127.0.0.1 serves the offline content; the game's first dispatch host points at it.
-            var stub = server ? new Server.StubServer(Path.Combine(Runner.ProjectRoot, "001_Velnezo", "StreamingAssets", "OfflineData")) : null;
+            // The server stand-in on 127.0.0.1 serves the product's offline content; the game's first dispatch host points at it.
+            var stub = server ? new Server.StubServer(Path.Combine(Application.streamingAssetsPath, "OfflineData"), product: EngineHost.ProductFolder) : null;
             if (stub != null) Environment.SetEnvironmentVariable("DISPATCH_HOST", stub.BaseUrl);
             var lines = script != null ? File.ReadAllLines(script) : new[] { "frames " + frames, "dump" };
             foreach (var line in lines)
@@ -55,14 +55,20 @@ namespace Host
             EngineHost.Init(dataFolder ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")), ProjectRoot);
             EngineHost.AppStrategy = app ?? "WeldanoTensOnes";
             Environment.SetEnvironmentVariable("APP_STRATEGY", EngineHost.AppStrategy);
-            PackStreamingAssets(Path.Combine(ProjectRoot, "001_Velnezo", "StreamingAssets"));
+            PackStreamingAssets(EngineHost.AppStrategy);
             Scenes.RegisterAll();
             SceneManager.LoadScene("Init");
         }
 
-        /// <summary>As the player build does: each folder of StreamingAssets ships as the zip of the same name (OfflineData/ as OfflineData.zip).</summary>
-        static void PackStreamingAssets(string folder)
+        /// <summary>As the product's player build does: each folder of its StreamingAssets ships as the zip of the same name (OfflineData/ as
+        /// OfflineData.zip). A product with content of its own ships 001_Velnezo/FOLDER/StreamingAssets, FOLDER being its strategy's FolderName
+        /// (a build setting); the others ship 001_Velnezo/StreamingAssets.</summary>
+        public static void PackStreamingAssets(string app)
         {
+            var strategy = typeof(IApplicationStrategy).Assembly.GetType(app);
+            var product = (string)strategy.GetProperty("FolderName").GetValue(Activator.CreateInstance(strategy));
+            if (Directory.Exists(Path.Combine(EngineHost.ProjectRoot, "001_Velnezo", product, "StreamingAssets"))) EngineHost.ProductFolder = product;
+            var folder = Application.streamingAssetsPath;
             if (!Directory.Exists(folder)) return;
             foreach (var source in Directory.GetDirectories(folder))
             {

@@ -2,7 +2,8 @@
 // language with its hosts pointing back here), the files/config host (GET, serves the sample
 // content) and the report host (POST /user/<id>, answers "success"). Listens on 127.0.0.1 only.
 // Its own folder content/ (copied beside the program) is searched first: it holds what is newer on
-// the server than the offline content (a dispatch naming the report host, a chapter with a fourth level).
+// the server than the offline content (a dispatch naming the report host, a chapter with a fourth level);
+// a product with content of its own has its server's in content/<the product's folder>.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,9 +23,9 @@ namespace Server
 		/// <summary>Every request seen, as "METHOD path body", for the host's log and tests.</summary>
 		public readonly List<string> Requests = new List<string>();
 
-		public StubServer(string contentRoot, int port = 0)
+		public StubServer(string contentRoot, int port = 0, string product = null)
 		{
-			contentRoots = new[] { Path.Combine(AppContext.BaseDirectory, "content"), contentRoot };
+			contentRoots = new[] { Path.Combine(AppContext.BaseDirectory, "content", product ?? ""), contentRoot };
 			if (port == 0)
 			{
 				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);

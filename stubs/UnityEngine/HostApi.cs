@@ -13,6 +13,8 @@ namespace UnityEngine
         public static string AppStrategy { get; set; }
         public static string DataFolder { get; private set; }
         public static string ProjectRoot { get; private set; }
+        /// <summary>The product folder whose StreamingAssets a per-product build ships (001_Velnezo/FOLDER/StreamingAssets); null: 001_Velnezo/StreamingAssets.</summary>
+        public static string ProductFolder { get { return Application.s_product; } set { Application.s_product = value; } }
         public static bool QuitRequested { get; internal set; }
         public static SystemLanguage SystemLanguage { get { return Application.s_language; } set { Application.s_language = value; } }
         public static NetworkReachability Reachability { get { return Application.s_reach; } set { Application.s_reach = value; } }

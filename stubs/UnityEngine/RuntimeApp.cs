@@ -61,7 +61,8 @@ namespace UnityEngine
         public static string persistentDataPath { get { return s_data; } }
         public static string temporaryCachePath { get { return System.IO.Path.Combine(s_data, "cache"); } }
         public static string dataPath { get { return System.IO.Path.Combine(s_root, "001_Velnezo"); } }
-        public static string streamingAssetsPath { get { return System.IO.Path.Combine(s_root, "001_Velnezo", "StreamingAssets"); } }
+        internal static string s_product;
+        public static string streamingAssetsPath { get { return System.IO.Path.Combine(s_root, "001_Velnezo", s_product ?? "", "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
@@ -88,7 +89,7 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        internal static void Reset() { logMessageReceived = null; logMessageReceivedThreaded = null; s_language = SystemLanguage.English; s_reach = NetworkReachability.ReachableViaLocalAreaNetwork; targetFrameRate = -1; }
+        internal static void Reset() { logMessageReceived = null; logMessageReceivedThreaded = null; s_language = SystemLanguage.English; s_reach = NetworkReachability.ReachableViaLocalAreaNetwork; targetFrameRate = -1; s_product = null; }
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             var threaded = logMessageReceivedThreaded;

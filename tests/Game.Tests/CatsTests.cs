@@ -3,8 +3,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// World of Cats from the Player (--app StandAloneWorldOfCats) on the sample course in
-/// Data/StandAloneWorldOfCats: two levels of one story card each (template 890).
+/// World of Cats from the Player's first launch of the product (--app StandAloneWorldOfCats), which unpacks its sample
+/// course (001_Velnezo/world-of-cats/StreamingAssets): two levels of one story card each (template 890).
 /// </summary>
 public class CatsTests
 {
@@ -15,7 +15,7 @@ public class CatsTests
 
 	private static string Run(string script)
 	{
-		return PlayerRun.Run(script, "StandAloneWorldOfCats", KindergartenTests.SeededData("StandAloneWorldOfCats"));
+		return PlayerRun.Run(script, "StandAloneWorldOfCats");
 	}
 
 	[Fact]

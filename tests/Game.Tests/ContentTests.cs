@@ -43,13 +43,13 @@ public class ContentTests
 		Assert.Contains("\nLevelLogic [", runs.Second);
 	}
 
-	// Online, World of Cats launches the updater and opens its chapter only on CourceIsReady.
+	// Online, World of Cats launches the updater and opens its chapter only on CourceIsReady (its server course is newer than the offline one).
 	[Fact]
 	public void WorldOfCatsOpensItsChapterWhenTheCourseTransactionCompletes()
 	{
 		string log = PlayerRun.Run("frames 300\ndump\n", "StandAloneWorldOfCats", extraArgs: "--server");
 
-		Assert.Contains("[Server] GET /jsons/course_en.json", log);
+		Assert.Contains("[Server] GET /jsons/course_woc.json", log);
 		Assert.Contains("\nChapter1 [", log);
 	}
 

@@ -1,30 +1,17 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The kindergarten product's mini-games, played from the Player on the sample course in
-/// Data/WeldanoKindergarten (a data folder whose French dispatch names one level: a Pairs card,
-/// template 536, then a Runner card, template 759).
+/// The kindergarten product's mini-games, played from the Player's first launch of the product, which opens the
+/// first level of its sample course (001_Velnezo/math-kindergarten/StreamingAssets): a Pairs card, template 536,
+/// then a Runner card, template 759.
 /// </summary>
 public class KindergartenTests
 {
 	// Tiles of the 4x3 field in screen pixels (column x, row y); the tutorial's two tiles sit at (715,360) and (575,360).
 	private static readonly int[] TileX = { 855, 715, 575, 435 };
 	private static readonly int[] TileY = { 500, 360, 220 };
-
-	public static string SeededData(string product)
-	{
-		string source = Path.Combine(Host.Runner.FindRoot(), "tests", "Game.Tests", "Data", product), data = PlayerRun.NewDataFolder();
-		foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-		{
-			string target = Path.Combine(data, Path.GetRelativePath(source, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(target));
-			File.Copy(file, target);
-		}
-		return data;
-	}
 
 	// The two tutorial taps, then every pair of tiles: the values are random, and open tiles are compared two by two.
 	private static List<string> PairsScript()
@@ -42,7 +29,7 @@ public class KindergartenTests
 	[Fact]
 	public void PairsTutorialThenAllPairsSucceed()
 	{
-		string log = PlayerRun.Run(string.Join("\n", PairsScript()), "WeldanoKindergarten", SeededData("WeldanoKindergarten"));
+		string log = PlayerRun.Run(string.Join("\n", PairsScript()), "WeldanoKindergarten");
 		Assert.Contains("end Card {courseId=kg, levelId=kg1, id=pairs, exitFlag=done, success=True", log);
 		Assert.Contains("start Card {courseId=kg, levelId=kg1, id=runner", log);
 		Assert.DoesNotContain("[Exception]", log);
@@ -53,9 +40,10 @@ public class KindergartenTests
 	{
 		var script = PairsScript();
 		for (int i = 0; i < 45; i++) script.AddRange(new[] { "tap 680 330", "frames 240" });
-		string log = PlayerRun.Run(string.Join("\n", script), "WeldanoKindergarten", SeededData("WeldanoKindergarten"));
-		Assert.Contains("end Card {courseId=kg, levelId=kg1, id=runner", log);
-		Assert.Contains("end Level {courseId=kg, id=kg1", log);
+		string log = PlayerRun.Run(string.Join("\n", script), "WeldanoKindergarten");
+		// The runner's score counts against its card's points (100, as RunnerLogic reports it): these jumps fail it, and the level earns no stars.
+		Assert.Contains("end Card {courseId=kg, levelId=kg1, id=runner, exitFlag=autoRestart, success=False", log);
+		Assert.Contains("end Level {courseId=kg, id=kg1, stars=0", log);
 		Assert.DoesNotContain("[Exception]", log);
 	}
 }

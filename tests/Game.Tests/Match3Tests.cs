@@ -8,9 +8,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Plays a product's sample mini-game level (tests/Game.Tests/Data/PRODUCT) in-process: the product's
-/// strategy, the Holder, the level as the only level of the course, then scene Level (or the given scenes,
-/// on the given screen), whose LevelLogic builds the card through CustomCardBuilder and LevelFactory.
+/// Plays a product's sample mini-game level in-process: the product's strategy, the Holder, the product's offline data
+/// unpacked as a first launch does (001_Velnezo/FOLDER/StreamingAssets), its level as the only level of the course, then
+/// scene Level (or the given scenes, on the given screen), whose LevelLogic builds the card through CustomCardBuilder and LevelFactory.
 /// </summary>
 public static class MiniGameLevel
 {
@@ -31,12 +31,9 @@ public static class MiniGameLevel
 		Host.Scenes.RegisterAll();
 		EngineHost.AppStrategy = null;
 		Holder.Create();
-		string data = Path.Combine(root, "tests", "Game.Tests", "Data", product);
-		Directory.CreateDirectory(PathUtils.StorageJsonPath);
-		Directory.CreateDirectory(PathUtils.StorageDataPath + "swfs");
-		File.Copy(Path.Combine(data, "level.json"), PathUtils.StorageJsonPath + product + ".json");
-		foreach (string media in Directory.GetFiles(data).Where(f => !f.EndsWith(".json")))
-			File.Copy(media, PathUtils.StorageDataPath + "swfs/" + Path.GetFileName(media));
+		Host.Runner.PackStreamingAssets(product);
+		Holder.Storage.InitOfflineData(() => { });
+		EngineHost.Frames(2);
 		Chapter chapter = new Chapter { id = product, extensionTags = new List<string>(), isFullChapter = true, mainLevels = new List<LevelHeader> { new LevelHeader { id = product, filename = product + ".json" } } };
 		GameModel.Map.course = new Course(new CourseJsonObject()) { chapters = new List<Chapter> { chapter } };
 		GameModel.Player.CreateLevelProgress(chapter);
