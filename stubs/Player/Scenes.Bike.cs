@@ -6,10 +6,17 @@ namespace Host
 {
     public static partial class Scenes
     {
+        static bool bike;
+
+        static void RegisterBike()
+        {
+            bike = EngineHost.AppStrategy == "StandAloneBike";
+        }
+
         static void StandaloneGuiBike(GameObject gui)
         {
-            if (GameModel.SettingsWrapper.App.Topic != "sa:bike") return;
-            SaUi(gui, "game_panel", Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
+            if (!bike) return;
+            Ui(gui, "game_panel", Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
         }
     }
 }

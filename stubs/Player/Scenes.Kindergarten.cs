@@ -1,7 +1,6 @@
 // The host's assets for the kindergarten mini-games (Pairs, Runner): the progress bar's star animation "ProgressBar/progress_bar_star.swf",
 // a FileAsset filled from 001_Velnezo/Resources as Unity's serializer fills the asset's fields.
 using System.IO;
-using System.Reflection;
 using Braredex.SWF;
 using UnityEngine;
 
@@ -20,9 +19,8 @@ namespace Host
             {
                 var asset = ScriptableObject.CreateInstance<FileAsset>();
                 asset.name = Path.GetFileName(path);
-                foreach (var field in new[] { "bytes", "filePath" })
-                    typeof(FileAsset).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)
-                        .SetValue(asset, field == "bytes" ? (object)File.ReadAllBytes(Path.Combine(EngineHost.ProjectRoot, "001_Velnezo", "Resources", path)) : path);
+                Wire(asset, "bytes", File.ReadAllBytes(Path.Combine(EngineHost.ProjectRoot, "001_Velnezo", "Resources", path)));
+                Wire(asset, "filePath", path);
                 return asset;
             });
         }

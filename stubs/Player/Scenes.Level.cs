@@ -54,47 +54,30 @@ namespace Host
         static void GuiLevel(GameObject gui)
         {
             var levelGui = gui.transform.Find("LevelGUI").GetComponent<LevelGUI>();
-            LevelWire(levelGui, "clip", LevelUi(levelGui.gameObject, "Clip", 0f, 0f).AddComponent<MeshRenderer>());
-            var buttons = LevelUi(levelGui.gameObject, "Buttons", Screen.width / 2f, Screen.height / 2f);
-            LevelWire(levelGui, "childObjects", buttons);
+            Wire(levelGui, "clip", Ui(levelGui.gameObject, "Clip", 0f, 0f).AddComponent<MeshRenderer>());
+            var buttons = Ui(levelGui.gameObject, "Buttons", Screen.width / 2f, Screen.height / 2f);
+            Wire(levelGui, "childObjects", buttons);
             string[] names = { "pauseButton", "helpButton", "nextButton", "restartButton" };
             for (int i = 0; i < names.Length; i++)
-                LevelWire(levelGui, names[i], LevelButton(buttons, names[i], 60f + 120f * i, Screen.height - 60f));
+                Wire(levelGui, names[i], LevelButton(buttons, names[i], 60f + 120f * i, Screen.height - 60f));
 
-            var panel = LevelUi(levelGui.gameObject, "PausePanel", Screen.width / 2f, Screen.height / 2f);
+            var panel = Ui(levelGui.gameObject, "PausePanel", Screen.width / 2f, Screen.height / 2f);
             panel.SetActive(false);
             var pausePanel = panel.AddComponent<PausePanel>();
-            var fader = LevelUi(panel, "Fader", Screen.width / 2f, Screen.height / 2f);
+            var fader = Ui(panel, "Fader", Screen.width / 2f, Screen.height / 2f);
             fader.AddComponent<Button>();
-            LevelWire(pausePanel, "pauseFader", fader);
-            LevelWire(pausePanel, "levelCaption", LevelUi(panel, "LevelCaption", 0f, 0f).AddComponent<Text>());
-            LevelWire(pausePanel, "levelCount", LevelUi(panel, "LevelCount", 0f, 0f).AddComponent<Text>());
+            Wire(pausePanel, "pauseFader", fader);
+            Wire(pausePanel, "levelCaption", Ui(panel, "LevelCaption", 0f, 0f).AddComponent<Text>());
+            Wire(pausePanel, "levelCount", Ui(panel, "LevelCount", 0f, 0f).AddComponent<Text>());
             names = new[] { "playButton", "mapButton", "audioOffButton", "audioOnButton", "helpButton", "restartButton", "parentButton", "arrowLeftButton", "arrowRightButton" };
             for (int i = 0; i < names.Length; i++)
-                LevelWire(pausePanel, names[i], LevelButton(panel, names[i], 100f + 120f * i, Screen.height / 2f));
-            LevelWire(levelGui, "pausePanel", pausePanel);
-        }
-
-        static void LevelWire(object target, string field, object value)
-        {
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        /// <summary>A UI object at a screen position (the engine stand-in hit-tests a RectTransform in screen pixels).</summary>
-        static GameObject LevelUi(GameObject parent, string name, float x, float y)
-        {
-            var go = new GameObject(name);
-            go.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 100f);
-            go.transform.SetParent(parent.transform, false);
-            go.transform.position = new Vector3(x, y, 0f);
-            return go;
+                Wire(pausePanel, names[i], LevelButton(panel, names[i], 100f + 120f * i, Screen.height / 2f));
+            Wire(levelGui, "pausePanel", pausePanel);
         }
 
         static AnimatedRoundButton LevelButton(GameObject parent, string name, float x, float y)
         {
-            var go = LevelUi(parent, char.ToUpper(name[0]) + name.Substring(1), x, y);
-            go.AddComponent<Button>();
-            return go.AddComponent<AnimatedRoundButton>();
+            return UiButton<AnimatedRoundButton>(parent, char.ToUpper(name[0]) + name.Substring(1), x, y);
         }
     }
 }

@@ -4,7 +4,6 @@
 // The GUI scene is built inactive; the other areas add their parts (static Gui<Area>(GameObject gui) methods) before it wakes.
 // Taps (screen pixels): map settings 60 660; in settings, language 640 360; languages En De Fr It at y 717, Es Pt Uk Ru at y 577,
 // x 456 576 696 816; the parent gate's numbers 1..5 in one column at x 640, y 520..200 (hold 4: `drag 640 280 640 280`).
-using System.Reflection;
 using Braredex.Localization;
 using Braredex.SWF;
 using UnityEngine;
@@ -15,49 +14,13 @@ namespace Host
 {
     public static partial class Scenes
     {
-
-        /// <summary>Sets a field (serialized ones are often private or inherited) as the scene file would.</summary>
-        static void MapWire(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new System.MissingFieldException(target.GetType().Name, field);
-        }
-
-        static GameObject MapChild(GameObject parent, string name, bool ui = false)
-        {
-            var go = new GameObject(name);
-            if (ui) go.AddComponent<RectTransform>();
-            if (parent != null) go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        /// <summary>A UI object at a screen position (the engine stand-in hit-tests a RectTransform in screen pixels).</summary>
-        static GameObject MapUi(GameObject parent, string name, float x, float y, float w = 100f, float h = 100f)
-        {
-            var go = MapChild(parent, name, true);
-            go.transform.position = new Vector3(x, y, 0f);
-            ((RectTransform)go.transform).sizeDelta = new Vector2(w, h);
-            return go;
-        }
-
-        static T MapButton<T>(GameObject parent, string name, float x, float y, bool withButton = true) where T : AnimatedButton
-        {
-            var go = MapUi(parent, name, x, y);
-            if (withButton) go.AddComponent<Button>();
-            return go.AddComponent<T>();
-        }
-
         /// <summary>A modal's full-screen fader (a button that closes it), placed before the modal so the modal's buttons lie on top.</summary>
         static GameObject MapModal(GameObject manager, string name, out GameObject fader, float y = 0f)
         {
-            fader = MapUi(manager, name + "Fader", Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
+            fader = Ui(manager, name + "Fader", Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
             fader.AddComponent<Button>();
             fader.SetActive(false);
-            var modal = MapUi(manager, name, Screen.width / 2f, y > 0f ? y : Screen.height / 2f, 700f, 560f);
+            var modal = Ui(manager, name, Screen.width / 2f, y > 0f ? y : Screen.height / 2f, 700f, 560f);
             modal.SetActive(false);
             return modal;
         }
@@ -107,9 +70,9 @@ namespace Host
                 view.stars = new AnimationPlayer[3];
                 for (int i = 0; i < 3; i++)
                 {
-                    view.starContainers[i] = MapChild(root, "star_container_" + (i + 1));
+                    view.starContainers[i] = Child(root, "star_container_" + (i + 1));
                     view.starContainers[i].transform.localPosition = new Vector3(-30f + 30f * i, -50f, -1f);
-                    view.stars[i] = MapChild(view.starContainers[i], "star").AddComponent<AnimationPlayer>();
+                    view.stars[i] = Child(view.starContainers[i], "star").AddComponent<AnimationPlayer>();
                 }
                 return root;
             });
@@ -123,24 +86,24 @@ namespace Host
             var gui = new GameObject("GUI");
             gui.SetActive(false);
             var switcher = gui.AddComponent<GUIStateSwitcher>();
-            var common = MapChild(gui, "Common", true);
-            var weldano = MapChild(gui, "Weldano", true);
-            var level = MapChild(gui, "LevelGUI", true);
+            var common = Child(gui, "Common", true);
+            var weldano = Child(gui, "Weldano", true);
+            var level = Child(gui, "LevelGUI", true);
             level.SetActive(false);
-            MapWire(switcher, "common", common);
-            MapWire(switcher, "weldano", (RectTransform)weldano.transform);
-            MapWire(switcher, "level", level.AddComponent<LevelGUI>());
+            Wire(switcher, "common", common);
+            Wire(switcher, "weldano", (RectTransform)weldano.transform);
+            Wire(switcher, "level", level.AddComponent<LevelGUI>());
 
-            var map = MapChild(gui, "MapGUI", true);
+            var map = Child(gui, "MapGUI", true);
             var mapGui = map.AddComponent<MapGUI>();
-            MapWire(mapGui, "settingsButton", MapButton<AnimatedRoundButton>(map, "SettingsButton", 60f, Screen.height - 60f));
-            MapWire(mapGui, "facebookButton", MapButton<AnimatedButton>(map, "FacebookButton", 180f, Screen.height - 60f));
-            MapWire(mapGui, "progressBarButton", MapUi(map, "ProgressBarButton", Screen.width / 2f, Screen.height - 40f, 400f, 60f).AddComponent<Button>());
-            MapWire(mapGui, "lockButton", MapUi(map, "LockButton", Screen.width - 60f, Screen.height - 60f).AddComponent<Button>());
-            MapWire(mapGui, "timerText", MapChild(map, "TimerText", true).AddComponent<Text>());
-            MapWire(switcher, "map", map);
+            Wire(mapGui, "settingsButton", UiButton<AnimatedRoundButton>(map, "SettingsButton", 60f, Screen.height - 60f));
+            Wire(mapGui, "facebookButton", UiButton<AnimatedButton>(map, "FacebookButton", 180f, Screen.height - 60f));
+            Wire(mapGui, "progressBarButton", Ui(map, "ProgressBarButton", Screen.width / 2f, Screen.height - 40f, 400f, 60f).AddComponent<Button>());
+            Wire(mapGui, "lockButton", Ui(map, "LockButton", Screen.width - 60f, Screen.height - 60f).AddComponent<Button>());
+            Wire(mapGui, "timerText", Child(map, "TimerText", true).AddComponent<Text>());
+            Wire(switcher, "map", map);
 
-            var modals = MapChild(gui, "Modals", true);
+            var modals = Child(gui, "Modals", true);
             modals.AddComponent<Canvas>();
             var manager = modals.AddComponent<ModalManager>();
             GameObject fader;
@@ -148,72 +111,72 @@ namespace Host
             // Settings: the language button opens the language modal; the login panel is hidden by SettingsGUI itself.
             var settings = MapModal(modals, "SettingsModal", out fader);
             var settingsGui = settings.AddComponent<SettingsGUI>();
-            MapWire(settingsGui, "fader", fader);
-            MapWire(settingsGui, "closeSettingsButton", MapButton<AnimatedRoundButton>(settings, "CloseButton", Screen.width / 2f + 320f, Screen.height / 2f + 250f));
-            MapWire(settingsGui, "selectLanguageButton", MapButton<AnimatedButton>(settings, "LanguageButton", Screen.width / 2f, Screen.height / 2f));
-            MapWire(settingsGui, "licenseButton", MapButton<AnimatedButton>(settings, "LicenseButton", Screen.width / 2f, Screen.height / 2f - 200f));
-            var login = MapChild(settings, "LoginPanel", true);
-            MapWire(settingsGui, "loginLogoutButton", MapButton<AnimatedButton>(login, "LoginButton", Screen.width / 2f, Screen.height / 2f - 100f));
-            MapWire(settingsGui, "loginLogoutText", MapChild(login, "LoginText", true).AddComponent<Text>());
-            MapWire(settingsGui, "flags", new Sprite[11]);
-            MapWire(settingsGui, "currentLangeageNormalIcon", MapChild(settings, "LanguageFlag", true).AddComponent<Image>().gameObject);
-            MapWire(settingsGui, "currentLanguageHighlightedIcon", MapChild(settings, "LanguageFlagHighlighted", true).AddComponent<Image>().gameObject);
+            Wire(settingsGui, "fader", fader);
+            Wire(settingsGui, "closeSettingsButton", UiButton<AnimatedRoundButton>(settings, "CloseButton", Screen.width / 2f + 320f, Screen.height / 2f + 250f));
+            Wire(settingsGui, "selectLanguageButton", UiButton<AnimatedButton>(settings, "LanguageButton", Screen.width / 2f, Screen.height / 2f));
+            Wire(settingsGui, "licenseButton", UiButton<AnimatedButton>(settings, "LicenseButton", Screen.width / 2f, Screen.height / 2f - 200f));
+            var login = Child(settings, "LoginPanel", true);
+            Wire(settingsGui, "loginLogoutButton", UiButton<AnimatedButton>(login, "LoginButton", Screen.width / 2f, Screen.height / 2f - 100f));
+            Wire(settingsGui, "loginLogoutText", Child(login, "LoginText", true).AddComponent<Text>());
+            Wire(settingsGui, "flags", new Sprite[11]);
+            Wire(settingsGui, "currentLangeageNormalIcon", Child(settings, "LanguageFlag", true).AddComponent<Image>().gameObject);
+            Wire(settingsGui, "currentLanguageHighlightedIcon", Child(settings, "LanguageFlagHighlighted", true).AddComponent<Image>().gameObject);
             var sound = new[] { "Music", "Voice", "Effect" };
             for (int i = 0; i < sound.Length; i++)
             {
-                var button = MapButton<AnimatedRoundButton>(settings, sound[i] + "Button", Screen.width / 2f - 150f + 150f * i, Screen.height / 2f + 120f);
-                MapWire(settingsGui, "settingsPanel" + sound[i] + "Button", button);
-                MapWire(settingsGui, "settingsPanel" + sound[i] + "ButtonBackImage", button.gameObject.AddComponent<Image>());
-                MapWire(settingsGui, "settingsPanel" + sound[i] + "ButtonIconImage", MapChild(button.gameObject, "Icon", true).AddComponent<Image>());
+                var button = UiButton<AnimatedRoundButton>(settings, sound[i] + "Button", Screen.width / 2f - 150f + 150f * i, Screen.height / 2f + 120f);
+                Wire(settingsGui, "settingsPanel" + sound[i] + "Button", button);
+                Wire(settingsGui, "settingsPanel" + sound[i] + "ButtonBackImage", button.gameObject.AddComponent<Image>());
+                Wire(settingsGui, "settingsPanel" + sound[i] + "ButtonIconImage", Child(button.gameObject, "Icon", true).AddComponent<Image>());
             }
-            MapWire(manager, "settingsModal", settingsGui);
+            Wire(manager, "settingsModal", settingsGui);
 
             // Language: one button per language (SelectLanguageGUI hides the unsupported ones and lays the rest out on its grid, rows
             // at y+157 and y+17); the grid stands above the level icons.
             var language = MapModal(modals, "LanguageModal", out fader, 560f);
             var languageGui = language.AddComponent<SelectLanguageGUI>();
-            MapWire(languageGui, "fader", fader);
-            MapWire(languageGui, "closeButton", MapButton<AnimatedButton>(language, "CloseButton", Screen.width / 2f + 320f, Screen.height - 30f, false));
+            Wire(languageGui, "fader", fader);
+            Wire(languageGui, "closeButton", UiButton<AnimatedButton>(language, "CloseButton", Screen.width / 2f + 320f, Screen.height - 30f, false));
             foreach (var code in new[] { "En", "Ru", "Ua", "De", "Fr", "It", "Es", "Pt", "Ch", "Ja", "Ko" })
-                MapWire(languageGui, "select" + code + "Button", MapButton<AnimatedButton>(language, "Language" + code, Screen.width / 2f, Screen.height / 2f, false));
-            MapWire(manager, "languageModal", languageGui);
+                Wire(languageGui, "select" + code + "Button", UiButton<AnimatedButton>(language, "Language" + code, Screen.width / 2f, Screen.height / 2f, false));
+            Wire(manager, "languageModal", languageGui);
 
             // Parent gate: hold the button numbered 4. The numbers stand in one column, so the shuffle of their x keeps each in place.
             var gate = MapModal(modals, "ParentGate", out fader);
             var gateGui = gate.AddComponent<ParentConfirmHolderGUI>();
-            MapWire(gateGui, "fader", fader);
-            MapWire(gateGui, "closeParentButton", MapButton<AnimatedButton>(gate, "CloseButton", Screen.width / 2f + 320f, Screen.height / 2f + 250f));
-            var task = MapChild(gate, "TaskText", true);
+            Wire(gateGui, "fader", fader);
+            Wire(gateGui, "closeParentButton", UiButton<AnimatedButton>(gate, "CloseButton", Screen.width / 2f + 320f, Screen.height / 2f + 250f));
+            var task = Child(gate, "TaskText", true);
             task.AddComponent<Text>();
             var taskText = task.AddComponent<LocalizedText>();
-            MapWire(taskText, "localizedTextID", "parent_question_1");
-            MapWire(gateGui, "taskText", taskText);
-            MapWire(gateGui, "progressBar", MapChild(gate, "ProgressBar", true).AddComponent<Image>());
+            Wire(taskText, "localizedTextID", "parent_question_1");
+            Wire(gateGui, "taskText", taskText);
+            Wire(gateGui, "progressBar", Child(gate, "ProgressBar", true).AddComponent<Image>());
             var numbers = new System.Collections.Generic.List<Button>();
             for (int i = 1; i <= 5; i++)
             {
-                var number = MapUi(gate, "Number" + i, Screen.width / 2f, Screen.height / 2f + 240f - 80f * i, 80f, 70f);
+                var number = Ui(gate, "Number" + i, Screen.width / 2f, Screen.height / 2f + 240f - 80f * i, 80f, 70f);
                 number.AddComponent<NumberedComponent>();
                 number.AddComponent<PointerComponent>();
                 numbers.Add(number.AddComponent<Button>());
             }
-            MapWire(gateGui, "buttonsWithNumbers", numbers);
-            MapWire(manager, "parentConfirmHolderModal", gateGui);
+            Wire(gateGui, "buttonsWithNumbers", numbers);
+            Wire(manager, "parentConfirmHolderModal", gateGui);
 
             // The alert for closed or downloading levels and server messages.
             var alert = MapModal(modals, "SimpleAlert", out fader);
             var alertGui = alert.AddComponent<SimpleAlert>();
-            MapWire(alertGui, "fader", fader);
-            MapWire(alertGui, "mainButtonsImage", alert.AddComponent<Image>());
+            Wire(alertGui, "fader", fader);
+            Wire(alertGui, "mainButtonsImage", alert.AddComponent<Image>());
             foreach (var text in new[] { "captionLocalizedText", "taskLocalizedText", "okButtonTextContainer" })
             {
-                var go = MapChild(alert, text, true);
+                var go = Child(alert, text, true);
                 go.AddComponent<Text>();
-                MapWire(alertGui, text, go.AddComponent<LocalizedText>());
+                Wire(alertGui, text, go.AddComponent<LocalizedText>());
             }
-            MapWire(alertGui, "okButton", MapButton<AnimatedRoundButton>(alert, "OkButton", Screen.width / 2f, Screen.height / 2f - 150f));
-            MapWire(alertGui, "closeButton", MapButton<AnimatedRoundButton>(alert, "CloseButton", Screen.width / 2f + 320f, Screen.height / 2f + 250f));
-            MapWire(manager, "simpleAlertModal", alertGui);
+            Wire(alertGui, "okButton", UiButton<AnimatedRoundButton>(alert, "OkButton", Screen.width / 2f, Screen.height / 2f - 150f));
+            Wire(alertGui, "closeButton", UiButton<AnimatedRoundButton>(alert, "CloseButton", Screen.width / 2f + 320f, Screen.height / 2f + 250f));
+            Wire(manager, "simpleAlertModal", alertGui);
 
             CallParts("Gui", gui);
             gui.SetActive(true);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using Assets.Plugins.SWF;
@@ -9,51 +8,12 @@ using Braredex.SWF;
 using GARVILIO.Swf;
 using UnityEngine;
 using Xunit;
+using static Host.Scenes;
+using W = Host.Scenes.SaBits;
 
 [Collection("Engine")]
 public class SwfTests
 {
-	// Writes SWF fields: little-endian integers, and bit fields most significant bit first.
-	private class W
-	{
-		private readonly List<byte> bytes = new List<byte>();
-		private int bits, count;
-
-		public W U8(int v) { Align(); bytes.Add((byte)v); return this; }
-		public W U16(int v) { return U8(v).U8(v >> 8); }
-		public W U32(int v) { return U16(v).U16(v >> 16); }
-		public W Raw(byte[] data) { Align(); bytes.AddRange(data); return this; }
-		public W Align() { return count > 0 ? Bits(0, 8 - count) : this; }
-		public byte[] Bytes() { Align(); return bytes.ToArray(); }
-
-		public W Bits(int v, int n)
-		{
-			for (int i = n - 1; i >= 0; i--)
-			{
-				bits = bits << 1 | (v >> i & 1);
-				if (++count == 8) { bytes.Add((byte)bits); bits = count = 0; }
-			}
-			return this;
-		}
-
-		public W Tag(int code, W body) { byte[] d = body.Bytes(); return U16(code << 6 | 0x3F).U32(d.Length).Raw(d); }
-		public W Rect(int w, int h) { return Align().Bits(16, 5).Bits(0, 16).Bits(w, 16).Bits(0, 16).Bits(h, 16).Align(); }
-
-		public W Matrix(int scale, int x, int y)
-		{
-			Align().Bits(scale != 0 ? 1 : 0, 1);
-			if (scale != 0) Bits(24, 5).Bits(scale, 24).Bits(scale, 24);
-			return Bits(0, 1).Bits(20, 5).Bits(x, 20).Bits(y, 20).Align();
-		}
-	}
-
-	private static byte[] Zlib(byte[] data)
-	{
-		MemoryStream ms = new MemoryStream();
-		using (ZLibStream z = new ZLibStream(ms, CompressionLevel.Optimal)) z.Write(data, 0, data.Length);
-		return ms.ToArray();
-	}
-
 	// An 8x8 JPEG of green (0, 200, 0).
 	private static byte[] Jpeg()
 	{
@@ -73,16 +33,6 @@ public class SwfTests
 		return ms.ToArray();
 	}
 
-	// A rectangle of w x h pixels filled with the bitmap, edges clockwise from the top-left corner.
-	private static W Shape(int id, int bitmap, int w, int h)
-	{
-		W s = new W().U16(id).Rect(w * 20, h * 20).U8(1).U8(0x41).U16(bitmap).Matrix(20 << 16, 0, 0).U8(0).Bits(1, 4).Bits(0, 4);
-		s.Bits(0b000101, 6).Bits(16, 5).Bits(0, 16).Bits(0, 16).Bits(1, 1);
-		foreach (int[] e in new[] { new[] { w * 20, 0 }, new[] { 0, h * 20 }, new[] { -w * 20, 0 }, new[] { 0, -h * 20 } })
-			s.Bits(0b1111101, 7).Bits(e[0], 16).Bits(e[1], 16);
-		return s.Bits(0, 6);
-	}
-
 	private static W Place(int depth, int character, int x)
 	{
 		W p = new W().U8(character > 0 ? 0x06 : 0x05).U16(depth);
@@ -96,15 +46,15 @@ public class SwfTests
 	{
 		byte[] pixels = { 255, 0, 0, 255, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 0, 0 };
 		W tags = new W()
-			.Tag(36, new W().U16(1).U8(3).U16(3).U16(2).U8(1).Raw(Zlib(pixels)))
+			.Tag(36, new W().U16(1).U8(3).U16(3).U16(2).U8(1).Raw(SaZlib(pixels)))
 			.Tag(21, new W().U16(2).Raw(Jpeg()))
-			.Tag(2, Shape(3, 1, 3, 2)).Tag(2, Shape(4, 2, 8, 8))
+			.Tag(2, SaShape(3, 1, 3, 2)).Tag(2, SaShape(4, 2, 8, 8))
 			.Tag(43, new W().Raw(Encoding.ASCII.GetBytes("idle\0")))
 			.Tag(26, Place(1, 3, 0)).Tag(26, Place(2, 4, 2000)).Tag(1, new W())
 			.Tag(26, Place(1, 0, 200)).Tag(1, new W()).Tag(0, new W());
 		byte[] body = new W().Rect(4000, 3000).U16(10 << 8).U16(2).Raw(tags.Bytes()).Bytes();
 		return new W().Raw(Encoding.ASCII.GetBytes(compressed ? "CWS" : "FWS")).U8(10).U32(body.Length + 8)
-			.Raw(compressed ? Zlib(body) : body).Bytes();
+			.Raw(compressed ? SaZlib(body) : body).Bytes();
 	}
 
 	private static void InitEngine()

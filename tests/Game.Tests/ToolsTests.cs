@@ -93,7 +93,7 @@ public class ToolsTests
 	{
 		string data = PlayerRun.NewDataFolder();
 		PlayerRun.Run("frames 200\n", null, data); // the first launch plays the first level; the next one opens the map
-		string log = PlayerRun.Run("frames 200\ndump\nclick KindergartenMapBanner\nframes 10\ndump\n", null, data);
+		string log = PlayerRun.Run("frames 200\ndump\nclick Course tens-ones-en/chapter_1/MapMedia basket/SWFAnimation\nframes 10\ndump\n", null, data);
 		string[] dumps = System.Text.RegularExpressions.Regex.Split(log, "(?m)^ResolutionManager ");
 		Assert.Contains("ConceptBarElement(Clone) [RectTransform, ConceptDataViewer]", dumps[1]);
 		Assert.Contains("SettingsModal (inactive) [", dumps[1]);
