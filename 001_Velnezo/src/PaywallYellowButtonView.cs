@@ -91,7 +91,7 @@ public class PaywallYellowButtonView
 
     private bool AreButtonsTogether()
     {
-        if (!GameModel.PaywallInfo.IsValid || !GameModel.PaywallInfo.isParced)
+        if (!GameModel.PaywallInfo.IsValid)
         {
             return false;
         }

@@ -100,15 +100,14 @@ public class SwfWrapper : BaseComponent
     }
 
     /// <summary>
-    /// Returns the animation's global content rect while its object is active in the hierarchy, or
-    /// when there is no quad (an object built under a card root that is still inactive).
+    /// Returns the animation's global content rect while its object is active in the hierarchy.
     /// Otherwise it returns the quad's world-space bounds projected onto XY.
     /// </summary>
     public Rect ContentRect
     {
         get
         {
-            if (this.swfAnimation.gameObject.activeInHierarchy || this.placeHolder == null)
+            if (this.swfAnimation.gameObject.activeInHierarchy)
             {
                 return this.swfAnimation.ContentRectGlobal;
             }

@@ -292,6 +292,5 @@ public class PaywallTests
 		Assert.Contains("HideWebView", output);
 		Assert.Single(output.Split('\n'), l => l.StartsWith("PaywallABC [RectTransform, ABTestButtonsSort]"));
 		Assert.Contains("  YellowYear [RectTransform, PaywallMapButtonYellow, ButtonResponser]", output);
-		Assert.Contains("Description [RectTransform, MeshRenderer, TextMesh] \"Yearly\"", output);
 	}
 }

@@ -215,7 +215,7 @@ namespace Braredex.SWF
 
 		public bool IsPlaying
 		{
-			get{ return isPlaying && label != null;}
+			get{ return isPlaying;}
 			set
 			{
 				isPlaying = value;
