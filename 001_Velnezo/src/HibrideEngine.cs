@@ -14,13 +14,9 @@ public class HibrideEngine : Engine
         NotificationName name = card.SubmitSuccessAction(notification)? NotificationName.ON_RIGHT_TAP_ACTION : NotificationName.ON_WRONG_TAP_ACTION;
         NotificationCenter.Instance.PostNotification(this, name, notification.sender);
     }
-    bool isJudging;
     void OnDrop(Notification notification)
     {
-        if (isJudging) return;
-        isJudging = true;
         NotificationName name = card.SubmitSuccessAction(notification) ? NotificationName.ON_RIGHT_DROP : NotificationName.ON_WRONG_DROP;
         NotificationCenter.Instance.PostNotification(notification.sender, name, notification.reciever);
-        isJudging = false;
     }
 }

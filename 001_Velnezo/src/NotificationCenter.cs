@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Message bus. Posting calls every observer of the name at once, in the order they were added.
 /// Observers are mostly components; those that have been destroyed are dropped, since cards
-/// rarely unsubscribe.
+/// rarely unsubscribe. An observer still handling a name is not handed that name again (a drop
+/// zone's ON_RIGHT_DROP goes to the engine, which answers with the same name).
 /// </summary>
 public class NotificationCenter
 {
@@ -13,6 +14,7 @@ public class NotificationCenter
 
 	private readonly Dictionary<NotificationName, List<KeyValuePair<object, Action<Notification>>>> observers =
 		new Dictionary<NotificationName, List<KeyValuePair<object, Action<Notification>>>>();
+	private readonly HashSet<KeyValuePair<object, NotificationName>> handling = new HashSet<KeyValuePair<object, NotificationName>>();
 
 	public static NotificationCenter Instance
 	{
@@ -74,9 +76,11 @@ public class NotificationCenter
 		Notification notification = new Notification(sender, reciever, name, args);
 		foreach (var observer in list.ToArray())
 		{
-			if (!IsDestroyed(observer.Key))
+			var handler = new KeyValuePair<object, NotificationName>(observer.Key, name);
+			if (!IsDestroyed(observer.Key) && handling.Add(handler))
 			{
-				observer.Value(notification);
+				try { observer.Value(notification); }
+				finally { handling.Remove(handler); }
 			}
 		}
 	}
