@@ -153,7 +153,6 @@ public class BikeFuelManager : MonoBehaviour
     {
         BikeScenariosManager.Instance.CurrentDifficulty = this.currentDifficulty;
         BikeSettings.ROAD_MOVEMENT_SPEED += BikeSettings.SPEED_INCREASE;
-        BikeRoadMovement.Instance.roadSpeed = BikeSettings.ROAD_MOVEMENT_SPEED;
         BikeScenariosManager.Instance.EmptyScenarioNeeded = true;
         BikeLogic.Instance.LevelComplete(Braredex.Localization.Localization.GetString("Level %@ complete!").Replace("%@", this.currentDifficulty.ToString()));
     }

@@ -62,8 +62,12 @@ public class BikeTests
 	{
 		Open("StandAloneBike", false);
 		Ride(5000, () => Km >= 5f);
-		Assert.Equal(BikeSettings.ROAD_MOVEMENT_CONST + BikeSettings.SPEED_INCREASE, BikeRoadMovement.Instance.roadSpeed, 3);
 		Assert.Equal("Level 1 complete!", BikeGUI.Instance.notificationText.text);
+		// The new speed takes the road when the bike next comes back to idle.
+		Assert.Equal(BikeSettings.ROAD_MOVEMENT_CONST, BikeRoadMovement.Instance.roadSpeed, 3);
+		Ride(3000, () => State != BikePlayerStateMachine.States.Moving);
+		Ride(3000, () => State == BikePlayerStateMachine.States.Moving);
+		Assert.Equal(BikeSettings.ROAD_MOVEMENT_CONST + BikeSettings.SPEED_INCREASE, BikeRoadMovement.Instance.roadSpeed, 3);
 	}
 
 	[Fact]
