@@ -95,7 +95,6 @@ public class Holder
         contentUpdater = CreateInnerGameobject("ContentUpdaterController").AddComponent<ContentUpdaterController>();
         network = CreateInnerGameobject("Network").AddComponent<Net>();
         resourceLoader = CreateInnerGameobject("ResourceLoader").AddComponent<LoadBase>();
-        webTools = CreateInnerGameobject("WebTools").AddComponent<WebTools>();
         ConditionalSystem = new ConditionalSystem();
         CreateInnerGameobject("ReportCenter").AddComponent<ReportCenter>();
         GameObject.Instantiate(Resources.Load("AudioProvider"));
