@@ -23,7 +23,6 @@ public class PaywallTests
 		GameModel.SettingsWrapper.Init();
 		GameModel.PaywallInfo.Reset();
 		GameModel.ABTestManager.ApplyExternalABTests(new Dictionary<string, string> { { "PaywallButtonsType", "Yellow" } });
-		AndroidInAppPurchaseManager.Paid = false;
 		NativeTools.isBusy = false;
 		Object.Instantiate(Resources.Load("AudioProvider"));
 		new GameObject("InputBlocker").AddComponent<InputBlocker>();

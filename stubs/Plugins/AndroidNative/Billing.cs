@@ -9,9 +9,6 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
     public static Action<BillingResult> ActionRetrieveProducsFinished = delegate { };
     public static Action<BillingResult> ActionProductPurchased = delegate { };
 
-    // Only tests set this, to see the paid path; the game never does.
-    public static bool Paid;
-
     private readonly List<string> skus = new List<string>();
 
     public GoogleInventory Inventory { get; private set; }
@@ -38,17 +35,14 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
         foreach (var sku in skus)
         {
             Inventory.Products.Add(new GoogleProductTemplate { SKU = sku, PriceAmountMicros = 990000, PriceCurrencyCode = "USD" });
-            if (Paid) Inventory.Purchases.Add(new GooglePurchaseTemplate { SKU = sku, orderId = "test." + sku, packageName = Application.bundleIdentifier });
         }
         NextFrame(() => ActionRetrieveProducsFinished(new BillingResult(BillingResult.BillingResponce.Ok, "Inventory loaded.")));
     }
 
     public void Purchase(string sku)
     {
-        Debug.Log("Billing: purchase " + sku + (Paid ? " paid" : " unpaid"));
-        var result = Paid
-            ? new BillingResult(BillingResult.BillingResponce.Ok, "Purchased.") { purchase = new GooglePurchaseTemplate { SKU = sku, orderId = "test." + sku, packageName = Application.bundleIdentifier } }
-            : new BillingResult(BillingResult.BillingResponce.UserCancelled, "Unpaid: the billing stand-in takes no payment.");
+        Debug.Log("Billing: purchase " + sku + " unpaid");
+        var result = new BillingResult(BillingResult.BillingResponce.UserCancelled, "Unpaid: the billing stand-in takes no payment.");
         NextFrame(() => ActionProductPurchased(result));
     }
 
