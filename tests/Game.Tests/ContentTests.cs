@@ -75,7 +75,7 @@ public class LinkAndPushTests
 	}
 
 	[Fact]
-	public void LinkFormsAreReadAndAWrongLinkIsLoggedNotThrown()
+	public void LinkFormsAreReadAndAWrongLinkGivesNoRequest()
 	{
 		InitEngine();
 

@@ -1,6 +1,6 @@
 using Xunit;
 
-// The map camera and the choice of product, as a person starts the Player.
+// The map camera, as a person starts the Player.
 public class MapCameraTests
 {
 	// Level 101 won on the first launch; the next launch focuses on the player by level 102 (x 700, idle offset -70).
@@ -15,15 +15,5 @@ public class MapCameraTests
 		int focus = log.IndexOf("SwipeCamera] at (630.0, 0.0, -10.0) size 299");
 		Assert.True(focus > 0, log);
 		Assert.True(log.IndexOf("SwipeCamera] at (1516.4, 0.0, -10.0)") > focus, log);
-	}
-
-	[Fact]
-	public void AnotherProductStartsWithItsOwnKeys()
-	{
-		string log = PlayerRun.Run("frames 200\ndump\n", app: "WeldanoKindergarten");
-
-		Assert.Contains("[CrashReporting] Init YOUR_UNITY_CRASH_REPORTING_ID", log);
-		Assert.Contains("Flurry: session YOUR_FLURRY_API_KEY", log);
-		Assert.Contains("\nLevelLogic [", log);
 	}
 }

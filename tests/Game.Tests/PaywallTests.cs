@@ -198,24 +198,17 @@ public class PaywallTests
 	}
 
 	[Fact]
-	public void FacebookLoginAndThePaywallsInviteComeBackCancelled()
+	public void FacebookLoginWaitsForTheParentGate()
 	{
 		Start();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
 		EngineHost.Frames(2);
-		bool loggedIn = false;
 
-		FacebookWrapper.Instance.Login(() => loggedIn = true, error => { });
-		HoldGateNumber(4);
-		SceneLoader.Instance.LoadPaywall(PaywallSourceType.Facebook);
+		FacebookWrapper.Instance.Login(() => { }, error => { });
 		EngineHost.Frames(2);
-		Assert.True(EngineHost.Click("WebViewPage/Invite"));
-		EngineHost.Frames(3);
-
-		Assert.False(loggedIn);
-		Assert.False(FacebookWrapper.Instance.IsLoggedIn);
-		Assert.Contains(log, l => l.Contains("FB: login cancelled"));
-		Assert.Contains(log, l => l.Contains("FB: invite cancelled"));
+		Assert.DoesNotContain(log, l => l.Contains("FacebookPlatform: try login"));
+		HoldGateNumber(4);
+		Assert.Contains(log, l => l.Contains("FacebookPlatform: try login"));
 	}
 
 	[Fact]

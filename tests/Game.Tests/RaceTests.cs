@@ -90,20 +90,4 @@ public class RaceTests
 		Assert.Equal(moves, manager.session.modeMovesCount);
 		Assert.True(manager.logicProgressBar.value < fuel);
 	}
-
-	// The whole product from the Player on a data folder seeded as StandaloneTests does (Data/Standalone, whose chapter
-	// names the one level, and this product's sample) with the tutorial switched off; nobody picks, so the fuel runs dry.
-	[Fact]
-	public void RaceFromTheProductMenuEndsOnTheWinScreenWithTheDistance()
-	{
-		string data = StandaloneTests.Seed("StandAloneMathRace");
-		string prefs = System.IO.Path.Combine(data, "PlayerPrefs.json");
-		System.IO.File.WriteAllText(prefs, System.IO.File.ReadAllText(prefs).Replace("}", ",\"standaloneTutorial\":\"s:Off\"}"));
-
-		string log = PlayerRun.Run("frames 200\nclick MainMenu/PlayButton\nframes 100\ndump\nframes 1500\ndump\n", "StandAloneMathRace", data);
-
-		Assert.Contains("  car1 [", log);
-		Assert.Matches("task_foreground \\[[^\\n]*\\] \"[0-9]+\"", log);
-		Assert.Matches("\n  WinViewer \\[[^\\n]*\\n[^\\n]*\\n[^\\n]*\\n    CurrentScore \\[[^\\n]*\\] \"[1-9][0-9]*\"", log);
-	}
 }

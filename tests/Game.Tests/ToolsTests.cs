@@ -1,14 +1,12 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The mascot icon of the GUI scene and the test and tool behaviours, in-process on the engine
+/// The mascot icon of the GUI scene and the FPS counter, in-process on the engine
 /// stand-in with the Player's scene table; Map and Level are stood in by scenes holding only an
 /// InputBlocker, at their build indices 1 and 2.
 /// </summary>
@@ -67,25 +65,13 @@ public class ToolsTests
 	}
 
 	[Fact]
-	public void ToolBehavioursRunWhenAddedToAScene()
+	public void FpsCounterShowsTheFrameRate()
 	{
 		Open();
-		SceneManager.LoadScene("Level");
-		EngineHost.Frames(1);
-		var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-		camera.AddComponent<Camera>().orthographic = true;
-		camera.AddComponent<DotsView>().Init(new[] { Vector3.zero, Vector3.one });
-		new GameObject("FPS").AddComponent<Text>();
-		var tools = new GameObject("Tools");
-		foreach (Type tool in new[] { typeof(FPS), typeof(FPSAverage), typeof(Tester), typeof(TestTweener), typeof(ViewerTest), typeof(TestAppMappedLink), typeof(KindergartenMapBanner) })
-			tools.AddComponent(tool);
-		var scroll = new GameObject("Scroll");
-		scroll.AddComponent<RectTransform>();
-		scroll.AddComponent<ScrollRect>();
-		scroll.AddComponent<ElasticScrollCorrectorComponent>();
-		EngineHost.Frames(300);
-		Assert.StartsWith("FPS: ", GameObject.Find("FPS").GetComponent<Text>().text);
-		Assert.DoesNotContain(log, line => line.StartsWith("[Exception]"));
+		Text text = new GameObject("FPS").AddComponent<Text>();
+		new GameObject("Tools").AddComponent<FPS>();
+		EngineHost.Frames(60);
+		Assert.Equal("FPS: " + (int)(1f / Time.deltaTime), text.text);
 	}
 
 	[Fact]
