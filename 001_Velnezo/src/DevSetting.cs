@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Developer switches, held on the Holder. IsUnlocked opens every level of the map.
+/// Developer switches, held on the Holder. IsUnlocked is the flag that the map's lock button flips before it
+/// reloads the map; nothing else reads it.
 /// </summary>
 public class DevSetting : MonoBehaviour
 {

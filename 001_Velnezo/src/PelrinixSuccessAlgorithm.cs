@@ -17,7 +17,7 @@ public class PelrinixSuccessAlgorithm
     private readonly Dictionary<string, object> filters = new Dictionary<string, object>();
     private readonly CompositeFilter<CardFilterActionType, string, string> allFilters;
 
-    public PelrinixSuccessAlgorithm(IFilterEntitySource<string, string> source, string script = null)
+    public PelrinixSuccessAlgorithm(IFilterEntitySource<string, string> source, string script)
     {
         this.source = source;
         program = new SyntaxParser().ParseTokens(new StringScanner().ScanTokens(script ?? string.Empty));
