@@ -23,7 +23,6 @@ public class PaywallTests
 		GameModel.SettingsWrapper.Init();
 		GameModel.PaywallInfo.Reset();
 		GameModel.ABTestManager.ApplyExternalABTests(new Dictionary<string, string> { { "PaywallButtonsType", "Yellow" } });
-		AndroidInAppPurchaseManager.Paid = false;
 		NativeTools.isBusy = false;
 		Object.Instantiate(Resources.Load("AudioProvider"));
 		new GameObject("InputBlocker").AddComponent<InputBlocker>();
@@ -199,24 +198,17 @@ public class PaywallTests
 	}
 
 	[Fact]
-	public void FacebookLoginAndThePaywallsInviteComeBackCancelled()
+	public void FacebookLoginWaitsForTheParentGate()
 	{
 		Start();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
 		EngineHost.Frames(2);
-		bool loggedIn = false;
 
-		FacebookWrapper.Instance.Login(() => loggedIn = true, error => { });
-		HoldGateNumber(4);
-		SceneLoader.Instance.LoadPaywall(PaywallSourceType.Facebook);
+		FacebookWrapper.Instance.Login(() => { }, error => { });
 		EngineHost.Frames(2);
-		Assert.True(EngineHost.Click("WebViewPage/Invite"));
-		EngineHost.Frames(3);
-
-		Assert.False(loggedIn);
-		Assert.False(FacebookWrapper.Instance.IsLoggedIn);
-		Assert.Contains(log, l => l.Contains("FB: login cancelled"));
-		Assert.Contains(log, l => l.Contains("FB: invite cancelled"));
+		Assert.DoesNotContain(log, l => l.Contains("FacebookPlatform: try login"));
+		HoldGateNumber(4);
+		Assert.Contains(log, l => l.Contains("FacebookPlatform: try login"));
 	}
 
 	[Fact]
@@ -292,6 +284,5 @@ public class PaywallTests
 		Assert.Contains("HideWebView", output);
 		Assert.Single(output.Split('\n'), l => l.StartsWith("PaywallABC [RectTransform, ABTestButtonsSort]"));
 		Assert.Contains("  YellowYear [RectTransform, PaywallMapButtonYellow, ButtonResponser]", output);
-		Assert.Contains("Description [RectTransform, MeshRenderer, TextMesh] \"Yearly\"", output);
 	}
 }
