@@ -226,11 +226,18 @@ public class LevelLogic : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pauses or resumes the card; isPauseMusic also pauses the level's background music, which
+	/// Pauses or resumes the card and its touches; isPauseMusic also pauses the level's background music, which
 	/// the stand-alone games leave to their own sound players.
 	/// </summary>
 	public void SetPause(bool isPause, bool isPauseMusic = true)
 	{
+		if (cardObject != null && isPause != isPausedNow)
+		{
+			foreach (TouchComponent touch in cardObject.GetComponentsInChildren<TouchComponent>())
+			{
+				if (isPause) touch.Pause(); else touch.UnPause();
+			}
+		}
 		isPausedNow = isPause;
 		if (isPauseMusic && AudioProvider.BackgroundMusicPlayer != null)
 		{
