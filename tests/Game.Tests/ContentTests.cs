@@ -16,14 +16,14 @@ public class ContentTests
 	}
 
 	// An offline install; a launch with the server (the updates arrive); level 101's file is lost; a second launch
-	// with the server: the message is shown, OK is tapped, then level 101 is clicked.
+	// with the server: the message is shown, OK is tapped (the map focuses on level 103), then level 101 is clicked.
 	public static readonly Lazy<Runs> Server = new Lazy<Runs>(() =>
 	{
 		Runs runs = new Runs { Data = PlayerRun.NewDataFolder() };
 		PlayerRun.Run("frames 60\n", data: runs.Data);
 		runs.First = PlayerRun.Run("frames 300\n", data: runs.Data, extraArgs: "--server");
 		File.Delete(Path.Combine(runs.Data, "Data", "jsons", "level_101.json"));
-		runs.Second = PlayerRun.Run("frames 300\ndump\ntap 640 210\nframes 20\nclick Course tens-ones-en/chapter_1/level_101\nframes 100\ndump\n",
+		runs.Second = PlayerRun.Run("frames 300\ndump\ntap 640 210\nframes 30\ndump\nclick Course tens-ones-en/chapter_1/level_101\nframes 100\ndump\n",
 			data: runs.Data, extraArgs: "--server");
 		return runs;
 	});
@@ -60,6 +60,7 @@ public class ContentTests
 
 		Assert.Contains("    SimpleAlert [RectTransform, SimpleAlert, Image]\n      captionLocalizedText [RectTransform, Text, LocalizedText] \"New level 104 is here!\"", runs.Second);
 		Assert.Contains("    SimpleAlert (inactive)", runs.Second);
+		Assert.Contains("SwipeCamera, TweenUtils] at (1200.0, 0.0, -10.0)", runs.Second);
 		string prefs = File.ReadAllText(Path.Combine(runs.Data, "PlayerPrefs.json"));
 		Assert.Contains("104\\u0022,\\u0022stars\\u0022:0,\\u0022type\\u0022:0}", prefs);
 		Assert.Contains("\"showMessages\":\"s:[\\u00221\\u0022]\"", prefs);

@@ -126,6 +126,8 @@ namespace Weldano.View.Tween
                     yield return null;
                 }
 
+                target.position = tweenToData.StepVector;
+
                 if (tweenToData.OnStepCompleted != null)
                     tweenToData.OnStepCompleted(target);
 
