@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The project's log, which shadows UnityEngine.Debug. Every call goes to the engine log; the
-/// Statistics forms also post ON_LOG, so that ReportCenter reports them.
+/// Statistics forms of logs and warnings also post ON_LOG, so that ReportCenter reports them (it
+/// records errors from the engine log itself).
 /// </summary>
 public static class Debug
 {
@@ -48,7 +49,6 @@ public static class Debug
 	public static void LogErrorStatistics(object message)
 	{
 		LogError(message);
-		PostLog(message, message is Exception ? LogType.Exception : LogType.Error);
 	}
 
 	private static void PostLog(object message, LogType type)

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Statistics: ReportCenter hands events to its agents; the Braredex agent's storage posts event packs to the report host.
@@ -45,15 +47,18 @@ public class StatisticsTests
 		Assert.Contains("\"e\":\"LevelStartedEvent\",", post);
 	}
 
+	// The server asked for errors on the first launch; on the next, the stored purchase record can't be read (LogErrorStatistics).
 	[Fact]
-	public void AnErrorLoggedAfterTheServerAsksForErrorsIsStoredAsALogErrorEvent()
+	public void AnErrorLoggedAfterTheServerAsksForErrorsIsStoredAsOneLogErrorEvent()
 	{
 		string data = PlayerRun.NewDataFolder();
-		PlayerRun.Run("frames 200\nno such line\nframes 5\n", data: data, extraArgs: "--server");
+		PlayerRun.Run("frames 200\n", data: data, extraArgs: "--server");
+		File.WriteAllText(Path.Combine(data, "Data", "jsons", "paywall.json"), "?");
+		PlayerRun.Run("frames 60\n", data: data, extraArgs: "--server");
 
-		string events = File.ReadAllText(Directory.GetFiles(Path.Combine(data, "Events"))[0]);
+		string events = string.Concat(Directory.GetFiles(Path.Combine(data, "Events")).Select(File.ReadAllText));
+		Assert.Single(Regex.Matches(events, "\"name\":\"System.NotSupportedException: The purchase record cipher"));
 		Assert.Contains("\"e\":\"Log:Error\",", events);
-		Assert.Contains("\"name\":\"script: unknown line 'no such line'\"", events);
 	}
 
 	[Fact]
