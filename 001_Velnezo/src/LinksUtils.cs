@@ -13,6 +13,7 @@ public static class LinksUtils
 	private static string regularDispatchHost;
 	private static string filesHost;
 	private static string configHost;
+	private static string purchaseHost;
 
 	public static string reportHost = DefaultHost;
 
@@ -27,6 +28,7 @@ public static class LinksUtils
 		regularDispatchHost = HostOrDefault(dispatch.regularDispatchHost, regularDispatchHost);
 		filesHost = HostOrDefault(dispatch.filesHost, filesHost);
 		configHost = HostOrDefault(dispatch.configHost, configHost);
+		purchaseHost = HostOrDefault(dispatch.purchaseHost, purchaseHost);
 		reportHost = HostOrDefault(dispatch.reportHost, reportHost);
 		ParentDashboard = HostOrDefault(dispatch.dashboardHost, ParentDashboard);
 	}
@@ -58,6 +60,14 @@ public static class LinksUtils
 	public static string GetFileObjectLink(FileObject fileObject)
 	{
 		return (filesHost ?? DefaultHost) + "/" + fileObject.path + "." + fileObject.type;
+	}
+
+	/// <summary>
+	/// The player's purchase record: fetched by GET, verified by a POST of the store's purchases.
+	/// </summary>
+	public static string GetPurchaseUrl()
+	{
+		return (purchaseHost ?? DefaultHost) + "/purchases/" + GameModel.Player.deviceId;
 	}
 
 	public static string GetRefferalCodeUrl(string referralCode)

@@ -1,8 +1,9 @@
 // Stand-in for the game's servers: the dispatch server (POST, answers the dispatch of the asked
 // language with its hosts pointing back here), the files/config host (GET, serves the sample
-// content) and the report host (POST /user/<id>, answers "success"). Listens on 127.0.0.1 only.
+// content), the report host (POST /user/<id>, answers "success") and the purchase host (POST
+// /purchases/<id> refuses every purchase; GET answers an empty record). Listens on 127.0.0.1 only.
 // Its own folder content/ (copied beside the program) is searched first: it holds what is newer on
-// the server than the offline content (a dispatch naming the report host, a chapter with a fourth level).
+// the server than the offline content (a dispatch naming the report and purchase hosts, a chapter with a fourth level).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,6 +60,12 @@ namespace Server
 			if (request.HttpMethod == "POST" && path.StartsWith("user/"))
 			{
 				Reply(context, 200, Encoding.UTF8.GetBytes("success"));
+				return;
+			}
+			if (path.StartsWith("purchases/"))
+			{
+				// Verification refuses every purchase; the record holds nothing, as the stand-in has no cipher key to write one.
+				Reply(context, 200, Encoding.UTF8.GetBytes(request.HttpMethod == "POST" ? "refused" : ""));
 				return;
 			}
 			if (request.HttpMethod == "POST" && path.Contains("dispatch"))

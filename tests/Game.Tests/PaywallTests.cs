@@ -70,6 +70,26 @@ public class PaywallTests
 		Assert.True(GameModel.PaywallInfo.data.ContainsKey("subscription1month"));
 	}
 
+	// The page's restore sends the store's purchases to the dispatch's purchase host, whose stand-in refuses them.
+	[Fact]
+	public void HtmlPaywallRestoreIsRefusedByThePurchaseHost()
+	{
+		Start();
+		Holder.Create();
+		LoadPaywallData();
+		using (var server = new Server.StubServer(EngineHost.ProjectRoot))
+		{
+			LinksUtils.ConfigurateLinks(new DispatchJsonObject { purchaseHost = server.BaseUrl });
+			SceneLoader.Instance.LoadPaywall(PaywallSourceType.LevelExit);
+			EngineHost.Frames(2);
+			Assert.True(EngineHost.Click("WebViewPage/Restore"));
+			EngineHost.Frames(10);
+			Assert.Contains(server.Requests, r => r.StartsWith("POST /purchases/"));
+		}
+		Assert.Contains(log, l => l.Contains("VerifyPurchase error restore"));
+		Assert.False(GameModel.PaywallInfo.HasAnyPurchase);
+	}
+
 	// PaywallABC over the GUI scene (its ModalManager holds the parent gate).
 	private static void OpenNativePaywall()
 	{

@@ -181,14 +181,56 @@ namespace Braredex.Network
 
         public void SendPurchases(List<GooglePurchaseTemplate> list, Action<bool> verifyPurchase)
 		{
+            StartCoroutine(cor_SendPurchases(list, verifyPurchase));
         }
 
         public void SendPurchase(GooglePurchaseTemplate googlePurchase, Action<bool> verifyPurchase)
 		{
+            SendPurchases(new List<GooglePurchaseTemplate> { googlePurchase }, verifyPurchase);
         }
 
         public void ForceUpdatePurchases()
         {
+            StartCoroutine(cor_ForceUpdatePurchases());
+        }
+
+        private IEnumerator cor_SendPurchases(List<GooglePurchaseTemplate> list, Action<bool> verifyPurchase)
+        {
+            byte[] postData = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(list));
+            var headers = new Dictionary<string, string>{
+                { "Content-Type", "application/json; charset=utf-8" },
+            };
+            WWW www = new WWW(LinksUtils.GetPurchaseUrl(), postData, headers);
+            yield return www;
+            if (www.error != null)
+            {
+                Debug.LogWarningStatistics(www.error);
+            }
+            verifyPurchase(www.error == null && www.text == "success");
+            www.Dispose();
+        }
+
+        private IEnumerator cor_ForceUpdatePurchases()
+        {
+            WWW www = new WWW(LinksUtils.GetPurchaseUrl());
+            yield return www;
+            if (www.error != null)
+            {
+                Debug.LogWarningStatistics(www.error);
+            }
+            else
+            {
+                System.IO.File.WriteAllBytes(PathUtils.StorageJsonPath + PathUtils.PaywallFileName(), www.bytes);
+                try
+                {
+                    GameModel.PaywallInfo.ParcePurchasesFromServer(JsonConvert.DeserializeObject<PaywallInfoJson>(StringCipher.Decrypt(www.bytes)));
+                }
+                catch (Exception e)
+                {
+                    Debug.LogErrorStatistics(e);
+                }
+            }
+            www.Dispose();
         }
         
 
