@@ -12,7 +12,7 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            string data = null, app = null, script = null;
+            string data = null, app = null, script = null, push = null;
             int frames = 300;
             bool server = args.Contains("--server");
             args = args.Where(a => a != "--server").ToArray();
@@ -24,9 +24,12 @@ namespace Host
                     case "--app": app = args[i + 1]; break;
                     case "--script": script = args[i + 1]; break;
                     case "--frames": frames = int.Parse(args[i + 1]); break;
-                    default: Console.Error.WriteLine("usage: Player [--data DIR] [--app STRATEGY] [--script FILE] [--frames N] [--server]"); return 2;
+                    case "--push": push = args[i + 1]; break;
+                    default: Console.Error.WriteLine("usage: Player [--data DIR] [--app STRATEGY] [--script FILE] [--frames N] [--server] [--push LINK]"); return 2;
                 }
             }
+            // A push carrying the link, as the device keeps it (its data JSON with '=' escaped, as the push server's JSON writer sends it).
+            if (push != null) GoogleCloudMessageService.LastMessage = "Bundle[{data={\"url\":\"" + push.Replace("=", "\\u003d") + "\"}, from=1}]";
             Runner.Start(data, app);
             // The server stand-in on 127.0.0.1 serves the offline content; the game's first dispatch host points at it.
             var stub = server ? new Server.StubServer(Path.Combine(Runner.ProjectRoot, "001_Velnezo", "StreamingAssets", "OfflineData")) : null;

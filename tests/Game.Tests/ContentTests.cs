@@ -43,6 +43,19 @@ public class ContentTests
 		Assert.Contains("\nLevelLogic [", runs.Second);
 	}
 
+	// A push carrying app://updatepurchases (--push) is followed at map start: the record is fetched, stored and refused by the cipher.
+	[Fact]
+	public void PushLinkIsFollowedAtMapStartAndFetchesThePurchaseRecord()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("frames 60\n", data: data);
+		string log = PlayerRun.Run("frames 120\n", data: data, extraArgs: "--server --push app://updatepurchases");
+
+		Assert.Contains("[Server] GET /purchases/", log);
+		Assert.Contains("[Error] System.NotSupportedException: The purchase record cipher is not available.", log);
+		Assert.True(File.Exists(Path.Combine(data, "Data", "jsons", "paywall.json")));
+	}
+
 	// Online, World of Cats launches the updater and opens its chapter only on CourceIsReady.
 	[Fact]
 	public void WorldOfCatsOpensItsChapterWhenTheCourseTransactionCompletes()

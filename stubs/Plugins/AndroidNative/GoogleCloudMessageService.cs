@@ -1,4 +1,4 @@
-// Stands in for Stan's Assets' Google Cloud Messaging service: registration answers a generated token; there is no last push unless a test sets one.
+// Stands in for Stan's Assets' Google Cloud Messaging service: registration answers a generated token; there is no last push unless the Player (--push) or a test sets one.
 using System;
 using UnityEngine;
 
