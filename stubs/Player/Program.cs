@@ -21,7 +21,7 @@ namespace Host
                 switch (args[i])
                 {
                     case "--data": data = args[i + 1]; break;
-                    case "--app": app = args[i + 1]; break;
+                    case "--app": app = args[i + 1]; if (!typeof(IApplicationStrategy).IsAssignableFrom(typeof(IApplicationStrategy).Assembly.GetType(app))) goto default; break;
                     case "--script": script = args[i + 1]; break;
                     case "--frames": frames = int.Parse(args[i + 1]); break;
                     case "--push": push = args[i + 1]; break;

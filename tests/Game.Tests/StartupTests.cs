@@ -13,6 +13,12 @@ public class StartupTests
 	}
 
 	[Fact]
+	public void AProductThatIsNoApplicationStrategyIsRefused()
+	{
+		Assert.Equal(2, Host.Program.Main(new[] { "--app", "NoSuchApp" }));
+	}
+
+	[Fact]
 	public void FirstLaunchPlaysTheIntroUnpacksTheOfflineDataAndOpensTheFirstLevel()
 	{
 		string data = Installed(out string log);
