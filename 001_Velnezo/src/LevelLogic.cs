@@ -163,11 +163,12 @@ public class LevelLogic : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Too many wrong actions: the card plays its fail and is built again.
+	/// Too many wrong actions: the card plays its fail and is built again. A standalone game ("sa:"
+	/// topic) is over instead: the level ends, so that its GUI shows the win screen with the score.
 	/// </summary>
 	public void PreAutoCardFail(ICardSuccessAlgorithm algorithm)
 	{
-		FinishCard(false, CurrentCardNumber);
+		FinishCard(false, GameModel.SettingsWrapper.App.Topic.StartsWith("sa:") ? currentLevel.cards.Count : CurrentCardNumber);
 	}
 
 	/// <summary>

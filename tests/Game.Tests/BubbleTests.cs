@@ -16,7 +16,7 @@ public class BubbleTests
 	}
 
 	[Fact]
-	public void ShotsFromTheSlingStickToTheFieldUntilItOverflowsAndFailsTheCard()
+	public void ShotsFromTheSlingStickToTheFieldUntilItOverflowsAndEndsTheLevel()
 	{
 		BikeTests.Open("StandAloneBubblesShooter", false);
 		BubbleNumberLogic logic = Object.FindObjectOfType<BubbleNumberLogic>();
@@ -27,6 +27,10 @@ public class BubbleTests
 		for (int shot = 0; shot < 60 && LevelLogic.Instance.LevelState == LevelState.CardPlaying; shot++)
 			Shoot(new Vector3((shot % 5 - 2) * 30f, -100f));
 		Assert.Equal(LevelState.CardChanging, LevelLogic.Instance.LevelState);
+		EngineHost.Frames(130);
+		// The game is over: the level ends and the win screen shows the score.
+		Assert.Equal(LevelState.FinalScreen, LevelLogic.Instance.LevelState);
+		Assert.NotNull(GameObject.Find("WinViewer"));
 		Assert.Empty(BikeTests.Faults);
 	}
 

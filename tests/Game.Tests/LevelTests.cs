@@ -13,6 +13,7 @@ public class LevelTests
 	{
 		string root = Host.Runner.FindRoot();
 		EngineHost.Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root);
+		GameModel.SettingsWrapper = new SettingsWrapper();
 		GameModel.SettingsWrapper.Init();
 		Holder.Create();
 		Host.Scenes.RegisterAll();
