@@ -29,11 +29,11 @@ public class NotificationTests
 		Listener listener = new GameObject("listener").AddComponent<Listener>();
 		NotificationCenter.Instance.AddObserver(listener, listener.OnLog, NotificationName.ON_LOG);
 
-		Debug.LogErrorStatistics("disk full");
+		Debug.LogStatistics("disk full");
 
 		Assert.Equal(1, listener.count);
 		Assert.Equal("disk full", listener.received.message);
-		Assert.Equal(LogType.Error, listener.received.type);
+		Assert.Equal(LogType.Log, listener.received.type);
 	}
 
 	[Fact]
