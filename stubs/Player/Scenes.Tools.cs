@@ -1,8 +1,8 @@
 // The host's parts of the GUI scene for the mascot icon, the concept side bar and the dashboard call-out, the prefab "ConceptBarElement",
 // and the build order of the scenes.
 // Build indices follow the products' ScenesPath (Init 0, Map 1, Level 2, GUI 3): WeldanoIconStateMachine tells the map from the level by
-// the index OnLevelWasLoaded brings. When "GUI" is loaded, its "Weldano" holder gets "WeldanoIcon" (Button, AnimationPlayer,
-// WeldanoIconStateMachine) and its MapGUI gets "ConceptSideBar" (a grid the bar fills with ConceptBarElement viewers on ON_MAP_START) and
+// the index OnLevelWasLoaded brings. When "GUI" is loaded, its "Weldano" holder gets "WeldanoIcon" (Button, AnimationPlayer with the mascot's
+// labels, WeldanoIconStateMachine) and its MapGUI gets "ConceptSideBar" (a grid the bar fills with ConceptBarElement viewers on ON_MAP_START) and
 // "CallOut" (CallOutViewer with its Scaler, count text and images). Clicks: GUI/Weldano/WeldanoIcon.
 using Braredex.SWF;
 using UnityEngine;
@@ -64,7 +64,12 @@ namespace Host
             rect.sizeDelta = new Vector2(120f, 120f);
             var machine = icon.AddComponent<WeldanoIconStateMachine>();
             Wire(machine, "weldanoButton", icon.AddComponent<Button>());
-            Wire(machine, "weldanoAnimationPlayer", icon.AddComponent<AnimationPlayer>());
+            var player = icon.AddComponent<AnimationPlayer>();
+            // The mascot's SWF asset, as the scene file sets it: the labels the mascot plays.
+            Wire(player, "fileAsset", SaSwf(new[] { "weldano idle ", "weldano idle anim1", "weldano idle anim2", "weldano idle anim3", "weldano idle anim4",
+                "weldano SoundTalk1", "weldano soundCool1", "weldano SoundTalk3", "weldano onCardSuccess1", "weldano onCardSuccess2", "weldano onCardSuccess3",
+                "weldano onCardFail1", "weldano onCardFail2", "weldano onCardFail3", "weldano talk1", "weldano talk2", "weldano talk3" }));
+            Wire(machine, "weldanoAnimationPlayer", player);
             icon.SetActive(true);
             return machine;
         }

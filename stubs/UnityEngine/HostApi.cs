@@ -16,6 +16,8 @@ namespace UnityEngine
         /// <summary>The product folder whose StreamingAssets a per-product build ships (001_Velnezo/FOLDER/StreamingAssets); null: 001_Velnezo/StreamingAssets.</summary>
         public static string ProductFolder { get { return Application.s_product; } set { Application.s_product = value; } }
         public static bool QuitRequested { get; internal set; }
+        /// <summary>Set by the host: what Dump prints after a component of a type the engine can't name (the label a game's animation player plays); null: nothing.</summary>
+        public static Func<Component, string> Describe { get; set; }
         public static SystemLanguage SystemLanguage { get { return Application.s_language; } set { Application.s_language = value; } }
         public static NetworkReachability Reachability { get { return Application.s_reach; } set { Application.s_reach = value; } }
 
@@ -154,6 +156,8 @@ namespace UnityEngine
             {
                 string text = c is UI.Text t ? t.text : c is TextMesh tm ? tm.text : null;
                 if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+                var described = Describe != null ? Describe(c) : null;
+                if (!string.IsNullOrEmpty(described)) sb.Append(' ').Append(described);
                 if (c is Camera cam) sb.Append(" at ").Append(g.m_transform.position).Append(" size ").Append(cam.orthographicSize.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
             sb.Append('\n');
