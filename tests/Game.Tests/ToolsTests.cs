@@ -65,6 +65,15 @@ public class ToolsTests
 	}
 
 	[Fact]
+	public void MascotTapOnTheSampleCourseMapPlaysItsSoundAndTakesTheNextTap()
+	{
+		string data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("frames 60\n", null, data); // the first launch plays the first level; the next one opens the map
+		string log = PlayerRun.Run("frames 100\nclick GUI/Weldano/WeldanoIcon\nframes 120\nclick GUI/Weldano/WeldanoIcon\nframes 5\ndump\n", null, data);
+		Assert.Matches("WeldanoIcon \\[.*\\] label \"weldano (SoundTalk1|soundCool1|SoundTalk3)\"\n", log);
+	}
+
+	[Fact]
 	public void FpsCounterShowsTheFrameRate()
 	{
 		Open();
