@@ -143,7 +143,7 @@ public class MapLogic : MonoBehaviour
 		}
 		
 		FileUtils.ExtractZipFileManual(paywallData, PathUtils.StorageTempHtmlPaywallPath);
-		if (PaywallHelper.IsIndexPaywallExist())
+		if (System.IO.File.Exists(PathUtils.StorageTempHtmlPaywallPath + "index.html"))
 		{
 			FileUtils.ClearDirectory(PathUtils.StorageHtmlPaywallPath);
 			FileUtils.CopyDirectory(PathUtils.StorageTempHtmlPaywallPath, PathUtils.StorageHtmlPaywallPath, true, true);

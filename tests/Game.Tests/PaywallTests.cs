@@ -291,10 +291,7 @@ public class PaywallTests
 	public void PlayerOpensTheHtmlPaywallFromTheMapAndTheNativeOneFromTheTestButton()
 	{
 		string data = PlayerRun.NewDataFolder();
-		PlayerRun.Run("frames 60\n", data: data);
-		// An update launch (an older version stored) unpacks the HTML paywall.
-		string prefs = Path.Combine(data, "PlayerPrefs.json");
-		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"Version\":\"s:1.0.0\"", "\"Version\":\"s:0.9.0\""));
+		PlayerRun.Run("frames 60\n", data: data); // a plain install: the map of the next launch unpacks the course's HTML paywall
 
 		string output = PlayerRun.Run("frames 100\nclick GUI/MapGUI/ProgressBarButton\nframes 5\nclick WebViewPage/Close\nframes 5\n"
 			+ "click GUI/MapGUI/TestAppServerButton\nframes 20\ndump\nclick PaywallABC/Close\nframes 60\ndump\n", data: data);
