@@ -234,7 +234,7 @@ public class BraredexStatisticsAgent : IStatisticsAgent, IBaseStatisticsAgent
         StatisticInstantEvent.PushTokenChange, new BraredexEventDescription("UserProfile", new Dictionary<string, StatisticParam>
         {
           {"sid", StatisticParam.PESessionId},
-          {"pushServer", StatisticParam.Description},
+          {"pushServer", StatisticParam.Details},
           {"installTimestamp", StatisticParam.InitTime},
           {"timeZoneOffset" , StatisticParam.TimeOffset},
         })

@@ -36,6 +36,7 @@ public class StatisticsTests
 		ContentTests.Runs runs = ContentTests.Server.Value;
 		string prefs = File.ReadAllText(Path.Combine(runs.Data, "PlayerPrefs.json"));
 		string deviceId = prefs.Substring(prefs.IndexOf("\"deviceId\":\"s:") + 14, 32);
+		string pushToken = prefs.Substring(prefs.IndexOf("\"pushRegistration\":\"s:") + 22, 32);
 
 		Assert.Contains("GoogleAnalytics: tracking", runs.First);
 		Assert.Contains("Flurry: start WorldMap", runs.First);
@@ -43,7 +44,7 @@ public class StatisticsTests
 		post = post.Substring(0, post.IndexOf('\n'));
 		// The install's session (with its time zone), the profile sent for its push token, the level it opened.
 		Assert.Contains("\"p\":{\"sid\":\"1\",\"timeZoneOffset\":", post);
-		Assert.Contains("\"p\":{\"sid\":\"1\",\"installTimestamp\":", post);
+		Assert.Contains("\"p\":{\"sid\":\"1\",\"pushServer\":{\"server\":\"VelneZo\",\"deviceId\":\"" + pushToken + "\"},\"installTimestamp\":", post);
 		Assert.Contains("\"e\":\"LevelStartedEvent\",", post);
 	}
 
