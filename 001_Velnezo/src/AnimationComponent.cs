@@ -97,7 +97,8 @@ public class AnimationComponent : BaseComponent
 			anim.isPlayFromRandomFrame = true;
 		}
 		
-		anim.Play(SwfWrapper);
+		if (SwfWrapper != null)
+			anim.Play(SwfWrapper);
 	}
 
 	/// <summary>
