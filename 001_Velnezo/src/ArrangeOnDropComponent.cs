@@ -287,13 +287,14 @@ public class ArrangeOnDropComponent : BaseComponent, IScenarioParamsSetter
                     {
                         zX = v.x;
                     }
-                    z = (float)(10000 + Math.Round(zX, MidpointRounding.AwayFromZero)) / 100f;
+                    z = (float)(1000 + Math.Round(zX, MidpointRounding.AwayFromZero)) / 100f;
                 }
                 break;
 
             case arrange.vertical:
                 if (isDropZoneArrange)
                 {
+                    x = position.x;
                     if (add > 0)
                     {
                         x = position.x + zone.width * add / 100f + item.GetContentRect().width / 2.0f;
@@ -351,8 +352,8 @@ public class ArrangeOnDropComponent : BaseComponent, IScenarioParamsSetter
             }
         }
 
-        RefreshObjects();
         SetZoneObjects();
+        RefreshObjects();
 
         NotificationCenter.Instance.AddObserver(this, OnSuccessfulDrop, NotificationName.ON_SUCCESSFUL_DROP);
         NotificationCenter.Instance.AddObserver(this, OnSuccessfulDrop, NotificationName.ON_FAILURE_DROP);
