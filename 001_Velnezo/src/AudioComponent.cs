@@ -46,11 +46,15 @@ public class AudioComponent : BaseComponent
 
 	public void Play (string soundId, bool isLoop = false)
 	{
-		// IsLoop is set on the shared player, and a false isLoop leaves its current setting as it
-		// was.
+		// IsLoop is set on the shared player, and a false isLoop clears any loop mode left by an
+		// earlier call.
 		if (isLoop)
 		{
 			AudioProvider.SoundPlayer.IsLoop = true;
+		}
+		else
+		{
+			AudioProvider.SoundPlayer.IsLoop = false;
 		}
 		AudioProvider.SoundPlayer.PlaySound (soundId, 0f);
 	}
