@@ -86,6 +86,11 @@ public class BikeEffectsPlayer : MonoBehaviour
         AudioProvider.SoundPlayer.OnMute += new Action<bool>(this.OnMute);
     }
 
+    private void OnDestroy()
+    {
+        AudioProvider.SoundPlayer.OnMute -= new Action<bool>(this.OnMute);
+    }
+
     private void OnMute(bool value)
     {
         if (this.engineSoundPlayer != null)
