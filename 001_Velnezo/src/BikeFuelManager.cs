@@ -115,7 +115,7 @@ public class BikeFuelManager : MonoBehaviour
             return;
         }
         this.roundedKm = (float)Math.Round((double)this.km, 1);
-        string text = this.roundedKm.ToString();
+        string text = this.roundedKm.ToString(System.Globalization.CultureInfo.InvariantCulture);
         if (!text.Contains("."))
         {
             text += ".0";
@@ -141,6 +141,7 @@ public class BikeFuelManager : MonoBehaviour
         {
             BikeLogic.Instance.Scores = this.GetScore();
             BikeLogic.Instance.GameComplete(string.Empty);
+            return;
         }
         else
         {

@@ -95,7 +95,11 @@ public class BikeTests
 	{
 		Open("StandAloneBike", false);
 		Ride(100);
+		float speed = BikeSettings.ROAD_MOVEMENT_SPEED;
 		BikeFuelManager.Instance.AddKm(50f);
+		// The end screen alone: no faster road and no level-complete notice.
+		Assert.Equal(speed, BikeSettings.ROAD_MOVEMENT_SPEED);
+		Assert.DoesNotContain("complete", BikeGUI.Instance.notificationText.text);
 		Ride(300, () => LevelLogic.Instance.LevelState == LevelState.FinalScreen);
 		Assert.Equal(LevelState.FinalScreen, LevelLogic.Instance.LevelState);
 		Assert.Equal((int)(Km * 1000), StandaloneMainStorage.Instance.MenuLevelMediator.OutputData.Scores);
