@@ -134,6 +134,7 @@ public class BikeGUI : MonoBehaviour
 			return;
 		}
 
+		ResetNotificationText();
 		notificationText.text = text;
 		notificationText.gameObject.SetActive(true);
 		notificationCoroutine = StartCoroutine(MoveGuiElement(notificationText.transform, Vector3.zero, 900f, true, 3.5f));
