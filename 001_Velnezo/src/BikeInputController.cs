@@ -117,7 +117,7 @@ public class BikeInputController : MonoBehaviour
 					hasSwiped = true;
 				}
 			}
-			else if (touch.phase == TouchPhase.Ended)
+			else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
 				initialTouch = new Touch();
 				hasSwiped = false;
