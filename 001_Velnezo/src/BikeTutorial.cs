@@ -71,7 +71,10 @@ public class BikeTutorial : MonoBehaviour
 			return;
 		}
 		pausedTutorial = true;
-		tutorialMovesQueue.Push(currentMove);
+		if (currentMove != null)
+		{
+			tutorialMovesQueue.Push(currentMove);
+		}
 		StopAllCoroutines();
 		hand.SetActive(false);
 	}
