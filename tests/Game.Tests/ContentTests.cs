@@ -54,6 +54,12 @@ public class ContentTests
 		Assert.Contains("[Server] GET /purchases/", log);
 		Assert.Contains("[Error] System.NotSupportedException: The purchase record cipher is not available.", log);
 		Assert.True(File.Exists(Path.Combine(data, "Data", "jsons", "paywall.json")));
+
+		// Offline, a push asking for the last open level of a chapter named by its id opens that level.
+		data = PlayerRun.NewDataFolder();
+		PlayerRun.Run("frames 60\n", data: data);
+		log = PlayerRun.Run("frames 120\n", data: data, extraArgs: "--push app://level?open=_last&chapter=1");
+		Assert.Contains("Flurry: start Level {courseId=tens-ones-en, id=101,", log);
 	}
 
 	// Online, World of Cats launches the updater and opens its chapter only on CourceIsReady (its server course is newer than the offline one).
