@@ -104,7 +104,7 @@ namespace Braredex.Network.ContentUpdater
             {
                 if (latestChapter != null && contentItem.contentType == ContentType.Level)
                 {
-                    if (latestChapter.ContainsLevel(contentItem.id))
+                    if (latestChapter.ContainsLevel(contentItem.id) && contentItem.Priority != TransactionPriority.ForcedPriority)
                     {
                         contentItem.Priority = TransactionPriority.ChapterPlayedUpdatingPriority;
                     }
