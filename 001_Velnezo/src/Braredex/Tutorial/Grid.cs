@@ -10,6 +10,9 @@ namespace Braredex.Tutorial {
         private bool isInitialized;
         private int currentWidth;
         private int currentHeight;
+        private Texture2D gridTexture;
+        private Material gridMaterial;
+        private Mesh gridMesh;
 
         public void Init() {
             if (isInitialized)
@@ -18,7 +21,7 @@ namespace Braredex.Tutorial {
             transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y);
             isInitialized = true;
 
-            Texture2D gridTexture = new Texture2D(16, 16, TextureFormat.RGBA32, false);
+            gridTexture = new Texture2D(16, 16, TextureFormat.RGBA32, false);
             gridTexture.wrapMode = TextureWrapMode.Repeat;
             gridTexture.LoadRawTextureData(Texture);
             gridTexture.Apply();
@@ -27,6 +30,7 @@ namespace Braredex.Tutorial {
 
             Material material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
             material.mainTexture = gridTexture;
+            gridMaterial = material;
 
             MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
             meshRenderer.receiveShadows = false;
@@ -37,7 +41,8 @@ namespace Braredex.Tutorial {
             meshRenderer.sortingLayerName = "Background Tutorial";
             meshRenderer.material = material;
 
-            GetComponent<MeshFilter>().mesh = Mesh;
+            gridMesh = Mesh;
+            GetComponent<MeshFilter>().mesh = gridMesh;
         }
 
         byte[] Texture {
@@ -108,6 +113,12 @@ namespace Braredex.Tutorial {
         }
 
         void OnDestroy() {
+            if (gridMesh != null)
+                Destroy(gridMesh);
+            if (gridMaterial != null)
+                Destroy(gridMaterial);
+            if (gridTexture != null)
+                Destroy(gridTexture);
         }
 
         void Awake() {
