@@ -17,7 +17,7 @@ namespace Braredex.Tutorial
             {
                 Manager.Instance.RemoveAllHighlights();
 
-                GameObject obj = objs[Random.Range(0, objs.Length - 1)].gameObject;
+                GameObject obj = objs[Random.Range(0, objs.Length)].gameObject;
 
                 Manager.Instance.HighlightTap(obj);
             }
@@ -31,7 +31,7 @@ namespace Braredex.Tutorial
             {
                 Manager.Instance.RemoveAllHighlights();
 
-                int i = Random.Range(0, objs.Length - 1);
+                int i = Random.Range(0, objs.Length);
                 int j = (i + 1) % objs.Length;
 
                 Manager.Instance.HighlightDragNDrop(objs[i].gameObject, objs[j].gameObject);
