@@ -17,12 +17,18 @@ public class BraredexStatisticsStorage : MonoBehaviour, IBraredexStatisticsStora
 	private bool reportIsSending = false;
 
 	private List<Dictionary<string, object>> events = new List<Dictionary<string, object>>();
-	private BraredexStatisticsStorageHelper storageHelper = new BraredexStatisticsStorageHelper();
+	private BraredexStatisticsStorageHelper storageHelper;
 
 	private int reportPackLimit = DefaultReportPackLimit;
 
 	BraredexStatisticsStorage()
 	{
+	}
+
+	void Awake()
+	{
+		this.storageHelper = new BraredexStatisticsStorageHelper();
+
 		if (this.debugLogging)
 		{
 			Debug.LogWarning(string.Format("storageHelper.CurrentEventId = {0}", storageHelper.CurrentEventId));
@@ -156,7 +162,7 @@ public class BraredexStatisticsStorage : MonoBehaviour, IBraredexStatisticsStora
 		try
 		{
 			string json = JsonConvert.SerializeObject(eventsForSave);
-			byte[] bytes = Encoding.ASCII.GetBytes(json.ToCharArray());
+			byte[] bytes = Encoding.UTF8.GetBytes(json.ToCharArray());
 
 			string tempFilePath = string.Concat(PathUtils.StorageEventsPath, "events", fileIndex, ".tmp");
 			FileInfo tempFile = new FileInfo(tempFilePath);
@@ -305,7 +311,7 @@ public class BraredexStatisticsStorage : MonoBehaviour, IBraredexStatisticsStora
 			Dictionary<string, string> headers = new Dictionary<string, string>();
 			headers.Add("Content-Type", "application/json");
 
-			byte[] data = Encoding.ASCII.GetBytes(eventsForReport.ToCharArray());
+			byte[] data = Encoding.UTF8.GetBytes(eventsForReport.ToCharArray());
 
 			WWW www = new WWW(LinksUtils.reportHost + "/user/" + GameModel.Player.deviceId, data, headers);
 
