@@ -97,6 +97,7 @@ public class BubbleBall : BaseComponent
 			movePosition = touchPos;
 			movePosition.z = 990;
 			targetPoints = new List<Vector3>();
+			targetCell = null;
 			HideDottedLine();
 			if (Vector3.Distance(logic.settings.aimPosition, movePosition) > 100)
 			{
