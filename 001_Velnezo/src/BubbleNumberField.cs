@@ -189,6 +189,11 @@ public class BubbleNumberField {
 
         }
 
+        if (rows[0].isOdd)
+        {
+            cells[0, rows[0].colsNumber] = null;
+        }
+
         GenerateNewRow(generateFewRows);
         allCells.Reverse();
         FillCellNeighbours();
