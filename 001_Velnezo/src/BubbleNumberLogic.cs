@@ -69,6 +69,12 @@ public class BubbleNumberLogic : BaseCustomLogic
 
 	}
 
+	private void OnDestroy()
+	{
+		if (LevelLogic.Instance != null)
+			LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
+	}
+
 	private void OnScoreChanged(int score)
 	{
 		Scores = score;
@@ -395,6 +401,7 @@ public class BubbleNumberLogic : BaseCustomLogic
 
 	public void RemoveTouch(TouchComponent touch)
 	{
+		card.touchComponents.Remove(touch);
 		Destroy(touch);
 	}
 
