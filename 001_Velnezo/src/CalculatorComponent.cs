@@ -47,7 +47,7 @@ public class CalculatorComponent : BaseComponent, IScenarioParamsSetter
             number = -1000;
         }
 
-        if (number != -1000 && currentOperator == -1000 && accumulatedNumber.ToString().Length > vars.maxDigits)
+        if (number != -1000 && currentOperator == -1000 && accumulatedNumber > 0 && accumulatedNumber.ToString().Length >= vars.maxDigits)
         {
             return;
         }
