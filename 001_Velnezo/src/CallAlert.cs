@@ -79,6 +79,9 @@ public class CallAlert : Modal<AlertData>
             okButton.gameObject.SetActive(false);
         }
 
-        this.okButtonTextContainer.SetTextDirectly("Call");
+        if (string.IsNullOrEmpty(target.OkButtonLocalizationText))
+        {
+            this.okButtonTextContainer.SetTextDirectly("Call");
+        }
     }
 }
