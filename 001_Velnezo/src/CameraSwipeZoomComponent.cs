@@ -498,7 +498,7 @@ public class CameraSwipeZoomComponent : MonoBehaviour
 
 			if (zoom)
 			{
-				zoom = true;
+				zoom = false;
 				zoomOutOfDeathZone = false;
 			}
 			break;
@@ -703,12 +703,13 @@ public class CameraSwipeZoomComponent : MonoBehaviour
 	{
 		if (deltas.Count > 0)
 		{
+			int count = deltas.Count;
 			Vector2 sum = Vector2.zero;
 			while (deltas.Count > 0)
 			{
 				sum += deltas.Dequeue();
 			}
-			lastDelta = sum / 5f;
+			lastDelta = sum / count;
 		}
 		deltas.Clear();
 
@@ -717,9 +718,7 @@ public class CameraSwipeZoomComponent : MonoBehaviour
 			lastDelta *= 0.9f;
 		}
 
-		float timeScale = 1f / Time.deltaTime / 60f;
-		if (timeScale > 1f)
-			timeScale = 1f;
+		float timeScale = Time.deltaTime * 60f;
 
 		Vector2 deltaPos = lastDelta * 0.97f;
 		Vector3 cameraPosition = camTransform.position - (Vector3)deltaPos * timeScale;
@@ -738,19 +737,20 @@ public class CameraSwipeZoomComponent : MonoBehaviour
 	{
 		if (zoomDeltas.Count > 0)
 		{
+			int count = zoomDeltas.Count;
 			float sum = 0;
 			while (zoomDeltas.Count > 0)
 			{
 				sum += zoomDeltas.Dequeue();
 			}
-			lastZoomdelta = sum / 5f * ZOOM_SMOOTH_COEF;
-			lastZoomdelta = Mathf.Clamp (1f + lastZoomdelta, activeFieldZoomBorderValues.x / cam.orthographicSize, activeFieldZoomBorderValues.y / cam.orthographicSize);
+			lastZoomdelta = sum / count * ZOOM_SMOOTH_COEF;
+			lastZoomdelta = Mathf.Clamp (1f + lastZoomdelta, cam.orthographicSize / activeFieldZoomBorderValues.y, cam.orthographicSize / activeFieldZoomBorderValues.x);
 			lastZoomdelta = lastZoomdelta - 1f;
 		}
 
 		zoomDeltas.Clear();
 
-		float timeScale = Mathf.Clamp(1f / Time.deltaTime / 60f, 0f ,1f);
+		float timeScale = Time.deltaTime * 60f;
 		float deltaZoom = lastZoomdelta * 0.97f;
 		float newOrtSize = cam.orthographicSize / (1f + deltaZoom * timeScale);
 		float newOrtSize2 = Mathf.Clamp(newOrtSize, activeFieldZoomBorderValues.x, activeFieldZoomBorderValues.y);
