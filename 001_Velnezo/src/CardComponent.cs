@@ -94,7 +94,7 @@ public class CardComponent : MonoBehaviour, IFilterEntitySource<string, string>
 						ignoredTouchesList.Add(touch.fingerId.ToString());
 					}
 				}
-				if (touch.phase == TouchPhase.Ended) {
+				if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 					if (ignoredTouchesList.Contains(touch.fingerId.ToString())) {
 						ignoredTouchesList.Remove(touch.fingerId.ToString());
 					}
@@ -133,7 +133,8 @@ public class CardComponent : MonoBehaviour, IFilterEntitySource<string, string>
         Text text = InGameUIobject.GetComponent<GUIGame>().textFiled;
         InGameUIobject.GetComponent<Canvas>().worldCamera = Camera.main;
 
-        var localizationComponent = text.gameObject.GetComponent<LocalizedText>() ?? text.gameObject.AddComponent<LocalizedText>();
+        var localizationComponent = text.gameObject.GetComponent<LocalizedText>();
+        if (localizationComponent == null) localizationComponent = text.gameObject.AddComponent<LocalizedText>();
 		localizationComponent.SetTextDirectly(currentCard.questionMainText.Replace(Environment.NewLine, string.Empty));	    
 	}
 	
