@@ -27,6 +27,8 @@ public class CardTutorialExecutor : MonoBehaviour {
     }
 
     void OnRightAction(Notification obj) {
+        if (current == null)
+            return;
         Braredex.Tutorial.Manager.Instance.Hide();
         if (current.Source != obj.reciever.gameObject || current.Destination != null && current.Destination != obj.sender.gameObject) {
             Braredex.Tutorial.Manager.Instance.Destroy();
