@@ -25,6 +25,11 @@ public class ConceptSideBar : OptimizedMonoBehaviour
         defaultXposition = transform.position.x;
     }
 
+    private void OnDestroy()
+    {
+        Localization.LanguageChanged -= LocalizationChanged;
+    }
+
     private void LocalizationChanged(Localization.Language language)
     {
         foreach (var viewer in conceptDataViewers)
