@@ -26,7 +26,9 @@ public class CustomGameTimer {
 			yield return null;
 		}
 		while (accumulatedTime < currentDelay) {
-			accumulatedTime += Time.deltaTime;
+			if (!gameLogic.Paused) {
+				accumulatedTime += Time.deltaTime;
+			}
 			yield return null;
 		}
 		isActive = false;
