@@ -86,6 +86,8 @@ public class CustomMovementComponent : BaseComponent, IScenarioParamsSetter
 				currentPosition = spline.Interpolate(moveTime);
 				cachedTransform.localPosition = currentPosition;
 			}
+			else
+				startTime += Time.deltaTime;
 			yield return null;
 		}
 		PlaceOnStart();
