@@ -27,9 +27,15 @@ public class DotsView : MonoBehaviour {
 		cam = GetComponent<Camera>();
 	}
 	
+	void OnDestroy() {
+		if(material != null) {
+			Destroy(material);
+		}
+	}
+	
 	/// <summary>
 	/// Only x and y are kept, so points are projected with z zero; until Init runs, OnRenderImage
-	/// draws nothing.
+	/// draws no circles.
 	/// </summary>
 	public void Init(Vector3[] pos) {
 		positions = new Vector2[pos.Length];		
@@ -43,6 +49,7 @@ public class DotsView : MonoBehaviour {
 	
 	void OnRenderImage(RenderTexture source, RenderTexture destination) {
 		if(!isInited) {
+			Graphics.Blit(source, destination);
 			return;
 		}
 		
