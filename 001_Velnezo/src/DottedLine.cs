@@ -34,7 +34,7 @@ public class DottedLine
 			BubbleDot tempDot = this.dotsPool.GetObject();
 			Transform dotTransform = tempDot.cachedTransform;
 			dotTransform.localPosition = new Vector3(posX, posY, 1000f - 9f);
-			dotTransform.localRotation = Quaternion.Euler(dotTransform.localRotation.x, dotTransform.localRotation.y, dotTransform.localRotation.z + degrees);
+			dotTransform.localRotation = Quaternion.Euler(dotTransform.localEulerAngles.x, dotTransform.localEulerAngles.y, degrees);
 			this.dots.Add(tempDot);
 		}
 	}
