@@ -321,6 +321,8 @@ public class DragComponent : PlayableComponent, ITouchResponsable, IScenarioPara
 
 	private void OnDrawGizmos()
 	{
+		if (wrapper == null)
+			return;
 		var rect =  wrapper.ContentRect;
 		Gizmos.color = Color.red;
 		Gizmos.DrawLine(new Vector3(rect.xMax, rect.yMax, 0), new Vector3(rect.xMax, rect.yMin, 0));
