@@ -29,6 +29,8 @@ public class DragInBoxComponent : BaseComponent, IScenarioParamsSetter
 
 	void Start()
 	{
+		if (vars == null || vars.leftTop.Count < 1 || vars.leftBottom.Count < 2 || vars.rightTop.Count < 2 || vars.rightBottom.Count < 2)
+			return;
 		var entityRect = gameObject.GetComponent<EntityComponent>().GetContentRect();
 		float centerRectX = vars.leftTop[0] - entityRect.width / 2;
 		float centerRectY = vars.leftBottom[1] - entityRect.height / 2;
