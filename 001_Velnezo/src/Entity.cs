@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using SuccessAlgoritmFilters;
 using UnityEngine;
@@ -40,7 +41,7 @@ public class Entity : IFilterEntity<string, string>
 
     public float Value
     {
-        get { return string.IsNullOrEmpty(value) ? 0 : float.Parse(value); }
+        get { return string.IsNullOrEmpty(value) ? 0 : float.Parse(value, CultureInfo.InvariantCulture); }
     }
 
     public Entity Copy()
