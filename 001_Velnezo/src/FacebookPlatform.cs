@@ -97,13 +97,25 @@ public class FacebookPlatform : IFacebookPlatform
 
         Debug.Log("FacebookPlatform: initialization...");
 
-        FacebookMono.WaitUntilInit(onComplete);
+        bool completed = false;
+        FacebookMono.WaitUntilInit(() =>
+        {
+            if (completed)
+                return;
+            completed = true;
+
+            if (onComplete != null)
+                onComplete();
+        });
         FB.Init(() =>
         {
             Debug.Log("FacebookPlatform: initialized!");
 
-            if (onComplete != null)
+            if (onComplete != null && !completed)
+            {
+                completed = true;
                 onComplete();
+            }
         });
     }
 
@@ -162,19 +174,31 @@ public class FacebookPlatform : IFacebookPlatform
                 {
                     FacebookMono.WaitUntilInit(() =>
                     {
-                        FacebookMono.WaitUntilLogin(onComplete);
-
                         var perms = new List<string>() { "public_profile", "email" };
-                        FB.LogInWithReadPermissions(perms, result => { });
+                        FB.LogInWithReadPermissions(perms, loginResult =>
+                        {
+                            var result = (ILoginResult)loginResult;
+                            if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
+                                SendError(result.Cancelled ? "Login cancelled" : result.Error, onError);
+                            else
+                                FacebookMono.WaitUntilLogin(onComplete);
+                        });
                     });
 
                     FB.Init(() => { });
                 }
-
-                FacebookMono.WaitUntilLogin(onComplete);
-
-                var perms1 = new List<string>() { "public_profile", "email" };
-                FB.LogInWithReadPermissions(perms1, result => { });
+                else
+                {
+                    var perms1 = new List<string>() { "public_profile", "email" };
+                    FB.LogInWithReadPermissions(perms1, loginResult =>
+                    {
+                        var result = (ILoginResult)loginResult;
+                        if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
+                            SendError(result.Cancelled ? "Login cancelled" : result.Error, onError);
+                        else
+                            FacebookMono.WaitUntilLogin(onComplete);
+                    });
+                }
             }
         });
     }
@@ -309,12 +333,16 @@ public class FacebookPlatform : IFacebookPlatform
                 }
             });
 
-            if (SendExistingInvite())
+            if (string.IsNullOrEmpty(PlayerPrefs.GetString(REFFERAL_CODE_FROM_INVITE_KEY, string.Empty)))
             {
                 return;
             }
 
             FB.Init(() => { });
+        }
+        else
+        {
+            SendExistingInvite();
         }
     }
 

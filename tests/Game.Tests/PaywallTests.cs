@@ -224,11 +224,16 @@ public class PaywallTests
 		UnityEngine.SceneManagement.SceneManager.LoadScene("GUI");
 		EngineHost.Frames(2);
 
-		FacebookWrapper.Instance.Login(() => { }, error => { });
+		int done = 0, errors = 0;
+		FacebookWrapper.Instance.Login(() => done++, error => errors++);
 		EngineHost.Frames(2);
 		Assert.DoesNotContain(log, l => l.Contains("FacebookPlatform: try login"));
 		HoldGateNumber(4);
 		Assert.Contains(log, l => l.Contains("FacebookPlatform: try login"));
+		// The stand-in's login answers cancelled: the error comes back once, and no poll is left waiting.
+		Assert.Equal(1, errors);
+		Assert.Equal(0, done);
+		Assert.Single(log, l => l.Contains("FB: login cancelled"));
 	}
 
 	[Fact]
