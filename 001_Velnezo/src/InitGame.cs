@@ -43,7 +43,10 @@ public class InitGame : MonoBehaviour
 		}
 		SceneLoader.Instance.ShowLoadingScreen();
 		Debug.Log(Utils.GetFreeSpaceAvaliableInMegabytes());
-		StartLoadApp();
+		if (!NotEnoughtFreeeSpace())
+		{
+			StartLoadApp();
+		}
 	}
 
 	private void StartLoadApp()
