@@ -139,6 +139,8 @@ public class JumpComponent : BaseComponent
 				var currentPosition = Vector3.Lerp(startPoint, centerPoint, t);
 				transform.localPosition = currentPosition;
 			}
+			else
+				startTime += Time.deltaTime;
 			yield return null;
 		}
 		
@@ -151,6 +153,8 @@ public class JumpComponent : BaseComponent
 				var currentPosition = Vector3.Lerp(centerPoint, targetPoint, (Time.time - startTime) / time);
 				transform.localPosition = currentPosition;
 			}
+			else
+				startTime += Time.deltaTime;
 			yield return null;
 		}
 
