@@ -36,7 +36,9 @@ public class JumpOnSuccessComponent : BaseComponent, IScenarioParamsSetter
 	
 	void Start ()
 	{
-		jumpComponent = gameObject.GetComponent<JumpComponent>() ?? gameObject.AddComponent<JumpComponent>();
+		jumpComponent = gameObject.GetComponent<JumpComponent>();
+		if (jumpComponent == null)
+			jumpComponent = gameObject.AddComponent<JumpComponent>();
 
 		if(vars != null)
 		{

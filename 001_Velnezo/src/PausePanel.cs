@@ -233,7 +233,9 @@ public class PausePanel : MonoBehaviour
         {
             if (level.id == GameModel.Player.LastLevelPlayedId)
             {
-                LocalizedText locText = levelCaption.gameObject.GetComponent<LocalizedText>() ?? levelCaption.gameObject.AddComponent<LocalizedText>();
+                LocalizedText locText = levelCaption.gameObject.GetComponent<LocalizedText>();
+                if (locText == null)
+                    locText = levelCaption.gameObject.AddComponent<LocalizedText>();
                 locText.SetTextDirectly(Localization.GetString("Level") + " " + level.worldSelector.label);
 
                 break;
