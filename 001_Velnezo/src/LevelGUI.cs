@@ -63,6 +63,13 @@ public class LevelGUI : MonoBehaviour
         helpButton.SetOnClick(null, null);
 
         pausePanel.HelpNeeded -= OnHelpNeeded;
+
+        if (LevelLogic.Instance != null)
+        {
+            LevelLogic.Instance.onLevelStateChanged -= DeactivateHelpButton;
+            LevelLogic.Instance.PauseChanged -= OnPauseChanged;
+            LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
+        }
     }
 
     public void Init(bool isContinues)
