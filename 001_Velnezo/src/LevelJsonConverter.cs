@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -56,8 +57,8 @@ public class LevelJsonConverter : System.IDisposable
         bindingDropBehavior = new Dictionary<string, DropBehavior>
         {
             {"disappear",DropBehavior.Disappear},
-            {"locked",DropBehavior.MoveIfYouWish},
-            {"keepMoving",DropBehavior.StandStill}
+            {"locked",DropBehavior.StandStill},
+            {"keepMoving",DropBehavior.MoveIfYouWish}
         };
     }
 
@@ -346,8 +347,8 @@ public class LevelJsonConverter : System.IDisposable
         }
         else
         {
-            interactiveObject.movementSettings.minSpeed = float.Parse(movementProperties.movementSpeed[0]);
-            interactiveObject.movementSettings.maxSpeed = float.Parse(movementProperties.movementSpeed[1]);
+            interactiveObject.movementSettings.minSpeed = float.Parse(movementProperties.movementSpeed[0], CultureInfo.InvariantCulture);
+            interactiveObject.movementSettings.maxSpeed = float.Parse(movementProperties.movementSpeed[1], CultureInfo.InvariantCulture);
             interactiveObject.movementSettings.movementType = bindingMovementType[movementProperties.movementType];
             interactiveObject.movementSettings.movementZone = skin.zones.Find(z => z.id == movementProperties.movementZone);
         }
