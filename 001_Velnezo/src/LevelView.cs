@@ -50,8 +50,10 @@ public class LevelView : MonoBehaviour
     {
         if (info.contentType != ContentType.Level || info.contentId != currentLevel.id)
             return;
-        while (!levelWasBuilt)
+        if (!levelWasBuilt)
         {
+            StartCoroutine(HandleAfterBuild(info));
+            return;
         }
         switch (info.downloadState)
         {
@@ -76,6 +78,15 @@ public class LevelView : MonoBehaviour
                 icon.Play(GameModel.Map.iconStates[EPISODE_DOWNLOAD_STATE].label, true);
                 break;
         }
+    }
+
+    private IEnumerator HandleAfterBuild(UpdatetContentInfo info)
+    {
+        while (!levelWasBuilt)
+        {
+            yield return null;
+        }
+        TransactionStateChanged(info);
     }
 
     private IEnumerator FinishDownloadingAnimation(string fromState, string toState)
@@ -250,7 +261,7 @@ public class LevelView : MonoBehaviour
             case DownloadState.Loaded:
                 SoundPlayer.PlayStaticSound("StaticSounds/WorldSelector/rock_" + Random.Range(1,4));
                 string unlocking = iconStates[EPISODE_UNLOCKING_STATE].label;
-                StartCoroutine(swf.PlayWithWait(unlocking));
+                yield return StartCoroutine(swf.PlayWithWait(unlocking));
     
                 string idle = iconStates[EPISODE_IDLE_STATE].label;
                 swf.Play(idle, true);
