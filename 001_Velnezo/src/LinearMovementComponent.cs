@@ -149,7 +149,7 @@ public class LinearMovementComponent : BaseComponent
 
         while (accumulatedTime < moveTime)
         {
-            if (PauseCounter == 0 || isMoving)
+            if (PauseCounter == 0 && isMoving)
             {
                 currentPosition = Vector3.Lerp(startPoint, endPoint, accumulatedTime / moveTime);
                 accumulatedTime += Time.deltaTime;
