@@ -51,7 +51,7 @@ public class LoadBase : MonoBehaviour, IResourcesLoader
     {
         var list = files.Values.ToList();
 
-        list.RemoveAll(x => listFilesInfos.Any(y => y.id == x.id || x.type == "plist"));
+        list.RemoveAll(x => x.type == "plist" || listFilesInfos.Any(y => y.id == x.id));
 
         yield return StartCoroutine(LoadFiles(list.ToArray(), context));
 
