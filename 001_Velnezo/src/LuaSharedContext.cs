@@ -32,6 +32,10 @@ public class LuaSharedContext {
 	public void ClearContext(){
 		if (context != null) {
 			context.Dispose ();
+			context = null;
+		}
+		if (instance == this) {
+			instance = null;
 		}
 	}
 }
