@@ -95,8 +95,8 @@ public class MRGUIGem {
 			var dist = Vector3.Distance(StartMovePosition, FinishMovePosition);
 			var speedUnit = dist / settings.gemFallDownTime;
 			var progress = Vector3.Distance(StartMovePosition, GetPosition()) + Time.deltaTime *speedUnit;
-			var diff = progress / dist;
-			if (diff > 1)
+			var diff = dist > 0 ? progress / dist : 1;
+			if (diff >= 1)
 			{
 				diff = 1;
 				NeedsMove = false;
