@@ -145,7 +145,10 @@ public class MRGUIGemsChangeState : Match3IAction
     }
     public void OnFinish()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
         isDone = true;
     }
 }

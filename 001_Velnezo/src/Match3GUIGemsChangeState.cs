@@ -138,7 +138,10 @@ public class Match3GUIGemsChangeState : Match3IAction
 
 	public void OnFinish()
 	{
-		Match3GUIGemsChangeState.Instance = null;
+		if (Match3GUIGemsChangeState.Instance == this)
+		{
+			Match3GUIGemsChangeState.Instance = null;
+		}
 		this.isDone = true;
 	}
 
