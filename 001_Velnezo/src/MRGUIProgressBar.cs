@@ -165,8 +165,8 @@ public class MRGUIProgressBar
             if (transformCache.localPosition != textPos)
             {
                 float velocity = 300f * Time.deltaTime;
-                transformCache.position =
-                    Vector3.MoveTowards(transformCache.position,
+                transformCache.localPosition =
+                    Vector3.MoveTowards(transformCache.localPosition,
                         textPos, velocity);
             }
             else
