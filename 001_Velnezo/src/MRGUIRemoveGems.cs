@@ -66,14 +66,14 @@ public class MRGUIRemoveGems : Match3IAction
             if (cell == null)
             {
                 Debug.LogStatistics("cell == null in CreateChangeStateAction() cell id = " + id);
-                return;
+                continue;
             }
 
             var gem = cell.GetGem();
             if (gem == null)
             {
                 Debug.LogStatistics("gem == null in CreateChangeStateAction() cell id = " + id);
-                return;
+                continue;
             }
 
             var newItem = new MRGUIGemsChangeState.GUIGemNewState();
@@ -139,14 +139,14 @@ public class MRGUIRemoveGems : Match3IAction
             if (cell == null)
             {
                 Debug.LogStatistics("cell == null" + inputCells[i].GetCol() + inputCells[i].GetRow());
-                return;
+                continue;
             }
 
             var gem = cell.GetGem();
             if (gem == null)
             {
                 Debug.LogStatistics("gem == null cell = " + inputCells[i].GetCol() + inputCells[i].GetRow());
-                return;
+                continue;
             }
 
             if (gem.gemLogic.BlockCounter <= 0)
