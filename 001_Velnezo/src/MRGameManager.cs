@@ -66,6 +66,8 @@ public class MRGameManager : BaseCustomLogic
     private void OnDestroy()
     {
         Instance = null;
+        if (LevelLogic.Instance != null)
+            LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
         CleanUpValues();
     }
 
@@ -110,6 +112,7 @@ public class MRGameManager : BaseCustomLogic
 
         EnqueueAction(new MRLogicGenerateTask(this));
 
+        LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
         LevelLogic.Instance.onLevelStateChanged += OnLevelStateChanged;
     }
 

@@ -98,6 +98,12 @@ public class Match3GameManager : BaseCustomLogic
         gameStarted = false;
     }
 
+    private void OnDestroy()
+    {
+        if (LevelLogic.Instance != null)
+            LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
+    }
+
     public void StartGame()
     {
         DisableInput();

@@ -55,6 +55,12 @@ public class SpaceShooterLogic : BaseCustomLogic
         NotificationCenter.Instance.AddObserver(this, OnCardClosed, NotificationName.ON_CARD_ENDED);
     }
 
+    private void OnDestroy()
+    {
+        if (LevelLogic.Instance != null)
+            LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
+    }
+
     private void OnCardClosed(Notification n)
     {
         soundPlayer.StopAllSounds();

@@ -100,6 +100,12 @@ public class WOCCardManager : BaseCustomLogic
         LevelLogic.Instance.onLevelStateChanged += OnLevelStateChanged;
     }
 
+    private void OnDestroy()
+    {
+        if (LevelLogic.Instance != null)
+            LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
+    }
+
     private void InitOnStartState()
     {
         if (!TemplateHasObjectStates("onStart"))
