@@ -213,6 +213,7 @@ public class MRProcessInput : Match3IAction
                         (MRSettings.Sounds.GemChoiceWrong.ToString());
                     gameManager.soundPlayer.Play(MRSettings.Sounds.GemChoiceWrong.ToString(), false, 0f, false);
                     this.AddShakeWrongLineAction(i);
+                    AddLightUpAction();
                     OnFinish();
                     return;
                 }

@@ -263,6 +263,7 @@ public class Match3ProcessInput : Match3IAction {
 				if(gem.Color != -1 && gem.Color != color)
 				{
 					AddShakeWrongLineAction (i);
+					AddLightUpAction ();
 					// stop processing, finalize
 					OnFinish();
 					return;
