@@ -96,8 +96,12 @@ public class MapButtonResponder : MonoBehaviour, IEventSystemHandler, IPointerDo
 
 	public void OnPointerUp (PointerEventData eventData) {
         
-		if (InputBlocker.Instance != null && InputBlocker.Instance.Blocked)
+		if (InputBlocker.Instance != null && InputBlocker.Instance.Blocked) {
+			m_mouseDown = false;
+			m_isDrag = false;
+			m_mouseHold = false;
 			return;
+		}
 
 		if (!ignoreMouse && m_mouseDown) {
 			if (!m_isDrag) {
