@@ -26,6 +26,7 @@ public class Match3GUIConnector
 	public void SetRotation(float angle)
 	{
 		this.cashedTransform.rotation = Quaternion.Euler(0f, 0f, angle);
+		this.angle = this.cashedTransform.eulerAngles;
 	}
 
 	public Vector3 GetRotation()
