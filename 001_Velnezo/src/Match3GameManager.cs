@@ -81,7 +81,7 @@ public class Match3GameManager : BaseCustomLogic
         settings = this.gameObject.AddComponent<Match3Settings>();
         settings.Init(scenario);
 
-        if(settings.cols != 6 && settings.rows != 6)
+        if(settings.cols != 6 || settings.rows != 6)
         {
             IsTutorialOn = false;
         }
