@@ -7,6 +7,8 @@ public class Match3Logic : BaseCustomLogic {
     public static Match3Logic Instance;
 
     private Match3Settings settings;
+    private List<float> rawToysChances;
+    private List<float> rawCharacterChances;
 
     public Match3GameFieldLogic gameField;
 
@@ -21,6 +23,8 @@ public class Match3Logic : BaseCustomLogic {
         Instance = this;
         gameManager = Match3GameManager.Instance;
         settings = gameManager.settings;
+        rawToysChances = new List<float>(settings.toysChances);
+        rawCharacterChances = new List<float>(settings.characterChances);
         gameManager.logicCounter = new Match3LogicCounter(gameManager);
         GenerateRandomValues();
         CreateGameField();
@@ -68,13 +72,14 @@ public class Match3Logic : BaseCustomLogic {
 
     private void GenerateRandomValues() {
         settings.linesCount = UnityEngine.Random.Range((int)settings.linesMinMax.x, (int)settings.linesMinMax.y);
-        settings.toysChances = NormalizeChances(settings.toysChances);
+        settings.toysChances = NormalizeChances(rawToysChances);
 
         settings.ToyIndex = Match3GameManager.Instance.ToyIndex;
 
-        settings.characterChances = NormalizeChances(settings.characterChances);
+        settings.characterChances = NormalizeChances(rawCharacterChances);
         int prevIndex = settings.characterIndex;
-        while (prevIndex == settings.characterIndex) {
+        settings.characterIndex = GetRandomIndex(settings.characterChances) + 1;
+        while (settings.characterChances.Count > 1 && prevIndex == settings.characterIndex) {
             settings.characterIndex = GetRandomIndex(settings.characterChances) + 1;
         }
     }
