@@ -38,7 +38,7 @@ public class Match3LogicReshuffle : Match3IAction {
     }
 
     private Match3CellLogic GetRandomCell() {
-        int randIndex = UnityEngine.Random.Range(0, switchList.Count - 1);
+        int randIndex = UnityEngine.Random.Range(0, switchList.Count);
         Match3CellLogic newCell = switchList[randIndex];
         switchList.RemoveAt(randIndex);
         return newCell;
