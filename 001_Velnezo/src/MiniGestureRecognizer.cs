@@ -33,6 +33,11 @@ public class MiniGestureRecognizer : MonoBehaviour
         c = obj;
     }
 
+    void OnDestroy()
+    {
+        Swipe -= MiniGestureRecognizer_Swipe;
+    }
+
     void OnGUI()
     {
         GUILayout.Label(c.ToString());
