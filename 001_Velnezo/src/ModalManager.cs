@@ -178,6 +178,7 @@ public class ModalManager : MonoBehaviour
                                                      new NotificationArgsModalReporting(type.ToString(), true));
         
         SoundPlayer.PlayStaticSound("StaticSounds/GUI/modal");
+        SetSwipeCameraActivity(false);
         
         foreach(var opened in openedViewers)
         {
@@ -271,6 +272,8 @@ public class ModalManager : MonoBehaviour
     {
         foreach (var item in openedViewers)
         {
+            NotificationCenter.Instance.PostNotification(this, NotificationName.ON_MODAL,
+                                                         new NotificationArgsModalReporting(item.ModalType.ToString(), false));
             item.Hide();
         }
         openedViewers.Clear();
