@@ -10,6 +10,7 @@ public class MovementLoopComponent : BaseComponent {
 
     private float holesWidth;
     private bool isMoving;
+    private Coroutine moveCoroutine;
     private float speed;
     private AlignmentType align;
     private Vector3 firstPos;
@@ -274,7 +275,7 @@ public class MovementLoopComponent : BaseComponent {
         if (!isMoving)
         {
             isMoving = true;
-            StartCoroutine(MoveBlocks());
+            moveCoroutine = StartCoroutine(MoveBlocks());
         }
     }
 
@@ -282,7 +283,7 @@ public class MovementLoopComponent : BaseComponent {
     {
         if (isMoving)
         {
-            StopCoroutine(MoveBlocks());
+            StopCoroutine(moveCoroutine);
             isMoving = false;
         }
     }

@@ -18,6 +18,7 @@ public class PlatformMovementComponent : BaseComponent
 	public MovementSettings settings;
 
 	private bool isMoving; // Запущено ли движение блоков
+	private Coroutine moveCoroutine;
 	private bool moveOnce; // В однократном режиме мы не ставим блоки обратно
 	private float speed; // Скорость платформы
 	private int segmentIndexCount;
@@ -227,7 +228,7 @@ public class PlatformMovementComponent : BaseComponent
 		if (!isMoving)
 		{
 			isMoving = true;
-			StartCoroutine(MoveBlocks());
+			moveCoroutine = StartCoroutine(MoveBlocks());
 		}
 	}
 
@@ -235,7 +236,7 @@ public class PlatformMovementComponent : BaseComponent
 	{
 		if (isMoving)
 		{
-			StopCoroutine(MoveBlocks());
+			StopCoroutine(moveCoroutine);
 			isMoving = false;
 		}
 	}
