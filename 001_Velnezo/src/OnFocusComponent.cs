@@ -62,11 +62,18 @@ public class OnFocusComponent : BaseComponent, IScenarioParamsSetter
             return;
         }
 
+        StopAllCoroutines();
+
         StartCoroutine(ScaleTo(maxScale));
     }
 
     void OnStopDrag(Notification notification)
     {
+        if (notification.sender.gameObject != gameObject)
+        {
+            return;
+        }
+
         StopAllCoroutines();
 
         StartCoroutine(ScaleTo(Vector3.one));
