@@ -128,9 +128,9 @@ public class OneNineTagObserverComponent : BaseComponent, IScenarioParamsSetter 
 
     private List<string> ContainsTag(List<string> tags)
     {
-        if (allowedTags.Count == 1)
+        if (allowedTags.Count == 1 && tags.Contains(allowedTags[0]))
         {
-            return labels[0][0];
+            return labels[0][1];
         }
 
         for (var i = 0; i < allowedTags.Count; i++)
@@ -140,6 +140,13 @@ public class OneNineTagObserverComponent : BaseComponent, IScenarioParamsSetter 
             {
                 if (allowedTag == tags[j])
                 {
+                    foreach (var t in tags)
+                    {
+                        if (allowedTags.Contains(t))
+                        {
+                            collectedTags[t] = collectedTags.ContainsKey(t) ? collectedTags[t] + 1 : 1;
+                        }
+                    }
                     return MatchTags();
                 }
             }
@@ -155,7 +162,7 @@ public class OneNineTagObserverComponent : BaseComponent, IScenarioParamsSetter 
         var tag = ContainsTag(tags);
         var newLabels = new List<List<string>>();
 
-        if (tag.Count < 1)
+        if (tag.Count < 1 || tag.Count > 2)
         {
             return; 
         }
@@ -250,7 +257,7 @@ public class OneNineTagObserverComponent : BaseComponent, IScenarioParamsSetter 
                 ChangeLabel(reciever.entity, true);
                 VerifyEvents(reciever.entity, true);
             }
-            if (!string.IsNullOrEmpty(vars.dropZoneId) && vars.dropZoneId == sender.entity.id)
+            else if (!string.IsNullOrEmpty(vars.dropZoneId) && vars.dropZoneId == sender.entity.id)
             {
                 ChangeLabel(reciever.entity, true);
                 VerifyEvents(reciever.entity, true);
