@@ -75,6 +75,7 @@ public class PausePanel : MonoBehaviour
         arrowRightButton.SetOnClick(null);
 
         LevelLogic.Instance.onCurrentCardNumber -= OnCardChanged;
+        LevelLogic.Instance.onLevelStateChanged -= ChangeTutorialButtonState;
 
         pauseFader.GetComponent<Button>().onClick.RemoveAllListeners();
     }
