@@ -582,7 +582,7 @@ namespace Pelrinix
 		}
 		
 		/// <summary>
-		/// A non-null default replaces its section, and that section is then not parsed. When a
+		/// A non-null default replaces its section, whose parsed result is then discarded. When a
 		/// directive is missing, its section comes back null.
 		/// </summary>
 		public PelrinixProgram ParseTokens(List<Token> tokens, PelrinixEntity defaultAnswer = null, PelrinixEntity defaultAction = null)
@@ -592,7 +592,8 @@ namespace Pelrinix
 			lookAhead = 0;
 			this.tokens = tokens;
 			var filters = CardFilters();
-			var answer = defaultAnswer != null ? defaultAnswer : RightAnswer() as PelrinixNode;
+			var parsedAnswer = RightAnswer();
+			var answer = defaultAnswer != null ? defaultAnswer : parsedAnswer;
 			var action = defaultAction != null ? defaultAction : RightAction() as PelrinixNode;
 			return new PelrinixProgram(filters, answer, action);
 		}
