@@ -192,6 +192,7 @@ public class Player
             progress = new LevelProgress();
             progress.levelId = levelId;
             progress.type = LevelType.Close;
+            this.progress.Add(progress);
         }
         if (progress.type == LevelType.Close)
         {
