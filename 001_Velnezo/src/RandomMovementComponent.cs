@@ -84,7 +84,7 @@ public class RandomMovementComponent : BaseComponent, ITouchResponsable
 
         startAlpha = Mathf.Atan2(sv.y, sv.x);
         endAlpha = Mathf.Atan2(ev.y, ev.x);
-        radius = Mathf.Sqrt(sv.x * ev.x + sv.y * ev.y);
+        radius = Mathf.Sqrt(sv.x * sv.x + sv.y * sv.y);
 
         speed = scale * Random.Range(minSpeed, maxSpeed);
         alphaSpeed = speed / radius;
