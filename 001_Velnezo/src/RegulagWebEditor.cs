@@ -1,4 +1,5 @@
 #if UNITY_WEBGL
+using System.Collections;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -34,12 +35,15 @@ public class RegulagWebEditor : MonoBehaviour
         }
         else
         {
-            while (!isDispatchRecieved)
-            {
-                //Ожидание дождаться ответа от диспатча.
-            }
-            SceneLoader.Instance.LoadScene("Level", "GUI");
+            StartCoroutine(LoadLevelWhenDispatchRecieved());
         }
+    }
+
+    private IEnumerator LoadLevelWhenDispatchRecieved()
+    {
+        //Ожидание дождаться ответа от диспатча.
+        yield return new WaitUntil(() => isDispatchRecieved);
+        SceneLoader.Instance.LoadScene("Level", "GUI");
     }
 
 }
