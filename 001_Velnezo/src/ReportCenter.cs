@@ -132,8 +132,8 @@ public class ReportCenter : MonoBehaviour
         NotificationCenter.Instance.AddObserver(this, OnMainMenuStandaloneOpened, NotificationName.ON_MAIN_MENU_STANDALONE_OPENED);
         NotificationCenter.Instance.AddObserver(this, OnMainMenuStandaloneClosed, NotificationName.ON_MAIN_MENU_STANDALONE_CLOSED);
         NotificationCenter.Instance.AddObserver(this, OnStandaloneEvent, NotificationName.ON_STANDALONE_EVENT);
-        // Unity raises this callback for log messages from any thread, not only the main thread.
-        Application.logMessageReceivedThreaded += HandleLog;
+        // Unity raises this callback for log messages on the main thread.
+        Application.logMessageReceived += HandleLog;
 
         // Gives the first unpause a starting point, so its timeout counts from startup when no
         // minimize was recorded.
@@ -995,7 +995,7 @@ public class ReportCenter : MonoBehaviour
         {
             // The passed-level count is kept in player preferences across sessions and goes up by
             // one for each completed level.
-            PlayerPrefs.SetInt("LevelPassedCount", PlayerPrefs.GetInt("LevelPassedCount", 1) + 1);
+            PlayerPrefs.SetInt("LevelPassedCount", PlayerPrefs.GetInt("LevelPassedCount", 0) + 1);
         }
 
         string levelStateStr = string.Empty;
