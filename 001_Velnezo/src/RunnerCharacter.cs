@@ -18,6 +18,7 @@ public class RunnerCharacter : Runner
 
 	private bool isInCollisionState;
 	private bool isJumping;
+	private Coroutine jumpCoroutine;
 
 	private float platformHeight = 310;
 	private bool jumpUp = true;
@@ -60,7 +61,7 @@ public class RunnerCharacter : Runner
 			// starting lane.
 			jumpUp = !jumpUp;
 
-			StartCoroutine(StartJump());
+			jumpCoroutine = StartCoroutine(StartJump());
 		}
 	}
 
@@ -103,7 +104,7 @@ public class RunnerCharacter : Runner
 
 	public void OnGameOver(bool success)
 	{
-		if(isJumping) { StopCoroutine(StartJump()); }
+		if(isJumping) { StopCoroutine(jumpCoroutine); isJumping = false; }
 
 		// The hero is snapped back to the configured start, whichever lane it was on.
 		cachedTransform.localPosition = RunnerLogic.Instance.settings.characterPosition;
