@@ -13,6 +13,7 @@ public class RunnerEnemy : Runner
 	private Vector3 startPos;
 	private Vector3 endPos;
 	private float time;
+	private Coroutine moveCoroutine;
 
 	public bool isMoving;
 
@@ -41,7 +42,11 @@ public class RunnerEnemy : Runner
 				             settings.enemyPosition.y,
 				             settings.enemyPosition.z);
 		time = 3 * percent;
-		StartCoroutine(MoveEnemy());
+		if(moveCoroutine != null)
+		{
+			StopCoroutine(moveCoroutine);
+		}
+		moveCoroutine = StartCoroutine(MoveEnemy());
 	}
 
 	private IEnumerator MoveEnemy()
