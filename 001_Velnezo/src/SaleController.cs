@@ -152,6 +152,7 @@ public class SaleController : ISaleController
 
     private void TimerStartTick()
     {
+        timer.onTick -= OnTimedEvent;
         timer.onTick += OnTimedEvent;
     }
 
