@@ -28,18 +28,20 @@ public static class ScenarioParamsConverter {
 
         var temp_script = str.ToString();
 
-        lua.DoString(temp_script);
-        var table = lua["vars"] as LuaTable;
-        if (table == null) {
-            return result;
-        }
-        
-        foreach (DictionaryEntry o in table) {
-            result[o.Key.ToString()] = o.Value;
-        }
-
-        if (sharedContext == null) {
-            lua.Dispose();
+        try {
+            lua.DoString(temp_script);
+            var table = lua["vars"] as LuaTable;
+            if (table == null) {
+                return result;
+            }
+            
+            foreach (DictionaryEntry o in table) {
+                result[o.Key.ToString()] = o.Value;
+            }
+        } finally {
+            if (sharedContext == null) {
+                lua.Dispose();
+            }
         }
         return result;
     }
