@@ -57,7 +57,7 @@ public class ScoreBoard : BaseComponent {
             case CardEndStates.AutoSuccess:
                 pointsForCard += pointsBalance.successPoints;
                 if (cardTime < pointsBalance.maxTime)
-                    pointsForCard += (cardTime - pointsBalance.minTime) / (pointsBalance.maxTime - pointsBalance.minTime) * pointsBalance.speedPoints;
+                    pointsForCard += (pointsBalance.maxTime - Mathf.Max(cardTime, pointsBalance.minTime)) / (pointsBalance.maxTime - pointsBalance.minTime) * pointsBalance.speedPoints;
                 break;
         }
         LevelLogic.Instance.SetCurrentCardResult(pointsForCard, cardTime);
@@ -78,6 +78,7 @@ public class ScoreBoard : BaseComponent {
                 break;
             case LevelState.CreateCard:
                 cardTime = 0f;
+                pointsForCard = 0f;
                 break;
             case LevelState.CardPlaying:
                 break;
