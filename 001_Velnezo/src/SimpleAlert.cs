@@ -96,7 +96,7 @@ public class SimpleAlert : Modal<AlertData>
         if (target.ServerMessage != null)
         {		
 		    Target.OnConfirm = delegate { 
-				if (!string.IsNullOrEmpty(target.ServerMessage.link) && 
+				if (string.IsNullOrEmpty(target.ServerMessage.link) || 
 				    !Braredex.AppServer.AppServer.ProcessLink(target.ServerMessage.link, true))
 				{
 					ModalManager.Instance.HideModal();
