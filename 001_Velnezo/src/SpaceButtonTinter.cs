@@ -51,6 +51,13 @@ public class SpaceButtonTinter : BaseComponent
         MoveOnStart ();
     }
 
+    void OnDestroy ()
+    {
+        if ( LevelLogic.Instance != null ) {
+            LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
+        }
+    }
+
     private void OnLevelStateChanged (LevelState state)
     {
         if ( state == LevelState.CardPlaying ) {
