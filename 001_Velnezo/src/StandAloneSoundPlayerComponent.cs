@@ -28,6 +28,14 @@ public class StandAloneSoundPlayerComponent : BaseComponent
         LevelLogic.Instance.onLevelStateChanged += OnLevelStateChanged;
     }
 
+    private void OnDestroy()
+    {
+        if (LevelLogic.Instance != null)
+        {
+            LevelLogic.Instance.onLevelStateChanged -= OnLevelStateChanged;
+        }
+    }
+
     private void InitSoundPlayer()
     {
         soundObjectWithStates = levelFactory.GetObjectSettings("sounds", 0);
@@ -79,6 +87,10 @@ public class StandAloneSoundPlayerComponent : BaseComponent
         if (!soundIds.ContainsKey(soundName))
         {
             StateResources sounds = soundObjectWithStates.states.ToList().Find(c => c.name == soundName);
+            if (sounds == null)
+            {
+                return string.Empty;
+            }
             string id = sounds.sound;
             soundIds.Add(soundName, id);
         }
