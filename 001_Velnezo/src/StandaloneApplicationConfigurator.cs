@@ -580,8 +580,7 @@ public class StandAloneMathRace : IApplicationStrategy
 	}
 
 	/// <summary>
-	/// Same mapping as StandAloneBike, except that this switch has no Chinese case, so a Chinese
-	/// system language returns En here.
+	/// Same mapping as StandAloneBike, including the Chinese case.
 	/// </summary>
 	public Braredex.Localization.Localization.Language SetSystemLanguage()
 	{
@@ -613,6 +612,11 @@ public class StandAloneMathRace : IApplicationStrategy
 				break;
 			case UnityEngine.SystemLanguage.Ukrainian:
 				language = Braredex.Localization.Localization.Language.Uk;
+				break;
+			case UnityEngine.SystemLanguage.Chinese:
+			case UnityEngine.SystemLanguage.ChineseSimplified:
+			case UnityEngine.SystemLanguage.ChineseTraditional:
+				language = Braredex.Localization.Localization.Language.Zh;
 				break;
 		}
 		return language;
