@@ -221,6 +221,7 @@ public class StandaloneMeshTextObject
         MeshRenderer meshRenderer = GameObject.GetComponent<MeshRenderer>();
         meshRenderer.sortingLayerName = "Interactive";
         textMesh.characterSize = characterSize;
+        textMesh.fontSize = fontSize;
         textMesh.color = Color;
         textMesh.anchor = Anchor;
         textMesh.font = Font != null ? Font : defaultTextFont;
