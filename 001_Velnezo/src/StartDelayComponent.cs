@@ -76,6 +76,13 @@ public class StartDelayComponent : BaseComponent, IScenarioParamsSetter {
 			if(paused)
 				wrapper.Stop();
 		}
+		else if (switchActivity)
+		{
+			foreach (var component in components)
+			{
+				component.enabled = true;
+			}
+		}
 		launched = true;
 	}
 
@@ -110,9 +117,10 @@ public class StartDelayComponent : BaseComponent, IScenarioParamsSetter {
 		if (paused || wrapper == null || !launched)
 			return;
 
-		if (!wrapper.IsPlaying && !string.IsNullOrEmpty(idleLabel))
+		if (!wrapper.IsPlaying)
 		{
-			wrapper.Play(string.Empty, idleLabel, true, false, WrapMode.Loop);
+			if (!string.IsNullOrEmpty(idleLabel))
+				wrapper.Play(string.Empty, idleLabel, true, false, WrapMode.Loop);
 			wrapper = null;
 			if(switchActivity)
 			{
