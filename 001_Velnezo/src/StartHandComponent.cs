@@ -19,7 +19,8 @@ public class StartHandComponent : BaseComponent, IScenarioParamsSetter {
 	//onDragLabel
 	public void SetParamsFromLua(Dictionary<string, object> paramsDictionary, string fileName, Entity item)
 	{
-		onDragLabel = ScenarioParamsConverter.ObjectToString(paramsDictionary["onDragLabel"]);
+		object onDragLabelValue;
+		onDragLabel = paramsDictionary.TryGetValue("onDragLabel", out onDragLabelValue) ? ScenarioParamsConverter.ObjectToString(onDragLabelValue) : string.Empty;
 	}
 
     public void SetParamsFromJVars(JObject jVars, string fileName, Entity item)
