@@ -97,6 +97,13 @@ public class Storage : MonoBehaviour, IStorage
         {
 
             Debug.LogWarningStatistics(www.error);
+            www.Dispose();
+            if (onZipReceived == (Action<byte[]>)OnZipReceived && OnInitialized != null)
+            {
+                Action initialized = OnInitialized;
+                OnInitialized = null;
+                initialized();
+            }
             yield break;
 
         }
