@@ -93,7 +93,7 @@ namespace SuccessAlgoritmFilters
 
             for (int i = 0; i < Count && comparisonResult == 0; ++i)
             {
-                comparisonResult = this[i].CompareTo (other[i]);
+                comparisonResult = Math.Sign (this[i].CompareTo (other[i]));
             }
 
             return comparisonResult;
