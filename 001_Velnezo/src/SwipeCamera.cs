@@ -43,7 +43,7 @@ public class SwipeCamera : OptimizedMonoBehaviour
 	public void Start()
 	{
 		SetCameraPos(0f);
-		float num = (float)Screen.currentResolution.height / 2f;
+		float num = (float)Screen.height / 2f;
 		float orthographicSize = Camera.main.orthographicSize;
 		this.cameraScaleCorrection = num / orthographicSize;
 	}
@@ -133,6 +133,8 @@ public class SwipeCamera : OptimizedMonoBehaviour
 
 	private void MoveDirectlyByTouch()
 	{
+		if (Input.touchCount >= 1)
+		{
         lastFingerId = Input.touches[Input.touchCount - 1].fingerId;
 		
 		Touch t = Input.touches[Input.touchCount - 1];
@@ -143,6 +145,7 @@ public class SwipeCamera : OptimizedMonoBehaviour
         
         lastInputPosition += t.position - touchDatas[t.fingerId].lastPosition;
         touchDatas[t.fingerId].lastPosition = t.position;
+		}
 
         if ((lastInputPosition - startSwipePosition).magnitude > SWIPE_DWATH_ZONE && !swipeOutOfDeathZone)
         {
@@ -183,14 +186,14 @@ public class SwipeCamera : OptimizedMonoBehaviour
 		{
 			lastDelta *= 0.9f;
 		}
-		float step = (1 / Time.deltaTime) / 60f;
-		if (step > 1)
+		float step = Time.deltaTime * 60f;
+		if (step < 1)
 		{
 			step = 1;
 		}
 		Vector2 newDelta = lastDelta * 0.97f;
 
-		Vector2 newPos = (Vector2)this.camTransform.position - newDelta * step;
+		Vector2 newPos = (Vector2)this.camTransform.position - newDelta * step / this.cameraScaleCorrection;
 		SetCameraPos(newPos.x);
 		this.lastDelta = newDelta;
 		if (this.lastDelta.magnitude < 1f)
@@ -394,7 +397,7 @@ public class SwipeCamera : OptimizedMonoBehaviour
 		}
 		else
 		{
-			Tweener.MoveTo(Camera.main.transform, new TweenToData(new Vector3(x, Camera.main.transform.position.y, Camera.main.transform.position.z), 0.35f, 0f, null));
+			Camera.main.transform.position = new Vector3(x, Camera.main.transform.position.y, Camera.main.transform.position.z);
 		}
 	}
 
