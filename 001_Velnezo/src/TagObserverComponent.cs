@@ -240,7 +240,10 @@ public class TagObserverComponent : BaseComponent, IScenarioParamsSetter
             entity.SetNewAnimationLabel(label[0], label[1], label[2], label[3]);
         }
 
-        entity.PlayTranslateAction(updatedLabels[0][1], updatedLabels[0][0]);
+        if (updatedLabels.Count > 0)
+        {
+            entity.PlayTranslateAction(updatedLabels[0][1], updatedLabels[0][0]);
+        }
     }
 
     private void VerifyEvents(Entity sender, bool drag)
@@ -302,7 +305,7 @@ public class TagObserverComponent : BaseComponent, IScenarioParamsSetter
                 StartCoroutine(ProcessSwitch(dragEntity.entity, true, result, vars.delay));
             }
 
-            if (!string.IsNullOrEmpty(vars.dropZoneId) && vars.dropZoneId == dropEntity.entity.id)
+            else if (!string.IsNullOrEmpty(vars.dropZoneId) && vars.dropZoneId == dropEntity.entity.id)
             {
                 StartCoroutine(ProcessSwitch(dragEntity.entity, true, result, vars.delay));
             }
