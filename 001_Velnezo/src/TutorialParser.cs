@@ -93,6 +93,7 @@ public class TutorialParser
             if (string.IsNullOrEmpty(curStr))
             {
                 resultParsedStrings = resultParsedStrings.Where((source, index) => index != i).ToArray();
+                --i;
             }
         }
 
