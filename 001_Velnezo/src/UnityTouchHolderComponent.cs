@@ -35,7 +35,7 @@ public class UnityTouchHolderComponent : BaseComponent, IScenarioParamsSetter
         {
             actionCounter++;
 
-            if (actionCounter == vars.actionNumber[0])
+            if (vars.actionNumber.Count < 1 || actionCounter == vars.actionNumber[0])
             {
                 touchComponent.enabled = true;
             }
