@@ -136,7 +136,7 @@ namespace Velnezo.Dashboard.CallOut
         private int GetDigit(int count)
         {
             int number = Mathf.Abs(count);
-            int digit = 0;
+            int digit = 1;
             while (number >= 10)
             {
                 number /= 10;
