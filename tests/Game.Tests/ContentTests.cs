@@ -125,5 +125,14 @@ public class LinkAndPushTests
 		Assert.Null(GoogleCloudMessageService.LastMessage);
 		Assert.True(GoogleCloudWrapper.Instance.IsLinkExist());
 		Assert.Equal(LinkType.Settings, AppServer.GetRequest(GoogleCloudWrapper.Instance.GetLink()).type);
+
+		// Data with both keys: its comma stays inside the data, so the id and the link are both kept.
+		GoogleCloudMessageService.LastMessage = "Bundle[{data={\"messageId\":\"7\",\"url\":\"~a://s\"}, from=1}]";
+		GoogleCloudWrapper.Instance.RegisterAndCheckForNotifications();
+		EngineHost.Frames(2);
+		Assert.Null(GoogleCloudMessageService.LastMessage);
+		Assert.True(GoogleCloudWrapper.Instance.IsStartFromPush(out string messageId));
+		Assert.Equal("7", messageId);
+		Assert.Equal(LinkType.Settings, AppServer.GetRequest(GoogleCloudWrapper.Instance.GetLink()).type);
 	}
 }

@@ -129,13 +129,13 @@ namespace Velnezo.GoogleCloudMessage
 					bundleString = bundleString.Replace("}]", string.Empty);
 				}
 			}
-			var part = bundleString.Split(',');
+			var part = SplitOutsideBraces(bundleString);
 			var result = new Dictionary<string, string>();
 			foreach (var info in part)
 			{
-				var keyValue = info.Split('=');
-				// Only pieces with exactly one '=' are kept. Keys lose all spaces, but values keep
-				// theirs.
+				var keyValue = info.Split(new[] { '=' }, 2);
+				// Each piece splits at its first '='; pieces without one are skipped. Keys lose all
+				// spaces, but values keep theirs.
 				if (keyValue.Length != 2)
 				{
 					continue;
@@ -161,6 +161,37 @@ namespace Velnezo.GoogleCloudMessage
 				return messageInfo;
 			}
 			return null;
+		}
+
+		private static List<string> SplitOutsideBraces(string text)
+		{
+			var parts = new List<string>();
+			var depth = 0;
+			var inQuotes = false;
+			var start = 0;
+			for (var i = 0; i < text.Length; i++)
+			{
+				var c = text[i];
+				if (depth > 0 && c == '"' && (i == 0 || text[i - 1] != '\\'))
+				{
+					inQuotes = !inQuotes;
+				}
+				else if (!inQuotes && c == '{')
+				{
+					depth++;
+				}
+				else if (!inQuotes && c == '}' && depth > 0)
+				{
+					depth--;
+				}
+				else if (!inQuotes && depth == 0 && c == ',')
+				{
+					parts.Add(text.Substring(start, i - start));
+					start = i + 1;
+				}
+			}
+			parts.Add(text.Substring(start));
+			return parts;
 		}
 	}
 }
