@@ -143,6 +143,7 @@ namespace Velnezo.StandAloneGames.GUI.Level
         private void PlayAnimations()
         {
             animationPlayer.Play();
+            animationScaler.ScaleCompleted -= OnScaleCompleted;
             animationScaler.ScaleCompleted += OnScaleCompleted;
             animationScaler.StartScale();
 
