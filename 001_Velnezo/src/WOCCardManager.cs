@@ -76,13 +76,17 @@ public class WOCCardManager : BaseCustomLogic
     
     private void Awake() 
     {
-        card.StopCustomQuestionSound();
+        if (card != null)
+        {
+            card.StopCustomQuestionSound();
+        }
     }
 
     public override void Init(LevelFactory levelFactory, Template currentTemplate, ScenariosObject scenario)
     {
         this.levelFactory = levelFactory;
         card = levelFactory.gameObject.GetComponent<CardComponent>();
+        card.StopCustomQuestionSound();
         template = currentTemplate;
         settings = new WOCSettings(scenario);
         InitOnStartState();
