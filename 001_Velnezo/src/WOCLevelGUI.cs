@@ -66,7 +66,7 @@ public class WOCLevelGUI : MonoBehaviour
 
     private void SetCurrentLevelComplete()
     {
-        if (GameModel.Player.GetProgress(LevelLogic.Instance.levelString) == null || (GameModel.Player.GetProgress(LevelLogic.Instance.levelString).type != LevelType.Completed && showNext))
+        if (showNext && (GameModel.Player.GetProgress(LevelLogic.Instance.levelString) == null || GameModel.Player.GetProgress(LevelLogic.Instance.levelString).type != LevelType.Completed))
         {
             GameModel.Player.SetLevelResult(1);
         }
