@@ -60,7 +60,10 @@ public class WOCLevelIconsHolder : MonoBehaviour
 
         Holder.ResourceLoader.Clear(LoadBase.ResourceContext.Chapter);
         
-        InputBlocker.Instance.SetBlockedState(false, typeof(MapLogic));
+        if (InputBlocker.Instance != null)
+        {
+            InputBlocker.Instance.SetBlockedState(false, typeof(MapLogic));
+        }
         GameModel.Player.LastLevelPlayedId = obj;
         SceneLoader.Instance.LoadScene("Level", "WOCGUI", false);
     }
