@@ -114,7 +114,8 @@ public class WOCMapGUI : MonoBehaviour {
         if (InputBlocker.Instance != null && InputBlocker.Instance.Blocked)
             return;
 
-        helpQuad.SetActive(false);
+        if (helpQuad != null)
+            helpQuad.SetActive(false);
         helpButton.gameObject.SetActive(false);
 
         if (blurComponent == null) {
