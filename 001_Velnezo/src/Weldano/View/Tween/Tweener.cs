@@ -32,7 +32,7 @@ namespace Weldano.View.Tween
         }
 
         /// <summary>
-        /// Clears only one dictionary per call: the scale entry if there is one, otherwise the move
+        /// Stops through one dictionary per call: the scale entry if there is one, otherwise the move
         /// entry.
         /// </summary>
         public static void StopTween(this Transform obj, bool isNeedToReset)
@@ -87,6 +87,14 @@ namespace Weldano.View.Tween
                 // from being subscribed twice.
                 tweenes[obj].Finished -= OnTweenFinished;
                 tweenes[obj].Stop();
+
+                // Stop halts every tween on the shared component, so the other kind's entry goes too.
+                var others = tweenes == scaleTweens ? moveTweens : scaleTweens;
+                if (others.ContainsKey(obj) && others[obj] == tweenes[obj])
+                {
+                    others[obj].Finished -= OnTweenFinished;
+                    others.Remove(obj);
+                }
             }
 
             tweenes.Remove(obj);
