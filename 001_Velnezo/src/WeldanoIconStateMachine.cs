@@ -239,6 +239,7 @@ public class WeldanoIconStateMachine : MonoBehaviour
     {
         if (SoundIsNotExist(eventName))
         {
+            CurrentState = States.Idle;
             yield break;
         }
 

@@ -43,6 +43,7 @@ public class ToolsTests
 		EngineHost.Click("GUI/WeldanoIcon");
 		EngineHost.Frames(3);
 		Assert.Equal(0, clicks);
+		Assert.Equal(WeldanoIconStateMachine.States.Idle, icon.CurrentState); // no sound to play: the next tap counts
 
 		SceneManager.LoadScene("Level");
 		EngineHost.Frames(3);
@@ -52,7 +53,14 @@ public class ToolsTests
 		Assert.Equal(1, clicks);
 		NotificationCenter.Instance.RemoveObserver(this, NotificationName.ON_WELDANO_ICON_CLICKED);
 
-		// The level's start subscribes it to the card's fail and success.
+		// The level's start subscribes it to the card's fail and success, which play their one-second sound.
+		Directory.CreateDirectory(PathUtils.StorageDataPath + "sounds");
+		File.WriteAllBytes(PathUtils.StorageDataPath + "sounds/cheer.mp3", new byte[1]);
+		bool loaded = false;
+		Holder.ResourceLoader.LoadFiles(new Dictionary<string, FileObject> { { "cheer", new FileObject { id = "cheer", type = "mp3", path = "sounds/cheer", md5 = "-" } } }, () => loaded = true, LoadBase.ResourceContext.Level);
+		for (int i = 0; i < 100 && !loaded; i++) EngineHost.Frame();
+		foreach (string eventName in new[] { "onFailScreen", "onSuccess" })
+			GameModel.Map.assitant.events[eventName] = new List<CourseAssistantEvent> { new CourseAssistantEvent { sound = "cheer" } };
 		var level = new GameObject("LevelLogic").AddComponent<LevelLogic>();
 		level.enabled = false; // no level to load: only its events are used
 		NotificationCenter.Instance.RemoveObserver(UnityEngine.Object.FindObjectOfType<ReportCenter>(), NotificationName.ON_LEVEL_STARTED); // reports need a level
