@@ -102,6 +102,11 @@ public class WeldanoKindergarten : IApplicationStrategy
                 language = Braredex.Localization.Localization.Language.Pt;
                 break;
             }
+            case UnityEngine.SystemLanguage.Spanish:
+            {
+                language = Braredex.Localization.Localization.Language.Es;
+                break;
+            }
             // These five system languages give Ru. The same group appears in the other classes,
             // listed here in a different order.
             case UnityEngine.SystemLanguage.Latvian:
