@@ -392,6 +392,7 @@ public class ZoneHighlightComponent : BaseComponent, IScenarioParamsSetter
             Vector3 pos = new Vector3(leftSide, topSide);
             int side = 1;
             step = stepsOffset / steps;
+            corners = new Vector3[(int)steps + 2];
             // Stopping one step short of the full perimeter gives steps - 1 more dots after the
             // first, so the total is steps.
             float maxStep = stepsOffset - step;
