@@ -495,6 +495,7 @@ namespace Braredex.SWF
 		public void SetData(string dataKey, string currentLabel = null)
 		{
 			fileAsset = null;
+			this.labelName = null;
 			this.Data = Cache.Instance.GetSWFData (dataKey);
 			this.LabelName = currentLabel;
 
@@ -542,7 +543,7 @@ namespace Braredex.SWF
 		{
 			if (isPlaying && label != null)
 			{
-				float deltaTime = IgnoreTimeScale ? Time.fixedDeltaTime : Time.deltaTime;
+				float deltaTime = IgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
 				FixedLabelTime = fixedLabelTime + (int)(kFixed * deltaTime);
 			}
 		}
