@@ -129,6 +129,10 @@ namespace Braredex.SWF
 
 			if (cachedData.ContainsKey (key))
 			{
+				if (retain)
+				{
+					cachedData[key].RetainReference();
+				}
 				return cachedData[key];
 			}
 			
@@ -160,6 +164,10 @@ namespace Braredex.SWF
 
 			if (cachedData.ContainsKey (key))
 			{
+				if (retain)
+				{
+					cachedData[key].RetainReference();
+				}
 				yield break;
 			}
 			
@@ -174,6 +182,10 @@ namespace Braredex.SWF
 
 			if (cachedData.ContainsKey (key))
 			{
+				if (retain)
+				{
+					cachedData[key].RetainReference();
+				}
 				yield break;
 			}
 			
@@ -210,6 +222,10 @@ namespace Braredex.SWF
 
 			if (cachedData.ContainsKey (key))
 			{
+				if (retain)
+				{
+					cachedData[key].RetainReference();
+				}
 				return cachedData[key];
 			}
 
