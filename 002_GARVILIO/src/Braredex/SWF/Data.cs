@@ -100,10 +100,12 @@ namespace Braredex.SWF
     public Data(string filePath, string key, float coordinateMult, bool isAlphaTestEnabled)
     {
       this.key = key;
-      BinaryReader reader = new BinaryReader(File.OpenRead(filePath));
-      if (reader != null)
+      using (BinaryReader reader = new BinaryReader(File.OpenRead(filePath)))
       {
-        isValid = LoadSWF(reader.ReadBytes((int)reader.BaseStream.Length), coordinateMult, isAlphaTestEnabled);
+        if (reader != null)
+        {
+          isValid = LoadSWF(reader.ReadBytes((int)reader.BaseStream.Length), coordinateMult, isAlphaTestEnabled);
+        }
       }
     }
     public Data(byte[] bytes, string key, float coordinateMult, bool isAlphaTestEnabled, bool isAsync = false)
