@@ -420,7 +420,7 @@ namespace GARVILIO.Swf
 				// means 256.
 				this.bitmapColorTableSize	= r.GetByte() + 1;
 				// Width is padded for the expected inflated size, for example 10 becomes 12.
-				int inflatedWidth			= this.Width + (4 - this.Width % 4);
+				int inflatedWidth			= this.Width + (4 - this.Width % 4) % 4;
 				this.compressedSize			= curTagLen - 8;
 				this.unzippedSize			= (uint)this.bitmapColorTableSize * 4 + (uint)inflatedWidth * (uint)this.Height;
 				this.mapDataOffset			= r.Position;
@@ -494,10 +494,12 @@ namespace GARVILIO.Swf
 			}
 			else return;
 
-			// The least data the loops read: the palette plus one index per pixel, or 4 bytes per
-			// pixel. Example: 3 entries at 10 by 20 need 12 + 200 = 212 bytes.
+			// The least data the loops read: the palette plus one index per pixel and the padding
+			// that ends each row but the last, or 4 bytes per pixel. Example: 3 entries at 10 by 20
+			// need 12 + 12 * 20 - 2 = 250 bytes.
+			int rowPadding = (4 - this.Width % 4) % 4;
 			long required = (this.BitmapFormat == BitmapFormat.Colormapped8Bit)
-				? 4L * this.bitmapColorTableSize + (long)this.Width * this.Height
+				? 4L * this.bitmapColorTableSize + (long)(this.Width + rowPadding) * this.Height - rowPadding
 				: 4L * this.Width * this.Height;
 			if (decoded == null || decoded.Length < required)
 				return;
@@ -509,7 +511,6 @@ namespace GARVILIO.Swf
 				// Indices follow the palette: 3 entries put the first index at byte 12, and index
 				// 2 copies bytes 8 to 11 as one atlas pixel.
 				int decodedPosition = 4 * this.bitmapColorTableSize;
-				int rowPadding = (4 - this.Width % 4) % 4; // each row of indices is padded to 4 bytes
 				if(isRotated)
 				{
 					for (int row = 0; row != this.Height; ++row)
