@@ -109,7 +109,7 @@ public class SalelInfo
 /// <summary>
 /// Orders by needHideOtherButtons alone, with false before true; both arguments must be non-null.
 /// </summary>
-public class Compare1 : IComparer<SalePaywallSettings>
+public class NeedHideOtherButtonsComparer : IComparer<SalePaywallSettings>
 {
 	public int Compare(SalePaywallSettings x, SalePaywallSettings y)
 	{
