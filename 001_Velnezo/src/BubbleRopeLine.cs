@@ -21,7 +21,7 @@ public class BubbleRopeLine
 
 	public float GetRotationDeg(bool right = false)
 	{
-		var angle = Mathf.Atan2(startPoint.y - endPoint.y, startPoint.x - endPoint.x) * 57.29578f;
+		var angle = Mathf.Atan2(startPoint.y - endPoint.y, startPoint.x - endPoint.x) * Mathf.Rad2Deg;
 		return right ? angle : angle + 180f;
 	}
 

@@ -38,7 +38,7 @@ public class Match3GUIConnector
 	{
 		Vector3 pos3 = Vector3.Lerp(pos1, pos2, 0.5f);
 		this.SetPosition(pos3);
-		float num = Mathf.Atan2(pos2.y - pos1.y, pos2.x - pos1.x) * 180f / 3.14159274f;
+		float num = Mathf.Atan2(pos2.y - pos1.y, pos2.x - pos1.x) * 180f / Mathf.PI;
 		num += 90f;
 		if (num < 0f)
 		{

@@ -23,7 +23,7 @@ namespace Braredex.Tutorial
 
             calculatedPoints = new Vector3[segmentsCount];
 
-            float segmment = 2.0f * 3.1415927f / (segmentsCount - 12);
+            float segmment = 2.0f * Mathf.PI / (segmentsCount - 12);
 
             float currentAngle = 0.0f;
             float baseX = 0.0f;
@@ -35,8 +35,8 @@ namespace Braredex.Tutorial
 
             for (int i = 0; i < segmentsCount; ++i)
             {
-                float curRadiusX = radiusX + (radiusX + 15.0f - radiusX) * (currentAngle / (3.0f * 3.1415927f));
-                float curRadiusY = radiusY + (radiusY + 15.0f - radiusY) * (currentAngle / (3.0f * 3.1415927f));
+                float curRadiusX = radiusX + (radiusX + 15.0f - radiusX) * (currentAngle / (3.0f * Mathf.PI));
+                float curRadiusY = radiusY + (radiusY + 15.0f - radiusY) * (currentAngle / (3.0f * Mathf.PI));
 
                 calculatedPoints[i] = new Vector3(
                                             baseX + curRadiusX * Mathf.Cos(currentAngle),
