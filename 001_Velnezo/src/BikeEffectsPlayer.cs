@@ -67,7 +67,7 @@ public class BikeEffectsPlayer : MonoBehaviour
     public void Init(CustomEntityComponent customEntity)
     {
         this.customEntity = customEntity;
-        this.engineStateChanged += new Action<BikeEffectsPlayer.BikeEngineState>(this.OnEngineStateChanged);
+        this.engineStateChanged += this.OnEngineStateChanged;
         AudioProvider.SoundPlayer.Volume = 0.7f;
         this.engineSoundPlayer = base.gameObject.AddComponent<AudioSource>();
         this.engineSoundPlayer.loop = true;
@@ -83,12 +83,12 @@ public class BikeEffectsPlayer : MonoBehaviour
         AudioProvider.BackgroundMusicPlayer.IsLoop = true;
         AudioProvider.BackgroundMusicPlayer.PlaySound(BikeEffectsPlayer.music, 0f);
         this.engineSoundPlayer.mute = AudioProvider.SoundPlayer.IsMute;
-        AudioProvider.SoundPlayer.OnMute += new Action<bool>(this.OnMute);
+        AudioProvider.SoundPlayer.OnMute += this.OnMute;
     }
 
     private void OnDestroy()
     {
-        AudioProvider.SoundPlayer.OnMute -= new Action<bool>(this.OnMute);
+        AudioProvider.SoundPlayer.OnMute -= this.OnMute;
     }
 
     private void OnMute(bool value)

@@ -129,7 +129,7 @@ public class RunnerLogic : BaseCustomLogic, ICardSuccessAlgorithm {
 	}
     // start part:
 	private void Start () {
-		NotificationCenter.Instance.AddObserver(this, (Action<Notification>)OnTap, 
+		NotificationCenter.Instance.AddObserver(this, OnTap, 
 		                                        NotificationName.ON_TAP);
 		CameraWorkspace cameraWorkspace = Camera.main.GetComponent<CameraWorkspace>();
 		if (cameraWorkspace != null) {
