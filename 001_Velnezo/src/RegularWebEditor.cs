@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Initialization и взаимодействие с локальным билдом вебгла в редакторе
 /// </summary>
-public class RegulagWebEditor : MonoBehaviour
+public class RegularWebEditor : MonoBehaviour
 {
     public static string levelUri = null;
     public static int cardIndex;
