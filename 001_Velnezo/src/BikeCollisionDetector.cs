@@ -29,8 +29,8 @@ public class BikeCollisionDetector : MonoBehaviour
                 BikePlayerStateMachine.Instance.CurrentState = BikePlayerStateMachine.States.Fail;
                 break;
             case "fuel":
-                BikeFuelNumber component2 = coll.gameObject.GetComponent<BikeFuelNumber>();
-                component2.OnCollision();
+                BikeFuelNumber fuelNumber = coll.gameObject.GetComponent<BikeFuelNumber>();
+                fuelNumber.OnCollision();
                 break;
             case "road_end":
                 {

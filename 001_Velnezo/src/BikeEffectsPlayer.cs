@@ -117,20 +117,20 @@ public class BikeEffectsPlayer : MonoBehaviour
 
     public void CarEffect()
     {
-        int num = 0;
+        int soundId = 0;
         switch (UnityEngine.Random.Range(1, 4))
         {
             case 1:
-                num = 40610;
+                soundId = 40610;
                 break;
             case 2:
-                num = 40613;
+                soundId = 40613;
                 break;
             case 3:
-                num = 40615;
+                soundId = 40615;
                 break;
         }
-        this.customEntity.audioPlayer.Play(num.ToString(), false);
+        this.customEntity.audioPlayer.Play(soundId.ToString(), false);
     }
 
     private void OnEngineStateChanged(BikeEffectsPlayer.BikeEngineState state)

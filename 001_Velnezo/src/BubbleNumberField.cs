@@ -559,20 +559,20 @@ public class BubbleNumberField {
             }
         }
         
-        int num = lastRowCells.Count;
+        int remainingCount = lastRowCells.Count;
         foreach (var cell in lastRowCells)
         {
             if (matchedCells.Contains(cell))
             {
-                num--;
+                remainingCount--;
             }
             if (cellsToDrop.Contains(cell))
             {
-                num--;
+                remainingCount--;
             }
         }
 
-        if (num > 0)
+        if (remainingCount > 0)
         {
             return true;
         }
@@ -727,8 +727,8 @@ public class BubbleNumberField {
 
     private void FillMatchedCells(List<int[]> targetCells)
     {
-        int num = targetCells.Count;
-        for (int i = 0; i < num; i++)
+        int targetCount = targetCells.Count;
+        for (int i = 0; i < targetCount; i++)
         {
             BubbleNumberCell cell = cells[targetCells[i][0], targetCells[i][1]];
             cell.isMatched = true;

@@ -86,16 +86,16 @@ public class Course
 		if (currentChapter == null) {
 			return -1;
 		}
-		int num = 0;
+		int levelIndex = 0;
 		var chapterIndex = chapters.FindIndex(c => c == currentChapter);
 
 		for (int i = 0; i < chapterIndex; i++)
 		{
 			if (chapters[i].mainLevels != null)
-				num += chapters[i].mainLevels.Count;
+				levelIndex += chapters[i].mainLevels.Count;
 		}
-		num += currentChapter.mainLevels.FindIndex(l => l.id == levelId);
-		return num + 1;
+		levelIndex += currentChapter.mainLevels.FindIndex(l => l.id == levelId);
+		return levelIndex + 1;
 	}
 
     public PaywallObject GetPaywall()

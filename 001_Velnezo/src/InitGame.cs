@@ -53,8 +53,8 @@ public class InitGame : MonoBehaviour
 	{
 		Holder.Create();
 		GameModel.SettingsWrapper.Log();
-		string text = default(string);
-		GameModel.SetupLaunchType(out text);
+		string version;
+		GameModel.SetupLaunchType(out version);
 		NotificationCenter.Instance.PostNotification(this, NotificationName.ON_APP_STARTED);
 		if (Holder.Storage.IsOfflineDataInitialized)
 		{

@@ -19,20 +19,20 @@ public class Match3GUIChangeCharacterState : Match3IAction
 
 	public void Update()
 	{
-		bool flag = true;
+		bool allCharactersDone = true;
 		for (int i = this.characters.Count - 1; i >= 0; i--)
 		{
 			if (this.characters[i].delay == -1f)
 			{
 				this.OnFirstUpdate(i);
-				flag = false;
+				allCharactersDone = false;
 			}
 			else
 			{
 				Match3GUICharacter match3GUICharacter = this.characters[i];
 				if (match3GUICharacter.delay != -2f)
 				{
-					flag = false;
+					allCharactersDone = false;
 					match3GUICharacter.delay -= Time.deltaTime;
 					if (match3GUICharacter.delay <= 0f)
 					{
@@ -49,7 +49,7 @@ public class Match3GUIChangeCharacterState : Match3IAction
 				}
 			}
 		}
-		if (flag)
+		if (allCharactersDone)
 		{
 			this.OnFinish();
 		}

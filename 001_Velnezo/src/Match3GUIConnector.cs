@@ -38,13 +38,13 @@ public class Match3GUIConnector
 	{
 		Vector3 pos3 = Vector3.Lerp(pos1, pos2, 0.5f);
 		this.SetPosition(pos3);
-		float num = Mathf.Atan2(pos2.y - pos1.y, pos2.x - pos1.x) * 180f / Mathf.PI;
-		num += 90f;
-		if (num < 0f)
+		float rotationAngle = Mathf.Atan2(pos2.y - pos1.y, pos2.x - pos1.x) * 180f / Mathf.PI;
+		rotationAngle += 90f;
+		if (rotationAngle < 0f)
 		{
-			num += 360f;
+			rotationAngle += 360f;
 		}
-		this.SetRotation(num);
+		this.SetRotation(rotationAngle);
 	}
 
 	public void SetActive(bool flag)

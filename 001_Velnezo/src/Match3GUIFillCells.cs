@@ -13,8 +13,8 @@ public class Match3GUIFillCells : Match3IAction
 		Match3Settings settings = this.gui.settings;
 		if (match3GemGUI == null)
 		{
-			int num = (gem.Value <= 100) ? gem.Value : (gem.Value - 100);
-			string name = settings.gemNames[num];
+			int gemNameIndex = (gem.Value <= 100) ? gem.Value : (gem.Value - 100);
+			string name = settings.gemNames[gemNameIndex];
 			match3GemGUI = gameField.GetGem(name, 0);
 			match3GemGUI.SetId(logicCell.GetGem().GetId());
 			match3GemGUI.gemLogic = gem;
@@ -52,13 +52,13 @@ public class Match3GUIFillCells : Match3IAction
 		this.gemsGui = this.gui.gameField.GetGems();
 		this.gameManager.soundPlayer.Play(Match3Settings.Sounds.RefillEmptyCells.ToString(), false, 0f, false);
 		List<Match3CellLogic> cells = this.logic.gameField.GetCells();
-		List<Match3CellGUI> cells2 = this.gui.gameField.GetCells();
+		List<Match3CellGUI> guiCells = this.gui.gameField.GetCells();
 		for (int i = 0; i < cells.Count; i++)
 		{
 			Match3CellLogic match3CellLogic = cells[i];
 			if (match3CellLogic.GetGem() != null)
 			{
-				Match3CellGUI match3CellGUI = cells2[i];
+				Match3CellGUI match3CellGUI = guiCells[i];
 				if (match3CellGUI.GetGem() == null || match3CellGUI.GetGem().gemLogic == null || match3CellLogic.GetGem().GetId() != match3CellGUI.GetGem().gemLogic.GetId())
 				{
 					this.SetGemById(match3CellLogic, match3CellGUI);
@@ -74,7 +74,7 @@ public class Match3GUIFillCells : Match3IAction
 			this.OnStart();
 			this.started = true;
 		}
-		bool flag = false;
+		bool gemsStillMoving = false;
 		for (int i = 0; i < this.gemsGui.Count; i++)
 		{
 			Match3GemGUI match3GemGUI = this.gemsGui[i];
@@ -83,11 +83,11 @@ public class Match3GUIFillCells : Match3IAction
 				match3GemGUI.Move();
 				if (match3GemGUI.NeedsMove)
 				{
-					flag = true;
+					gemsStillMoving = true;
 				}
 			}
 		}
-		if (!flag)
+		if (!gemsStillMoving)
 		{
 			this.OnFinish();
 		}

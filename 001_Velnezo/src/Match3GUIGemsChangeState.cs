@@ -51,10 +51,10 @@ public class Match3GUIGemsChangeState : Match3IAction
 		for (int i = 0; i < addGems.Count; i++)
 		{
 			Match3GUIGemsChangeState.GUIGemNewState guigemNewState = addGems[i];
-			int num = this.FindIndex(guigemNewState);
-			if (num != -1)
+			int existingIndex = this.FindIndex(guigemNewState);
+			if (existingIndex != -1)
 			{
-				this.gems[num] = guigemNewState;
+				this.gems[existingIndex] = guigemNewState;
 			}
 			else
 			{

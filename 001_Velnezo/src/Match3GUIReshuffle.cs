@@ -16,13 +16,13 @@ public class Match3GUIReshuffle : Match3IAction
 		Match3Settings settings = this.gui.settings;
 		Match3GameFieldGUI gameField = this.gui.gameField;
 		List<Match3CellLogic> cells = this.logic.gameField.GetCells();
-		List<Match3CellGUI> cells2 = gameField.GetCells();
+		List<Match3CellGUI> guiCells = gameField.GetCells();
 		for (int i = 0; i < cells.Count; i++)
 		{
 			Match3CellLogic match3CellLogic = cells[i];
 			if (match3CellLogic.GetGem() != null)
 			{
-				Match3CellGUI match3CellGUI = cells2[i];
+				Match3CellGUI match3CellGUI = guiCells[i];
 				int id = match3CellLogic.GetGem().GetId();
 				if (id != match3CellGUI.GetGem().gemLogic.GetId())
 				{

@@ -58,11 +58,11 @@ public class Match3GameFieldGUI : MonoBehaviour
 		this.cellWidth = Match3GameManager.Instance.GetWidth(gameObject);
 		this.cellHeight = Match3GameManager.Instance.GetHeight(gameObject);
 		UnityEngine.Object.Destroy(gameObject);
-		float num = this.cellWidth + this.settings.cellOffset.x;
-		float num2 = this.cellHeight + this.settings.cellOffset.y;
-		float num3 = (float)this.cols * num;
-		float num4 = (float)this.rows * num2;
-		this.gameFieldStart = new Vector3(-num3 / 2f + this.settings.gameFieldOffset.x, -num4 / 2f + this.settings.gameFieldOffset.y, this.settings.cellZ);
+		float cellStepX = this.cellWidth + this.settings.cellOffset.x;
+		float cellStepY = this.cellHeight + this.settings.cellOffset.y;
+		float fieldWidth = (float)this.cols * cellStepX;
+		float fieldHeight = (float)this.rows * cellStepY;
+		this.gameFieldStart = new Vector3(-fieldWidth / 2f + this.settings.gameFieldOffset.x, -fieldHeight / 2f + this.settings.gameFieldOffset.y, this.settings.cellZ);
 	}
 
 	private void GenerateCells()
@@ -74,10 +74,10 @@ public class Match3GameFieldGUI : MonoBehaviour
 		this.cellsObject.transform.parent = base.transform;
 		Transform parent = this.cellsObject.transform;
 		List<Match3CellLogic> cells = this.logic.gameField.GetCells();
-		float num = this.gameFieldStart.y + this.cellHeight / 2f + (this.cellHeight + this.settings.cellOffset.y) * (float)(this.rows - 1);
+		float cellY = this.gameFieldStart.y + this.cellHeight / 2f + (this.cellHeight + this.settings.cellOffset.y) * (float)(this.rows - 1);
 		for (int i = 0; i < this.rows; i++)
 		{
-			float num2 = this.gameFieldStart.x + this.cellWidth / 2f;
+			float cellX = this.gameFieldStart.x + this.cellWidth / 2f;
 			for (int j = 0; j < this.cols; j++)
 			{
 				Match3CellGUI match3CellGUI = new Match3CellGUI();
@@ -85,15 +85,15 @@ public class Match3GameFieldGUI : MonoBehaviour
 				CustomEntityComponent customEntity = this.gui.GenerateObject(this.settings.cellPrefixs, 0);
 				customEntity.SetState(this.settings.cellDefaultState, WrapMode.Loop, false, true, true);
 				match3CellGUI.SetCustomEntity(customEntity);
-				match3CellGUI.SetPosition(new Vector3(num2, num, this.gameFieldStart.z));
+				match3CellGUI.SetPosition(new Vector3(cellX, cellY, this.gameFieldStart.z));
 				match3CellGUI.SetScale(new Vector3(this.scale, this.scale, this.scale));
 				this.cells.Add(match3CellGUI);
-				num2 += this.cellWidth + this.settings.cellOffset.x;
+				cellX += this.cellWidth + this.settings.cellOffset.x;
 				match3CellGUI.go.transform.parent = parent;
 				match3CellGUI.go.name = "cell_" + match3CellGUI.GetId();
 				this.cellCounter++;
 			}
-			num -= this.cellHeight + this.settings.cellOffset.y;
+			cellY -= this.cellHeight + this.settings.cellOffset.y;
 		}
 	}
 

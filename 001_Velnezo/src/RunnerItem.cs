@@ -153,9 +153,9 @@ public class RunnerItem : MonoBehaviour
 		string name = isRight ? "right_" : "wrong_";
 
 		// Picks variant 0 or 1 of the right or wrong clip.
-		int num = Random.value > 0.5f ? 1 : 0;
+		int variant = Random.value > 0.5f ? 1 : 0;
 		movement.StopMovement();
-		customEntity.SetState(name + num, WrapMode.Once, false, true, true);
+		customEntity.SetState(name + variant, WrapMode.Once, false, true, true);
 	}
 
 	public void Drop()

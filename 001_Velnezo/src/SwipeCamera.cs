@@ -43,9 +43,9 @@ public class SwipeCamera : OptimizedMonoBehaviour
 	public void Start()
 	{
 		SetCameraPos(0f);
-		float num = (float)Screen.height / 2f;
+		float halfScreenHeight = (float)Screen.height / 2f;
 		float orthographicSize = Camera.main.orthographicSize;
-		this.cameraScaleCorrection = num / orthographicSize;
+		this.cameraScaleCorrection = halfScreenHeight / orthographicSize;
 	}
 
 	private void OnEnable()

@@ -79,9 +79,9 @@ public class TestTweener : MonoBehaviour
             new TweenToData(
                 new Vector3(51, 300, -300f),
                 0.1f,
-                onStepCompleted: (transform1) =>
+                onStepCompleted: (tweenedTransform) =>
                 {
-                    Destroy(transform1.gameObject);
+                    Destroy(tweenedTransform.gameObject);
                 }),
             new TweenToData(
                 new Vector3(-600f, -300f, 1),

@@ -343,10 +343,10 @@ public class WOCCardManager : BaseCustomLogic
         loopMovementComponent.StartMovement();
     }
 
-    private void SetNewTapState(int num)
+    private void SetNewTapState(int stateIndex)
     {
-        tapEntity.SetNewObjectWithStates(tapStates[num]);
-        tapEntity.SetState("default", num == 0 ? WrapMode.Loop : WrapMode.Once, false, true, true);
+        tapEntity.SetNewObjectWithStates(tapStates[stateIndex]);
+        tapEntity.SetState("default", stateIndex == 0 ? WrapMode.Loop : WrapMode.Once, false, true, true);
     }
 
     private void ChangeTapState()

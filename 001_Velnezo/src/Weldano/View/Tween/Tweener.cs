@@ -65,10 +65,10 @@ namespace Weldano.View.Tween
                 Remove(tweenes, obj);
 
             TweenUtils tweenUtils = null;
-            var tweenUtils1 = obj.gameObject.GetComponent<TweenUtils>();
+            var existingTweenUtils = obj.gameObject.GetComponent<TweenUtils>();
             // A GameObject gets at most one TweenUtils from here, so scale and move tweens on the
             // same transform share that component.
-            tweenUtils = tweenUtils1 ?? obj.gameObject.AddComponent<TweenUtils>();
+            tweenUtils = existingTweenUtils ?? obj.gameObject.AddComponent<TweenUtils>();
 
             tweenUtils.KeyTransform = obj;
             tweenes.Add(obj, tweenUtils);
