@@ -299,7 +299,7 @@ namespace Braredex.AppServer
 							if(lastchapter != null) return lastchapter.GetLastOpenLevel();
 						}else
 						{
-							var currentChapter = GameModel.Map.course.chapters.FirstOrDefault(c => c.id == chapter);
+							var currentChapter = GameModel.Map.course.GetChapter(chapter);
 							if(currentChapter != null) return currentChapter.GetLastOpenLevel();
 						}
 					}else
@@ -329,7 +329,7 @@ namespace Braredex.AppServer
 							if(lastchapter != null) return lastchapter.GetLastOpenLevel();
 						}else
 						{
-							var currentChapter = GameModel.Map.course.chapters.FirstOrDefault(c => c.id == chapter);
+							var currentChapter = GameModel.Map.course.GetChapter(chapter);
 							if(currentChapter != null) return currentChapter.GetLastOpenLevel();
 						}
 					}else
