@@ -300,7 +300,7 @@ public class SwfWrapper : BaseComponent
         if (!string.IsNullOrEmpty(entity.text) || !string.IsNullOrEmpty(this.text))
         {
             Vector2 cutomTextureMaxSize = this.swfAnimation.CutomTextureMaxSize;
-            if (this.textTexture == null || Math.Abs(cutomTextureMaxSize.x - (float)this.textTexture.width) > 0.5f || Math.Abs(cutomTextureMaxSize.y - (float)this.textTexture.height) > 0.5f)
+            if (this.textTexture == null || Math.Abs(cutomTextureMaxSize.x - (float)this.textTexture.width) > EPSILON || Math.Abs(cutomTextureMaxSize.y - (float)this.textTexture.height) > EPSILON)
             {
                 // The component's own text wins. The entity's text is copied in only when the own
                 // text is empty, and from then on it is kept as the own text.
