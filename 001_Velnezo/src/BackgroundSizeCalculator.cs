@@ -7,7 +7,7 @@ public class BackgroundSizeCalculator : MonoBehaviour
 
 	void Start ()
 	{
-		float heightRatio = (float)mainCamera.pixelWidth / (float)background.texture.width;
+		float heightRatio = mainCamera.pixelWidth / (float)background.texture.width;
 		if (heightRatio > 1f)
 		{
 			transform.localScale = new Vector3(heightRatio, 1, 1);

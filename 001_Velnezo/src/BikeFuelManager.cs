@@ -114,7 +114,7 @@ public class BikeFuelManager : MonoBehaviour
         {
             return;
         }
-        this.roundedKm = (float)Math.Round((double)this.km, 1);
+        this.roundedKm = (float)Math.Round(this.km, 1);
         string text = this.roundedKm.ToString(System.Globalization.CultureInfo.InvariantCulture);
         if (!text.Contains("."))
         {

@@ -107,7 +107,7 @@ public class CameraSwipeZoomComponent : MonoBehaviour
 
 	private float GetMinSize(Vector2 size)
 	{
-		invertedAspect = (float)Screen.height / (float)Screen.width;
+		invertedAspect = Screen.height / (float)Screen.width;
 
 		float height_part = size.y * 0.5f;
 		float width_part = size.x * 0.5f * invertedAspect;

@@ -33,7 +33,7 @@ public class CameraWorkspace : MonoBehaviour
 		float screenSize; // Ortho size.
 
 
-		float screenRatio = (float)Screen.height / (float)Screen.width;
+		float screenRatio = Screen.height / (float)Screen.width;
 
 		float workspaceSizeHeight = workspaceSize.y * 0.5f;
 		float workspaceSizeWidth = workspaceSize.x * 0.5f * screenRatio;

@@ -143,7 +143,7 @@ public class CustomMovementComponent : BaseComponent, IScenarioParamsSetter
 		this.endPoint = new Vector3(endPoint[0], endPoint[1], 0.0f);
 
 		if (posOnRoute != null && posOnRoute.Count > 0) {
-			positionOnRoute = (float)posOnRoute[1] / (float)posOnRoute[0];
+			positionOnRoute = posOnRoute[1] / (float)posOnRoute[0];
 		}
 	}
 

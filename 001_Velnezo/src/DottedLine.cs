@@ -44,7 +44,7 @@ public class DottedLine
 		int count = this.dots.Count;
 		for (int i = 0; i < count; ++i)
 		{
-			float a = 1f - (float)i / (float)count;
+			float a = 1f - i / (float)count;
 			if (a < 0.2f)
 				a = 0f;
 			else if (a < 0.5f)

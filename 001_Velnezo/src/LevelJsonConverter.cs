@@ -140,7 +140,7 @@ public class LevelJsonConverter : System.IDisposable
                 var background = item;
                 staticObject.fileId = background.file.id;
                 staticObject.label = background.file.label;
-                staticObject.position = new Vector3((float) background.posx, (float) background.posy,
+                staticObject.position = new Vector3(background.posx, background.posy,
                     1000f + background.posz);
                 staticObject.orderLayer = "Background";
                 layer.staticObjects.Add(staticObject);
@@ -152,7 +152,7 @@ public class LevelJsonConverter : System.IDisposable
                 var background = item;
                 staticObject.fileId = background.file.id;
                 staticObject.label = background.file.label;
-                staticObject.position = new Vector3((float)background.posx, (float)background.posy, -1000f + background.posz);
+                staticObject.position = new Vector3(background.posx, background.posy, -1000f + background.posz);
                 staticObject.orderLayer = "Foreground";
                 layer.staticObjects.Add(staticObject);
             }
@@ -178,7 +178,7 @@ public class LevelJsonConverter : System.IDisposable
                 Zone zone = new Zone();
                 SkinsObjectZones skinZone = item.zones.Values.ToList()[i];
                 zone.id = item.zones.Keys.ToList()[i];
-                zone.frame = new Rect((float) skinZone.frame[0], (float)skinZone.frame[1], (float) skinZone.frame[2],(float)skinZone.frame[3]);
+                zone.frame = new Rect(skinZone.frame[0], skinZone.frame[1], skinZone.frame[2], skinZone.frame[3]);
                 zone.placementType = skinZone.placementType;
                 skin.zones.Add(zone);
             }
@@ -232,7 +232,7 @@ public class LevelJsonConverter : System.IDisposable
                 Entity entity = new Entity();
                 CardsObjectEntities entityJson = cardsObject.entities[i];
                 entity.id = entityJson.id;
-                entity.position = new Vector3((float)entityJson.posx, (float)entityJson.posy, (float)entityJson.posz);
+                entity.position = new Vector3(entityJson.posx, entityJson.posy, entityJson.posz);
                 entity.tags = entityJson.tags;
                 entity.tags.Add("#"+entity.id);
                 entity.value = entityJson.value;

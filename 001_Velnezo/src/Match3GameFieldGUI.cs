@@ -60,8 +60,8 @@ public class Match3GameFieldGUI : MonoBehaviour
 		UnityEngine.Object.Destroy(gameObject);
 		float cellStepX = this.cellWidth + this.settings.cellOffset.x;
 		float cellStepY = this.cellHeight + this.settings.cellOffset.y;
-		float fieldWidth = (float)this.cols * cellStepX;
-		float fieldHeight = (float)this.rows * cellStepY;
+		float fieldWidth = this.cols * cellStepX;
+		float fieldHeight = this.rows * cellStepY;
 		this.gameFieldStart = new Vector3(-fieldWidth / 2f + this.settings.gameFieldOffset.x, -fieldHeight / 2f + this.settings.gameFieldOffset.y, this.settings.cellZ);
 	}
 
@@ -74,7 +74,7 @@ public class Match3GameFieldGUI : MonoBehaviour
 		this.cellsObject.transform.parent = base.transform;
 		Transform parent = this.cellsObject.transform;
 		List<Match3CellLogic> cells = this.logic.gameField.GetCells();
-		float cellY = this.gameFieldStart.y + this.cellHeight / 2f + (this.cellHeight + this.settings.cellOffset.y) * (float)(this.rows - 1);
+		float cellY = this.gameFieldStart.y + this.cellHeight / 2f + (this.cellHeight + this.settings.cellOffset.y) * (this.rows - 1);
 		for (int i = 0; i < this.rows; i++)
 		{
 			float cellX = this.gameFieldStart.x + this.cellWidth / 2f;

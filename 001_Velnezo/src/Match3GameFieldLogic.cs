@@ -177,7 +177,7 @@ public class Match3GameFieldLogic {
     private List<float> NormalizeChances(List<float> chances, bool colors = false) {
         List<float> cum = new List<float>();
 
-        List<float> copy = new List<float>(chances as IEnumerable<float>);
+        List<float> copy = new List<float>(chances);
         if(Match3GameManager.Instance.IsTutorialOn && colors) {
             copy[Match3GameManager.Instance.ToyIndex] = 0.001f;
         }

@@ -46,7 +46,7 @@ public class OrderByYComponent : BaseComponent, IScenarioParamsSetter
 
     void OrderByY(Notification n)
     {
-        Component component = n.reciever ? n.reciever : n.sender as Component;
+        Component component = n.reciever ? n.reciever : n.sender;
 
         if (component.gameObject == gameObject)
         {

@@ -39,6 +39,6 @@ public class ProgressBarCardsCount : MonoBehaviour
         }
         comletedLevelsCount.text = currentCount.ToString();
         totalLevelsCount.text = totalCount.ToString();
-        filler.fillAmount = (float)currentCount/(float)totalCount;
+        filler.fillAmount = currentCount / (float)totalCount;
     }
 }

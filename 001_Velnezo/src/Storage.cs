@@ -98,7 +98,7 @@ public class Storage : MonoBehaviour, IStorage
 
             Debug.LogWarningStatistics(www.error);
             www.Dispose();
-            if (onZipReceived == (Action<byte[]>)OnZipReceived && OnInitialized != null)
+            if (onZipReceived == OnZipReceived && OnInitialized != null)
             {
                 Action initialized = OnInitialized;
                 OnInitialized = null;

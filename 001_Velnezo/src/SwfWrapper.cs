@@ -155,8 +155,8 @@ public class SwfWrapper : BaseComponent
                 return this.swfAnimation.ContentSize;
             }
             Vector2 result = default(Vector2);
-            result.x = (float)this.placeHolder.material.mainTexture.width;
-            result.y = (float)this.placeHolder.material.mainTexture.height;
+            result.x = this.placeHolder.material.mainTexture.width;
+            result.y = this.placeHolder.material.mainTexture.height;
             return result;
         }
     }
@@ -300,7 +300,7 @@ public class SwfWrapper : BaseComponent
         if (!string.IsNullOrEmpty(entity.text) || !string.IsNullOrEmpty(this.text))
         {
             Vector2 cutomTextureMaxSize = this.swfAnimation.CutomTextureMaxSize;
-            if (this.textTexture == null || Math.Abs(cutomTextureMaxSize.x - (float)this.textTexture.width) > EPSILON || Math.Abs(cutomTextureMaxSize.y - (float)this.textTexture.height) > EPSILON)
+            if (this.textTexture == null || Math.Abs(cutomTextureMaxSize.x - this.textTexture.width) > EPSILON || Math.Abs(cutomTextureMaxSize.y - this.textTexture.height) > EPSILON)
             {
                 // The component's own text wins. The entity's text is copied in only when the own
                 // text is empty, and from then on it is kept as the own text.
@@ -387,7 +387,7 @@ public class SwfWrapper : BaseComponent
         this.currentWrapMode = WrapMode.Loop;
         // The quad is scaled to the texture's pixel size times the file's scale factor. A 200x100
         // texture with scale 0.01 becomes 2x1 units.
-        this.placeHolder.transform.localScale = new Vector3((float)texture2D.texture2D.width * texture2D.scale, (float)texture2D.texture2D.height * texture2D.scale, 1f);
+        this.placeHolder.transform.localScale = new Vector3(texture2D.texture2D.width * texture2D.scale, texture2D.texture2D.height * texture2D.scale, 1f);
         // Sorting is applied here because a newly created quad did not exist when the sorting
         // setters last ran.
         this.placeHolder.sortingLayerName = this.sortingLayerName;

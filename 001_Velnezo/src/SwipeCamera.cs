@@ -43,7 +43,7 @@ public class SwipeCamera : OptimizedMonoBehaviour
 	public void Start()
 	{
 		SetCameraPos(0f);
-		float halfScreenHeight = (float)Screen.height / 2f;
+		float halfScreenHeight = Screen.height / 2f;
 		float orthographicSize = Camera.main.orthographicSize;
 		this.cameraScaleCorrection = halfScreenHeight / orthographicSize;
 	}
@@ -330,7 +330,7 @@ public class SwipeCamera : OptimizedMonoBehaviour
 		{
 			size += item.width;
 		}
-		this.mainMapSize = (float)size;
+		this.mainMapSize = size;
 	}
 
 	public void FocusOnLevel(string levelId)

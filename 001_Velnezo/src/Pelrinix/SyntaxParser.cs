@@ -594,7 +594,7 @@ namespace Pelrinix
 			var filters = CardFilters();
 			var parsedAnswer = RightAnswer();
 			var answer = defaultAnswer != null ? defaultAnswer : parsedAnswer;
-			var action = defaultAction != null ? defaultAction : RightAction() as PelrinixNode;
+			var action = defaultAction != null ? defaultAction : RightAction();
 			return new PelrinixProgram(filters, answer, action);
 		}
 

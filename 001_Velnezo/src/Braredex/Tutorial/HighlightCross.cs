@@ -55,7 +55,7 @@ namespace Braredex.Tutorial
                 calculatedPoints = new Vector3[kPointsPerSegment];
 
                 float startX = -kCrossSize * 0.5f;
-                float stepX = kCrossSize / (float)kPointsPerSegment;
+                float stepX = kCrossSize / kPointsPerSegment;
 
                 if (isForward)
                 {

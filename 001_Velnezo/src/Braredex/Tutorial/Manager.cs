@@ -39,7 +39,7 @@ namespace Braredex.Tutorial
             netObj.transform.parent = gameObject.transform;
             netObj.transform.localPosition = Vector3.zero;
             
-            netObj.transform.localScale = Vector3.one * (float)Mathf.Max(Screen.width, Screen.height);
+            netObj.transform.localScale = Vector3.one * Mathf.Max(Screen.width, Screen.height);
 
             MeshRenderer netRenderer = netObj.GetComponent<MeshRenderer>();
             netRenderer.sortingLayerName = "Background Tutorial";

@@ -664,7 +664,7 @@ namespace Braredex.SWF
 					{
 						isFirstMesh = false;
 						int frame = label.OriginFrame + fixedLabelTime / fixedTimePerFrame;
-						float lerp = (float)(fixedLabelTime % fixedTimePerFrame) / (float)fixedTimePerFrame;
+						float lerp = (fixedLabelTime % fixedTimePerFrame) / (float)fixedTimePerFrame;
 
 						if (frame == lastFrameIndex)
 						{	//первый кадр. меш уже заполнен. обновляем только крайние вершины для конвертного кадра

@@ -625,7 +625,7 @@ namespace Braredex.SWF
                 shape.materialIndex[i] = tds.pageIndex;
                 Array.Copy(tds.UV, 0, shape.uv, 4 * i, 4);
 
-                Vector2 bitmapCenter = (Vector2)taggedShape.bitmapMatrix.TransformedPoint(Vector2.zero);
+                Vector2 bitmapCenter = taggedShape.bitmapMatrix.TransformedPoint(Vector2.zero);
                 float placementDistance = float.MaxValue;
                 int nearestPointIndex = 0;
                 int index = taggedShape.styleIndex;
