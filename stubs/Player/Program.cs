@@ -64,13 +64,13 @@ namespace Host
         }
 
         /// <summary>As the product's player build does: each folder of its StreamingAssets ships as the zip of the same name (OfflineData/ as
-        /// OfflineData.zip). A product with content of its own ships 001_Velnezo/FOLDER/StreamingAssets, FOLDER being its strategy's FolderName
-        /// (a build setting); the others ship 001_Velnezo/StreamingAssets.</summary>
+        /// OfflineData.zip). A product with content of its own ships Assets/FOLDER/StreamingAssets, FOLDER being its strategy's FolderName
+        /// (a build setting); the others ship Assets/StreamingAssets.</summary>
         public static void PackStreamingAssets(string app)
         {
             var strategy = typeof(IApplicationStrategy).Assembly.GetType(app);
             var product = (string)strategy.GetProperty("FolderName").GetValue(Activator.CreateInstance(strategy));
-            if (Directory.Exists(Path.Combine(EngineHost.ProjectRoot, "001_Velnezo", product, "StreamingAssets"))) EngineHost.ProductFolder = product;
+            if (Directory.Exists(Path.Combine(EngineHost.ProjectRoot, "Assets", product, "StreamingAssets"))) EngineHost.ProductFolder = product;
             var folder = Application.streamingAssetsPath;
             if (!Directory.Exists(folder)) return;
             foreach (var source in Directory.GetDirectories(folder))

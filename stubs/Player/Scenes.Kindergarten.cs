@@ -1,5 +1,5 @@
 // The host's assets for the kindergarten mini-games (Pairs, Runner): the progress bar's star animation "ProgressBar/progress_bar_star.swf",
-// a FileAsset filled from 001_Velnezo/Resources as Unity's serializer fills the asset's fields.
+// a FileAsset filled from Assets/Resources as Unity's serializer fills the asset's fields.
 using System.IO;
 using Braredex.SWF;
 using UnityEngine;
@@ -19,7 +19,7 @@ namespace Host
             {
                 var asset = ScriptableObject.CreateInstance<FileAsset>();
                 asset.name = Path.GetFileName(path);
-                Wire(asset, "bytes", File.ReadAllBytes(Path.Combine(EngineHost.ProjectRoot, "001_Velnezo", "Resources", path)));
+                Wire(asset, "bytes", File.ReadAllBytes(Path.Combine(EngineHost.ProjectRoot, "Assets", "Resources", path)));
                 Wire(asset, "filePath", path);
                 return asset;
             });

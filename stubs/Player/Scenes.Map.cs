@@ -1,6 +1,6 @@
 // The host's scenes "Map" (MapLogic, the map camera with SwipeCamera and CameraWorkspace, InputBlocker) and "GUI" (GUIStateSwitcher with
 // the map GUI, the level GUI object and ModalManager with the settings, language, parent gate and alert modals), and the resources the
-// map loads: Characters/weldanoOnMap.swf (the labels MapCharacter plays, from 001_Velnezo/Resources), Quad, Highlight, Clouds/left|right|white (materials with a texture), Clouds/ChapterText, container_level_ (LevelView).
+// map loads: Characters/weldanoOnMap.swf (the labels MapCharacter plays, from Assets/Resources), Quad, Highlight, Clouds/left|right|white (materials with a texture), Clouds/ChapterText, container_level_ (LevelView).
 // The GUI scene is built inactive; the other areas add their parts (static Gui<Area>(GameObject gui) methods) before it wakes.
 // Taps (screen pixels): map settings 60 660; in settings, language 640 360; languages En De Fr It at y 717, Es Pt Uk Ru at y 577,
 // x 456 576 696 816; the parent gate's numbers 1..5 in one column at x 640, y 520..200 (hold 4: `drag 640 280 640 280`).

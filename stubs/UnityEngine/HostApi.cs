@@ -13,7 +13,7 @@ namespace UnityEngine
         public static string AppStrategy { get; set; }
         public static string DataFolder { get; private set; }
         public static string ProjectRoot { get; private set; }
-        /// <summary>The product folder whose StreamingAssets a per-product build ships (001_Velnezo/FOLDER/StreamingAssets); null: 001_Velnezo/StreamingAssets.</summary>
+        /// <summary>The product folder whose StreamingAssets a per-product build ships (Assets/FOLDER/StreamingAssets); null: Assets/StreamingAssets.</summary>
         public static string ProductFolder { get { return Application.s_product; } set { Application.s_product = value; } }
         public static bool QuitRequested { get; internal set; }
         /// <summary>Set by the host: what Dump prints after a component of a type the engine can't name (the label a game's animation player plays); null: nothing.</summary>

@@ -60,9 +60,9 @@ namespace UnityEngine
         internal static string s_data = "", s_root = "";
         public static string persistentDataPath { get { return s_data; } }
         public static string temporaryCachePath { get { return System.IO.Path.Combine(s_data, "cache"); } }
-        public static string dataPath { get { return System.IO.Path.Combine(s_root, "001_Velnezo"); } }
+        public static string dataPath { get { return System.IO.Path.Combine(s_root, "Assets"); } }
         internal static string s_product;
-        public static string streamingAssetsPath { get { return System.IO.Path.Combine(s_root, "001_Velnezo", s_product ?? "", "StreamingAssets"); } }
+        public static string streamingAssetsPath { get { return System.IO.Path.Combine(s_root, "Assets", s_product ?? "", "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }

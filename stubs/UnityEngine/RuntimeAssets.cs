@@ -67,7 +67,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
         internal static void Reset() { prefabs.Clear(); assets.Clear(); templates.Clear(); cache.Clear(); }
-        static string Folder { get { return Path.Combine(Application.s_root, "001_Velnezo", "Resources"); } }
+        static string Folder { get { return Path.Combine(Application.s_root, "Assets", "Resources"); } }
 
         static TextAsset LoadText(string path)
         {

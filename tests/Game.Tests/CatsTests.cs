@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// World of Cats from the Player's first launch of the product (--app StandAloneWorldOfCats), which unpacks its sample
-/// course (001_Velnezo/world-of-cats/StreamingAssets): two levels of one story card each (template 890).
+/// course (Assets/world-of-cats/StreamingAssets): two levels of one story card each (template 890).
 /// </summary>
 public class CatsTests
 {

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// The kindergarten product's mini-games, played from the Player's first launch of the product, which opens the
-/// first level of its sample course (001_Velnezo/math-kindergarten/StreamingAssets): a Pairs card, template 536,
+/// first level of its sample course (Assets/math-kindergarten/StreamingAssets): a Pairs card, template 536,
 /// then a Runner card, template 759.
 /// </summary>
 public class KindergartenTests

@@ -17,7 +17,7 @@ public class LevelTests
 		GameModel.SettingsWrapper.Init();
 		Holder.Create();
 		Host.Scenes.RegisterAll();
-		string offline = Path.Combine(root, "001_Velnezo", "StreamingAssets", "OfflineData");
+		string offline = Path.Combine(root, "Assets", "StreamingAssets", "OfflineData");
 		foreach (string file in Directory.GetFiles(offline, "*", SearchOption.AllDirectories))
 		{
 			string target = PathUtils.StorageDataPath + Path.GetRelativePath(offline, file);

@@ -9,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// Plays a product's sample mini-game level in-process: the product's strategy, the Holder, the product's offline data
-/// unpacked as a first launch does (001_Velnezo/FOLDER/StreamingAssets), its level as the only level of the course, then
+/// unpacked as a first launch does (Assets/FOLDER/StreamingAssets), its level as the only level of the course, then
 /// scene Level (or the given scenes, on the given screen), whose LevelLogic builds the card through CustomCardBuilder and LevelFactory.
 /// </summary>
 public static class MiniGameLevel

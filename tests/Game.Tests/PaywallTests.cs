@@ -30,7 +30,7 @@ public class PaywallTests
 		Holder.purchaseManager = new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
 		string html = PathUtils.StorageHtmlPaywallPath;
 		Directory.CreateDirectory(html);
-		File.Copy(Path.Combine(EngineHost.ProjectRoot, "001_Velnezo", "StreamingAssets", "OfflinePaywall", "index.html"), html + "index.html");
+		File.Copy(Path.Combine(EngineHost.ProjectRoot, "Assets", "StreamingAssets", "OfflinePaywall", "index.html"), html + "index.html");
 	}
 
 	// The server's paywall data (all unpaid); the purchase manager then loads the store's prices.

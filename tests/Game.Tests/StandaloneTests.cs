@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The standalone products, run as the Player's first launch of a product, which unpacks the product's sample course
-/// (001_Velnezo/FOLDER/StreamingAssets: its chapter names the product's one level). Taps are listed in stubs/Player/Scenes.Standalone.cs.
+/// (Assets/FOLDER/StreamingAssets: its chapter names the product's one level). Taps are listed in stubs/Player/Scenes.Standalone.cs.
 /// </summary>
 [Collection("Engine")]
 public class StandaloneTests

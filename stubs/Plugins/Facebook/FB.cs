@@ -1,4 +1,4 @@
-// Stands in for the Facebook SDK for Unity (the parts the partial copy in 001_Velnezo/src/Facebook lacks): nobody is signed in; login and invites answer cancelled.
+// Stands in for the Facebook SDK for Unity (the parts the partial copy in Assets/src/Facebook lacks): nobody is signed in; login and invites answer cancelled.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
