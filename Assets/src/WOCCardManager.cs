@@ -74,14 +74,6 @@ public class WOCCardManager : BaseCustomLogic
         PhotoShown = false;
     }
     
-    private void Awake() 
-    {
-        if (card != null)
-        {
-            card.StopCustomQuestionSound();
-        }
-    }
-
     public override void Init(LevelFactory levelFactory, Template currentTemplate, ScenariosObject scenario)
     {
         this.levelFactory = levelFactory;
