@@ -143,9 +143,6 @@ namespace Velnezo.Dashboard.CallOut
                 digit++;
             }
 
-            if (digit <= 0)
-                digit = 1;
-
             return digit;
         }
     }
