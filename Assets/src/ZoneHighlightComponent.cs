@@ -9,6 +9,7 @@
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using LuaInterface;
 using Newtonsoft.Json.Linq;
 
@@ -260,8 +261,8 @@ public class ZoneHighlightComponent : BaseComponent, IScenarioParamsSetter
     public void SetParamsFromLua(Dictionary<string, object> paramsDictionary, string fileName, Entity item)
     {
         steps = ScenarioParamsConverter.ObjectToInt(paramsDictionary["dotsQuantity"]);
-        zoneSizeX = float.Parse(ScenarioParamsConverter.ObjectToString(paramsDictionary["zoneSizeX"]));
-        zoneSizeY = float.Parse(ScenarioParamsConverter.ObjectToString(paramsDictionary["zoneSizeY"]));
+        zoneSizeX = float.Parse(ScenarioParamsConverter.ObjectToString(paramsDictionary["zoneSizeX"]), CultureInfo.InvariantCulture);
+        zoneSizeY = float.Parse(ScenarioParamsConverter.ObjectToString(paramsDictionary["zoneSizeY"]), CultureInfo.InvariantCulture);
         hideOnDrop = ScenarioParamsConverter.ObjectToBool(paramsDictionary["hideOnDrop"]);
 
         // Any value other than "rect" leaves zoneType at its default, Circle.
