@@ -27,10 +27,7 @@ public class AnimatedWideSwitchButton : AnimatedButton
             new TweenToData(new Vector3(0.95f, 1.10f, 1f), 0.1f),
             new TweenToData(new Vector3(1f, 1f, 1f), 0.1f),
             new TweenToData(new Vector3(1.025f, 0.95f, 1f), 0.1f),
-            new TweenToData(new Vector3(1f, 1f, 1f), 0.1f, 0, (transf) =>
-            {
-                DoOnClick();
-            })
+            new TweenToData(new Vector3(1f, 1f, 1f), 0.1f)
         };
 
         Tweener.ScaleTo(transform, animationData);
