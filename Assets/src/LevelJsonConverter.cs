@@ -69,7 +69,7 @@ public class LevelJsonConverter : System.IDisposable
         files = levelJsonObject.files;
         foreach (KeyValuePair<string, FileObject> item in files)
         {
-            item.Value.id = item.Value.path.Substring(item.Value.path.LastIndexOf(@"/"));
+            item.Value.id = item.Value.path.Substring(item.Value.path.LastIndexOf(@"/") + 1);
         }
 		
         ConstructLayers();

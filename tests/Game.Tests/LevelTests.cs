@@ -97,4 +97,16 @@ public class LevelTests
 		Assert.NotNull(GameObject.Find("Card_c101"));
 		Assert.Equal(LevelState.CardPlaying, level.LevelState);
 	}
+
+	[Fact]
+	public void LevelFilesAreNamedByTheLastPartOfTheirPaths()
+	{
+		string json = File.ReadAllText(Path.Combine(Host.Runner.FindRoot(), "Assets", "StreamingAssets", "OfflineData", "jsons", "level_103.json"));
+		LevelJsonObject levelJson = JsonConvert.DeserializeObject<LevelJsonObject>(json.Replace("\"levels/lua103\"", "\"lua103\""));
+
+		Level level = new LevelJsonConverter().LevelParsingJson(levelJson);
+
+		Assert.Equal("ball_red", level.files["ball_red"].id);
+		Assert.Equal("lua103", level.files["lua103"].id);
+	}
 }
