@@ -40,8 +40,8 @@ public class Match3GameFieldLogic {
     }
 
     public void Generate() {
-        GenerateCells();
         GenerateToyGem();
+        GenerateCells();
         if (Match3GameManager.Instance.IsTutorialOn) {
             GenerateFixedFieldGems(settings.tutorilaColors, settings.tutorialGems);
         }
