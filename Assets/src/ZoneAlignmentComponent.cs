@@ -163,10 +163,10 @@ public class ZoneAlignmentComponent : BaseComponent, IScenarioParamsSetter
             case ObjectHotspot.LeftTop:
                 targetPosition = new Vector3(targetPosition.x + dragObject.GetComponent<EntityComponent>().GetContentSize().x / 2.0f, targetPosition.y - dragObject.GetComponent<EntityComponent>().GetContentSize().y / 2.0f, targetPosition.z);
                 break;
-            case ObjectHotspot.RightTop:
+            case ObjectHotspot.LeftBottom:
                 targetPosition = new Vector3(targetPosition.x + dragObject.GetComponent<EntityComponent>().GetContentSize().x / 2.0f, targetPosition.y + dragObject.GetComponent<EntityComponent>().GetContentSize().y / 2.0f, targetPosition.z);
                 break;
-            case ObjectHotspot.LeftBottom:
+            case ObjectHotspot.RightTop:
                 targetPosition = new Vector3(targetPosition.x - dragObject.GetComponent<EntityComponent>().GetContentSize().x / 2.0f, targetPosition.y - dragObject.GetComponent<EntityComponent>().GetContentSize().y / 2.0f, targetPosition.z);
                 break;
             case ObjectHotspot.RightBottom:

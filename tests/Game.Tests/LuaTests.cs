@@ -20,6 +20,25 @@ public class LuaTests
 	}
 
 	[Fact]
+	public void BasketAnchorsTheBallsCornerAtTheHotspot()
+	{
+		// The basket at (100, -60) and positionAdd (0, 30); the ball is 80 by 80, so its right-top
+		// corner at the basket puts its centre 40 left and 40 down, its left-bottom corner 40 right and 40 up.
+		var expected = new Dictionary<ObjectHotspot, Vector3> { { ObjectHotspot.RightTop, new Vector3(60, -70, 2) }, { ObjectHotspot.LeftBottom, new Vector3(140, 10, 2) } };
+		foreach (var hotspot in expected)
+		{
+			LevelTests.OpenLevel("103");
+			GameObject.Find("basket_basket").GetComponent<ZoneAlignmentComponent>().SetAlignMode(0, (int)hotspot.Key);
+			Transform ball = GameObject.Find("red_red").transform;
+
+			EngineHost.Drag(380, 520, 840, 240);
+			EngineHost.Frames(15);
+
+			Assert.Equal(hotspot.Value.ToString(), ball.localPosition.ToString());
+		}
+	}
+
+	[Fact]
 	public void LuaVarsSetTheEntityParams()
 	{
 		Entity entity = new Entity();
