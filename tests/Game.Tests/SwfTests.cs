@@ -170,6 +170,20 @@ public class SwfTests
 	}
 
 	[Fact]
+	public void PlaceObject3ReadsTheCharacterAfterItsClassName()
+	{
+		W place = new W().U8(0x06).U8(0x08).U16(1).Raw(Encoding.ASCII.GetBytes("Hero\0")).U16(3).Matrix(0, 2000, 0);
+		byte[] body = new W().Rect(4000, 3000).U16(10 << 8).U16(1).Raw(new W().Tag(70, place).Tag(1, new W()).Tag(0, new W()).Bytes()).Bytes();
+		byte[] swf = new W().Raw(Encoding.ASCII.GetBytes("FWS")).U8(10).U32(body.Length + 8).Raw(body).Bytes();
+
+		ISwfTag tag = new SwfCompilationUnit(new SwfReader(swf), 1f).Tags.Single(t => t is PlaceObject3Tag);
+
+		Assert.Equal(TagType.PlaceObject3, tag.TagType);
+		Assert.Equal(3, ((PlaceObject3Tag)tag).Character);
+		Assert.Equal(100f, ((PlaceObject3Tag)tag).Matrix.TranslateX, 3);
+	}
+
+	[Fact]
 	public void BrokenSwfIsNotCached()
 	{
 		InitEngine();

@@ -70,7 +70,7 @@ namespace GARVILIO.Swf
 		#endregion Methods 
 	}
 
-	public class PlaceObject2Tag : PlaceObjectTag
+	public class PlaceObject2Tag : PlaceObjectTag, IControlTag
 	{
 		#region Fields (7) 
 
@@ -125,7 +125,7 @@ namespace GARVILIO.Swf
 		#endregion Properties 
 	}
 
-	public class PlaceObject3Tag : PlaceObject2Tag
+	public class PlaceObject3Tag : PlaceObject2Tag, IControlTag
 	{
 		/// <summary>
 		/// Runs the parameterless base constructor, so every field is read here and none by
@@ -141,13 +141,15 @@ namespace GARVILIO.Swf
 			HasMatrix = r.GetBit();
 			HasCharacter = r.GetBit();
 			HasMove = r.GetBit();
-			// A second flag byte is consumed, 5 bits read and discarded and 3 skipped, taking 16
-			// flag bits in total before Depth.
-			r.GetBits(5);
+			// A second flag byte is consumed, taking 16 flag bits in total before Depth: of its
+			// first 5 bits the last announces a class name, which comes before the character id;
+			// the other 3 are skipped.
+			uint flags = r.GetBits(5);
 			r.SkipBits(3);
 
 			Depth = r.GetUI16();
 
+			if ((flags & 1) != 0) r.GetString();
 			if (HasCharacter) Character = r.GetUI16();
 			if (HasMatrix) Matrix = new Braredex.SWF.Matrix(r);
 			if (HasColorTransform) ColorTransform = new ColorTransform(r);
@@ -204,7 +206,7 @@ namespace GARVILIO.Swf
 		#endregion Methods 
 	}
 
-	public class RemoveObjectTag : RemoveObject2Tag
+	public class RemoveObjectTag : RemoveObject2Tag, IControlTag
 	{
 		#region Fields (1) 
 
