@@ -22,6 +22,12 @@ namespace Weldano.View.Tween
 
         public bool IsPlaying;
 
+        /// <summary>
+        /// True from ScaleTo until its steps end, so Tweener can tell a finished move from a
+        /// finished scale on the shared component.
+        /// </summary>
+        public bool IsScaling;
+
         public string Id;
 
         /// <summary>
@@ -56,6 +62,7 @@ namespace Weldano.View.Tween
         public void ScaleTo(Transform target, List<TweenToData> tweenScaleToDatas)
         {
             IsPlaying = true;
+            IsScaling = true;
             StartCoroutine(ScaleToRoutine(target, tweenScaleToDatas));
         }
 
@@ -100,6 +107,7 @@ namespace Weldano.View.Tween
             }
 
             IsPlaying = false;
+            IsScaling = false;
 
             if (Finished != null)
                 Finished(this);

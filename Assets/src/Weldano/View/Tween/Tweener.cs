@@ -101,12 +101,13 @@ namespace Weldano.View.Tween
         }
 
         /// <summary>
-        /// Checks the scale dictionary first, so one Finished event removes the component from only
-        /// one dictionary.
+        /// Checks the scale dictionary first, unless the scale still runs beside a move (so it was
+        /// the move that finished); one Finished event removes the component from only one
+        /// dictionary.
         /// </summary>
         static void OnTweenFinished(TweenUtils tweenUtils)
         {
-            if (scaleTweens.ContainsKey(tweenUtils.KeyTransform))
+            if (scaleTweens.ContainsKey(tweenUtils.KeyTransform) && !(tweenUtils.IsScaling && moveTweens.ContainsKey(tweenUtils.KeyTransform)))
                 RemoveTween(tweenUtils, scaleTweens);
 
             else if (moveTweens.ContainsKey(tweenUtils.KeyTransform))
